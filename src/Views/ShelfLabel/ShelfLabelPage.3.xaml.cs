@@ -1,0 +1,63 @@
+using TalriTra.Common;
+using TalriTra.DataService.ShelfLabel;
+using TalriTra.DataService.StockAdjustment;
+using TalriTra.Models;
+using TalriTra.Models.ShelfLabel;
+using TalriTra.ViewModels.ShelfLabel;
+using TalriTra.Views.Stock_Adjustment;
+using Syncfusion.XForms.Buttons;
+using System;
+using System.Linq;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+
+namespace TalriTra.Views.ShelfLabel
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ShelfLabelPage : ContentPage
+    {
+        public ShelfLabelPage()
+        {
+            InitializeComponent();
+        }
+        /// <summary>
+        /// Any exception, including a missing view model or a stock code not in the list, is
+        /// swallowed.
+        /// </summary>
+        private async void CheckBox_StateChanged(System.Object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
+        {
+            try
+            {
+                ShelfLabelViewModel v = this.BindingContext as ShelfLabelViewModel;
+                var z = (SfCheckBox)sender; 
+                ShelfLabelModel tempList = (ShelfLabelModel)z.BindingContext;
+
+                // The row's BindingContext is only used for its SkuCode; the entry actually
+                // updated is the first one in ShelfLabelData with that code, so duplicate codes
+                // always update the first match.
+                tempList = v.ShelfLabelData.Where(a => a.SkuCode == tempList.SkuCode).FirstOrDefault();
+                var y = v.ShelfLabelData.IndexOf(tempList);
+
+                // An indeterminate checkbox reports null and leaves Stickstatus unchanged; both
+                // branches below store the same checked value.
+                if (e.IsChecked != null)
+                {
+                    if (e.IsChecked.Value == true)
+                    {
+                        v.ShelfLabelData[y].Stickstatus = e.IsChecked.Value;
+                    }
+                    else
+                    {
+                        v.ShelfLabelData[y].Stickstatus = (bool)e.IsChecked;
+                    }
+                }
+            }
+
+            catch (Exception ex)
+            {
+
+            }
+        }
+    }
+}

@@ -1,0 +1,204 @@
+using Newtonsoft.Json;
+using TalriTra.Controls;
+using TalriTra.Helpers;
+using TalriTra.Interfaces;
+using TalriTra.Models;
+using TalriTra.Renderers;
+using TalriTra.ViewModels;
+using TalriTra.ViewModels.Indent;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using Xamarin.Forms.Xaml;
+using ZXing.Mobile;
+
+namespace TalriTra.Views.TOWithIndent
+{
+    [Preserve (AllMembers = true)]
+    [XamlCompilation (XamlCompilationOptions.Compile)]
+    public partial class TOWithIndentPage : ContentPage
+    {
+        public TOWithIndentPage ()
+        {
+            InitializeComponent ();
+            // Without stored business data the app falls back to the main page, but the
+            // constructor carries on, so the location and vendor checks below still run.
+            if (Application.Current.Properties.ContainsKey ("BusinessData"))
+            {
+                BusineessProcessID = App.BussinessProcessModel.BusineessProcessID;
+                businessprocessname = App.BussinessProcessModel.BusineessProcessName;
+                recordsLbl.Text = $"{businessprocessname} Records";
+                transactiontypeid = App.BussinessProcessModel.TransactionTypeID;
+                binAllocationRequired = App.BussinessProcessModel.HasBinAllocation;
+                account_name = "";
+                getJobCode ();
+                loadIndentdata ();
+                GetServerDate ();
+            }
+            else
+            {
+                Application.Current.MainPage = new MainPage ();
+            }
+            if (Application.Current.Properties.ContainsKey ("DefaultLocation"))
+            {
+                // Assumes the stored value is a JSON string of a LocationModel; malformed content
+                // makes the deserializer throw here, inside the constructor.
+                var defaultLocationModel = JsonConvert.DeserializeObject<LocationModel> (Application.Current.Properties["DefaultLocation"].ToString ());
+                locationId = defaultLocationModel.ID;
+                locationName = defaultLocationModel.Name;
+            }
+            else
+            {
+                // Fallback used when no default location has been saved, so the view model always
+                // receives a location.
+                locationId = 6;
+                locationName = "Main Store";
+            }
+            // The view model is created only when a vendor is stored; without one, the page is
+            // left with no binding context and the app's main page is replaced instead.
+            if (Application.Current.Properties.ContainsKey ("VendorModel")) {
+                vendorId = JsonConvert.DeserializeObject<VendorModel> (Application.Current.Properties["VendorModel"].ToString ()).VendorId;
+                BindingContext = new ToWithIndentViewModel (vendorId, locationId, locationName);
+            }else {
+                Application.Current.MainPage = new MainPage ();
+            }
+        }
+
+        /// <summary>
+        /// Builds one list row per item: a frame holding a 4-column grid with code and barcode
+        /// stacked left, long name, quantity controls, and a fixed 40-unit delete column. Bindings
+        /// use the row's binding context, so the item type must expose SKUCode, EanCode,
+        /// SkuLongName and Qty.
+        /// </summary>
+        private ExtendedViewCell LoadItemTemplate ()
+        {
+            var cell = new ExtendedViewCell ();
+            cell.SetValue (ExtendedViewCell.SelectedBackgroundColorProperty, Color.LightGray);
+
+            var frame = new CustomShadowFrame
+            {
+                Margin = new Thickness (0, 5, 0, 5),
+                Padding = new Thickness (2),
+                CornerRadius = 4,
+                HasShadow = true,
+                HeightRequest = 80
+            };
+            frame.SetDynamicResource (VisualElement.BackgroundColorProperty, "Gray-White");
+            frame.SetDynamicResource (Frame.BorderColorProperty, "Gray-White");
+
+            var itemGrid = new Grid ();
+            itemGrid.RowDefinitions.Add (new RowDefinition ());
+            // The second row is a fixed 20 units high for the barcode; the first row takes the
+            // rest of the 80-unit frame.
+            itemGrid.RowDefinitions.Add (new RowDefinition { Height = new GridLength (20) });
+            itemGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = GridLength.Star });
+            itemGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = GridLength.Star });
+            itemGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = GridLength.Star });
+            itemGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = new GridLength (40) });
+
+            itemGrid.Children.Add (CreateItemLabel ("SKUCode"), 0, 0);
+            itemGrid.Children.Add (CreateItemLabel ("EanCode"), 0, 1);
+
+            var longNameLabel = CreateItemLabel ("SkuLongName");
+            Grid.SetRowSpan (longNameLabel, 2);
+            itemGrid.Children.Add (longNameLabel, 1, 0);
+
+            var quantityGrid = new Grid ();
+            quantityGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = GridLength.Star });
+            quantityGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = GridLength.Star });
+            quantityGrid.ColumnDefinitions.Add (new ColumnDefinition { Width = GridLength.Star });
+            // Spans both rows so the buttons and entry are centred over the full card height
+            // rather than the code row only.
+            Grid.SetRowSpan (quantityGrid, 2);
+
+            var decreaseButton = new Button
+            {
+                Text = "-",
+                WidthRequest = 40,
+                HeightRequest = 40,
+                BorderRadius = 30,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                StyleId = "Decrease"
+            };
+            decreaseButton.Clicked += btnDecrease_Click;
+            quantityGrid.Children.Add (decreaseButton, 0, 0);
+
+            var quantityEntry = new MyEntry
+            {
+                Keyboard = Keyboard.Numeric,
+                MaxLength = 6,
+                FontSize = 10,
+                WidthRequest = 70,
+                FontAttributes = FontAttributes.Bold,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                StyleId = "QTYtxt"
+            };
+            // Two-way so typed quantities flow back to the item; the text-changed handler fires
+            // for both typed input and values pushed from the item.
+            quantityEntry.SetBinding (Entry.TextProperty, "Qty", BindingMode.TwoWay);
+            quantityEntry.TextChanged += QTYtxt_TextChanged;
+            quantityGrid.Children.Add (quantityEntry, 1, 0);
+
+            var increaseButton = new Button
+            {
+                Text = "+",
+                WidthRequest = 40,
+                HeightRequest = 40,
+                BorderRadius = 30,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                StyleId = "Increase"
+            };
+            increaseButton.Clicked += btnIncrease_Click;
+            quantityGrid.Children.Add (increaseButton, 2, 0);
+
+            itemGrid.Children.Add (quantityGrid, 2, 0);
+
+            var deleteImage = new Image
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                StyleId = "DeleteBtn",
+                Source = new OnPlatform<ImageSource>
+                {
+                    iOS = "Delete.png",
+                    Android = "Delete.png",
+                    WinPhone = "Assets/Delete.png"
+                }
+            };
+            var deleteTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            deleteTap.Tapped += DeleteBtn_Clicked;
+            deleteImage.GestureRecognizers.Add (deleteTap);
+            Grid.SetRowSpan (deleteImage, 2);
+            itemGrid.Children.Add (deleteImage, 3, 0);
+
+            frame.Content = itemGrid;
+            cell.View = frame;
+            return cell;
+        }
+
+        private Label CreateItemLabel (string bindingPath)
+        {
+            var label = new Label
+            {
+                FontFamily = (string)FindStaticResource ("Montserrat-SemiBold"),
+                HorizontalOptions = LayoutOptions.Center,
+                TextColor = Color.Black,
+                VerticalOptions = LayoutOptions.Center,
+                FontSize = new OnIdiom<double> { Phone = 12, Tablet = 18, Desktop = 18 }
+            };
+            label.SetBinding (Label.TextProperty, bindingPath);
+            return label;
+        }
+
+        private object FindStaticResource (string key)
+        {
+            // Checks the page's own resources first, then the application's; the application
+            // lookup throws if the key exists in neither.
+            if (Resources != null && Resources.TryGetValue (key, out var value))
+                return value;
+            return Application.Current.Resources[key];
+        }
+    }
+}
