@@ -9,7 +9,7 @@ namespace TalriTra.Models.StockTake
     /// <summary>
     /// Preserve keeps these members after linking, as they are filled by reflection.
     /// </summary>
-    [Preserve(AllMembers = true)]
+    [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
     public class StockTakeModel : ViewModelBase
     {
         public string LocCode { get; set; }

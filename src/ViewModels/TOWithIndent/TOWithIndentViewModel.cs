@@ -502,7 +502,7 @@ namespace TalriTra.ViewModels.TOWithIndent
                                                     // tenant record, the current user, the destination
                                                     // and the indent number, with the counted rows sent
                                                     // as-is in JsonData.
-                                                    var newObj = new TOIndentNewModel()
+                                                    var newObj = new Models.TO.TOIndentNewModel()
                                                     {
                                                         LocCode = tenantinfo.LocCode,
                                                         UserId = LordaliaLocalDB.UserId,

@@ -1,7 +1,5 @@
 using System;
-using TalriTra.Auth;
 using TalriTra.Helpers;
-using TalriTra.Views.Others;
 using TalriTra.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

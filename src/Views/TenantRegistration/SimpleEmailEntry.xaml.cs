@@ -5,7 +5,6 @@ using Xamarin.Forms.Xaml;
 namespace TalriTra.Views.TenantRegistration
 {
     [Xamarin.Forms.Internals.PreserveAttribute(AllMembers = true)]
-    [Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\TenantRegistration\\SimpleEmailEntry.xaml")]
     [Xamarin.Forms.Xaml.XamlCompilationAttribute(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class SimpleEmailEntry : Xamarin.Forms.ContentView
     {

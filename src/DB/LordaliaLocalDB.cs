@@ -1,0 +1,86 @@
+using System.Collections.Generic;
+using System.Linq;
+using SQLite;
+using TalriTra.Interfaces;
+using TalriTra.SqliteModel;
+using Xamarin.Forms;
+
+namespace TalriTra.DB
+{
+    /// <summary>
+    /// The phone's local SQLite database: the registered tenant, the configuration and the lines
+    /// the modules keep while the phone is offline. The connection comes from the platform's
+    /// ISqLiteConnection.
+    /// </summary>
+    public class LordaliaLocalDB
+    {
+        private static LordaliaLocalDB instance;
+        public static LordaliaLocalDB Instance
+        {
+            get { return instance ?? (instance = new LordaliaLocalDB()); }
+        }
+
+        #region signed-in session
+        public static string UserId { get; set; }
+        public static TenantAPIURLInfo Tenantdata { get; set; }
+        public static bool WeightBarcodeEnable { get; set; }
+        public static int BarcodeLength { get; set; }
+        public static int CheckIsDigitLength { get; set; }
+        #endregion
+
+        private SQLiteConnection Database
+        {
+            get { return DependencyService.Get<ISqLiteConnection>().GetConnection(); }
+        }
+
+        /// <summary>
+        /// Creates the tables that do not exist yet.
+        /// </summary>
+        public void InitLocalDB()
+        {
+            SQLiteConnection db = Database;
+            db.CreateTable<TenantAPIURLInfo>();
+            db.CreateTable<ConfigLocal>();
+        }
+
+        #region tenant
+        public TenantAPIURLInfo GetTenantAPIURLInfo()
+        {
+            return Database.Table<TenantAPIURLInfo>().FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Keeps the registered tenant as the only row.
+        /// </summary>
+        public void SaveTenantAPIURLInfo(TenantAPIURLInfo tenant)
+        {
+            SQLiteConnection db = Database;
+            db.RunInTransaction(() =>
+            {
+                db.DeleteAll<TenantAPIURLInfo>();
+                db.Insert(tenant);
+            });
+        }
+        #endregion
+
+        #region configuration
+        /// <summary>
+        /// Replaces the stored configuration with the server's.
+        /// </summary>
+        public void UpdateConfigurationListUpdateAsync(List<ConfigLocal> configuration)
+        {
+            SQLiteConnection db = Database;
+            db.RunInTransaction(() =>
+            {
+                db.DeleteAll<ConfigLocal>();
+                db.InsertAll(configuration);
+            });
+        }
+
+        public List<ConfigLocal> GetConfigureData()
+        {
+            return Database.Table<ConfigLocal>().ToList();
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,29 @@
+using System.Threading.Tasks;
+using TalriTra.DB;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace TalriTra.ViewModels.Home
+{
+    /// <summary>
+    /// The module menu: each command opens its module's page over Home; the modules close
+    /// themselves with PopModalAsync.
+    /// </summary>
+    [Preserve(AllMembers = true)]
+    public class HomePageViewModel : ViewModelBase
+    {
+        public string StoreName { get; set; }
+        public string LocName { get; set; }
+
+        public HomePageViewModel()
+        {
+            StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
+            LocName = LordaliaLocalDB.Tenantdata?.LocName;
+        }
+
+        private static Task Open(Page page)
+        {
+            return Application.Current.MainPage.Navigation.PushModalAsync(page);
+        }
+    }
+}
