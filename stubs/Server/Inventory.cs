@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 
 namespace ServerStandIn;
 
-public sealed class Inventory
+public sealed partial class Inventory
 {
     public List<Tenant> Tenants { get; set; } = new();
     public List<Location> Locations { get; set; } = new();
@@ -15,6 +15,9 @@ public sealed class Inventory
     public List<StockLine> Stock { get; set; } = new();
     public List<Reason> Reasons { get; set; } = new();
     public List<Invoice> Invoices { get; set; } = new();
+    public List<Grn> Grns { get; set; } = new();
+    public List<Transfer> Transfers { get; set; } = new();
+    public List<Indent> Indents { get; set; } = new();
 
     /// <summary>The last number given to each kind of document.</summary>
     public Dictionary<string, int> Counters { get; set; } = new();
@@ -54,6 +57,61 @@ public sealed class Inventory
     }
 
     public static bool Same(string a, string b) => string.Equals(a?.Trim() ?? "", b?.Trim() ?? "", StringComparison.OrdinalIgnoreCase);
+}
+
+/// <summary>Goods received (PO GRN or LPO) at a location; stackable until its lines are put away.</summary>
+public sealed class Grn
+{
+    public string GrnNo { get; set; }
+    public string LocCode { get; set; }
+    public string VendorCode { get; set; }
+    public string InvoiceNo { get; set; }
+    public string PoNo { get; set; }
+    public List<GrnLine> Lines { get; set; } = new();
+    public bool Stacked { get; set; }
+}
+
+public sealed class GrnLine
+{
+    public string SkuCode { get; set; }
+    public string BatchNo { get; set; } = "";
+    public decimal Qty { get; set; }
+    public decimal StackedQty { get; set; }
+}
+
+/// <summary>Stock sent from one location to another; pending until the destination receives it.</summary>
+public sealed class Transfer
+{
+    public string TransferNo { get; set; }
+    public string FromLoc { get; set; }
+    public string ToLoc { get; set; }
+    public string ReasonCode { get; set; }
+    public string IndentNo { get; set; }
+    public List<TransferLine> Lines { get; set; } = new();
+    public bool Received { get; set; }
+}
+
+public sealed class TransferLine
+{
+    public string SkuCode { get; set; }
+    public string BatchNo { get; set; } = "";
+    public string ExpiryDate { get; set; }
+    public decimal Qty { get; set; }
+}
+
+/// <summary>Stock a location asks for; open until a store sends it with a transfer out.</summary>
+public sealed class Indent
+{
+    public string IndentNo { get; set; }
+    public string LocCode { get; set; }
+    public List<IndentLine> Lines { get; set; } = new();
+    public bool Closed { get; set; }
+}
+
+public sealed class IndentLine
+{
+    public string SkuCode { get; set; }
+    public decimal Qty { get; set; }
 }
 
 public sealed class Tenant

@@ -17,6 +17,7 @@ public static class ServerApp
 
         var app = builder.Build();
         app.MapCore(inventory);
+        app.MapShared(inventory);
         return app;
     }
 }

@@ -1,0 +1,56 @@
+// Part of the server stand-in: the calls several modules make (locations, vendors, batches, invoices).
+namespace ServerStandIn;
+
+public static class SharedEndpoints
+{
+    public static void MapShared(this WebApplication app, Inventory inventory)
+    {
+        // The other locations of the tenant (transfer destinations and sources).
+        app.MapGet("/api/POAPI/Get", (string LocCode) =>
+        {
+            lock (inventory.Gate)
+                return Wire.List(inventory.Locations.Where(l => !Inventory.Same(l.LocCode, LocCode)).Select(l => new { l.LocCode, l.LocName }));
+        });
+
+        app.MapGet("/api/LPO/LPOVendorsGet", () =>
+        {
+            lock (inventory.Gate)
+                return Wire.List(inventory.Vendors.Select(v => new { v.VendorCode, v.VendorName, v.VendorType }));
+        });
+
+        // Invoice numbers already received from the vendor at the location.
+        app.MapGet("/api/LPO/InvoiceDataGet", (string LocCode, string VendorCode) =>
+        {
+            lock (inventory.Gate)
+                return Wire.List(inventory.Invoices.Where(i => Inventory.Same(i.LocCode, LocCode) && Inventory.Same(i.VendorCode, VendorCode))
+                    .Select(i => new { SalesInvNo = i.InvoiceNo }));
+        });
+
+        // Batch numbers already received at the location.
+        app.MapGet("/api/POAPI/GrnBatchdata", (string LocCode) =>
+        {
+            lock (inventory.Gate)
+                return Wire.List(inventory.Stock.Where(s => Inventory.Same(s.LocCode, LocCode) && s.BatchNo != "").Select(s => s.BatchNo).Distinct()
+                    .Select(b => new { BatchNo = b }));
+        });
+
+        // The item's batches with stock at the location.
+        IResult Batches(string LocCode, string Parameter)
+        {
+            lock (inventory.Gate)
+            {
+                var item = inventory.FindItem(Parameter);
+                if (item == null)
+                    return Wire.List(Array.Empty<object>());
+                return Wire.List(inventory.Stock.Where(s => Inventory.Same(s.LocCode, LocCode) && Inventory.Same(s.SkuCode, item.SkuCode) && s.Qty > 0)
+                    .Select(s => new
+                    {
+                        item.BatchFlag, SKuCode = item.SkuCode, s.BatchNo, item.Type, Expirydate = s.ExpiryDate, Qoh = s.Qty, item.NoOfDays,
+                        Id = s.BatchNo,
+                    }));
+            }
+        }
+        app.MapGet("/api/POAPI/ToutBatchGet", Batches);
+        app.MapGet("/api/StockTakeApi/BatchStockGet", Batches);
+    }
+}
