@@ -41,6 +41,7 @@ namespace TalriTra.DB
             SQLiteConnection db = Database;
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
+            db.CreateTable<ShelfLabelSqlModel>();
         }
 
         #region tenant
@@ -80,6 +81,23 @@ namespace TalriTra.DB
         public List<ConfigLocal> GetConfigureData()
         {
             return Database.Table<ConfigLocal>().ToList();
+        }
+        #endregion
+
+        #region shelf label
+        public void InsertShelfLabelLocalData(IEnumerable<ShelfLabelSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<ShelfLabelSqlModel> GetShelfLableLocalData()
+        {
+            return Database.Table<ShelfLabelSqlModel>().ToList();
+        }
+
+        public void ShelfLabelDelete()
+        {
+            Database.DeleteAll<ShelfLabelSqlModel>();
         }
         #endregion
     }

@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
 using TalriTra.DB;
+using TalriTra.ViewModels.ShelfLabel;
+using TalriTra.Views.ShelfLabel;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -14,11 +16,13 @@ namespace TalriTra.ViewModels.Home
     {
         public string StoreName { get; set; }
         public string LocName { get; set; }
+        public Command ShelfLabelCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
+            ShelfLabelCommand = new Command(async () => await Open(new ShelfLabelPage(new ShelfLabelViewModel())));
         }
 
         private static Task Open(Page page)

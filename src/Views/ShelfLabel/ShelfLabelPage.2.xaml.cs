@@ -4,9 +4,6 @@ using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
 using Xamarin.KeyboardHelper;
 using TalriTra.Helpers;
-using TalriTra.Constants;
-using TalriTra.Native;
-using TalriTra.Interfaces.Indent;
 using System.Reflection;
 using System.Linq;
 using TalriTra.Renderers;
@@ -14,24 +11,13 @@ using TalriTra.Controls;
 using TalriTra.Converters;
 using TalriTra.Models;
 using TalriTra.ViewModels.ShelfLabel;
-using TalriTra.ViewModels.Indent;
-using TalriTra.Model;
 using System.Text.RegularExpressions;
-using TalriTra.Views.Indent;
-using static TalriTra.Helpers.DataBaseHelper;
-using TalriTra.Helpers.Common;
-using TalriTra.ViewModels.ShelfLabel.ItemViewModel;
-using Rg.Plugins.Popup.Extensions;
-using TalriTra.Services.Interface.Dialog;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.Graphics;
 using Syncfusion.SfBusyIndicator.XForms;
-using TalriTra.Services.Implementation.Dialog;
 
 namespace TalriTra.Views.ShelfLabel
 {
-    [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShelfLabelPage : ContentPage
     {
         private Image ItemCount;
@@ -41,20 +27,9 @@ namespace TalriTra.Views.ShelfLabel
         private SfBusyIndicator busyindicatorLogin;
         private ListView list;
 
-        ShelfLabelItemViewModel LabelItemViewModel;
-        public ShelfLabelPage()
-        {
-            InitializeComponent();
-            LabelItemViewModel = new ShelfLabelItemViewModel();
-            // Only the list gets this view model. The header, spinner and buttons also use
-            // bindings, but they get no BindingContext here.
-            list.BindingContext = LabelItemViewModel;
-        }
-
         private void InitializeComponent()
         {
-            var styles = new ResourceDictionary();
-            styles.SetAndLoadSource(new Uri("Styles.xaml", UriKind.RelativeOrAbsolute), "Views/ShelfLabel/Styles.xaml", typeof(ShelfLabelPage).GetTypeInfo().Assembly, null);
+            var styles = new Styles();
             Resources = new ResourceDictionary();
             Resources.MergedDictionaries.Add(styles);
             Resources.Add("ColorConverter", new BooleanToColorConverter());
@@ -319,144 +294,6 @@ namespace TalriTra.Views.ShelfLabel
                 Children = { header, body, footer }
             };
         }
-
-        public void Scantxt_Completed(object sender, EventArgs e)
-        {
-            string keyText = "";
-
-            // Everything below runs only for non-empty text, but the iOS refocus at the end runs
-            // either way.
-            if (!string.IsNullOrEmpty(Scantxt.Text))
-            {
-            // Line breaks are stripped before matching so a trailing CR or LF on the input does
-            // not decide which branch runs.
-            if (Regex.IsMatch(Scantxt.Text.Replace("\n", "").Replace("\r", ""), Constant.AllowOnlyNumeric))
-            {
-                // Input that matches AllowOnlyNumeric is accepted only when it contains a "/". The
-                // slash is removed. Anything else is cleared and a Scancount toast is shown.
-                if (Scantxt.Text.Contains("/"))
-                {
-                    keyText = Scantxt.Text.Replace("/", "").ToUpperInvariant();
-                    Scantxt.Text = "";
-                }
-                else
-                {
-                    Scantxt.Text = "";
-                    keyText = "";
-                    UI.GetDialogService().Toast(Constant.Scancount);
-                }
-
-            }
-            else
-            {
-                // Input that does not match AllowOnlyNumeric is kept whole, upper-cased, and still
-                // has any line breaks.
-                if (Scantxt.Text != null)
-                {
-                    keyText = Scantxt.Text.ToUpperInvariant();
-                    Scantxt.Text = "";
-                }
-
-            }
-
-            if (!(string.IsNullOrWhiteSpace(keyText)))
-            {
-                // Line breaks are stripped again because the non-matching branch kept them.
-                string scanData = keyText.Replace("\n", "").Replace("\r", "");
-                var datafromdb = DB.Instance.getTableData<Page_ShelfLabel_Items>(m => m.EANCode == scanData);
-                // Stock comes from the first stored row with the same EANCode, or "0" when the
-                // code has not been stored yet.
-                string tobaleStock = datafromdb.Count > 0 ? datafromdb.Select(m => m.StockAvailable).FirstOrDefault() : "0";
-                //get max send on value from data base
-                int maxsendonvalue = datafromdb.Count > 0 ? Convert.ToInt32(datafromdb.Select(m => m.SendOn).Max()) : 0;
-                Scantxt.Text = "";
-
-
-                // Only codes that match AllowOnlyNumeric and are 4 or 6 characters long are saved.
-                // Every other code gets the ScanNotValid alert.
-                if ((Regex.IsMatch(scanData, Constant.AllowOnlyNumeric)) == true && (scanData.Length == 6 || scanData.Length == 4))
-                {
-                    DependencyService.Get<IBarcodeInter>().vibrate();
-                    // A code of exactly "0" is dropped without any alert.
-                    if (!(keyText.Equals("0")))
-                    {
-                        // SendOn is one above the highest stored SendOn for this code. If rows
-                        // with 3 and 5 exist, the new row gets 6; a code's first scan gets 1.
-                        var Data = new Page_ShelfLabel_Items()
-                        {
-                            EANCode = scanData,
-                            SKU = scanData,
-                            Scanitems = false,
-                            SkuName = scanData,
-                            StockAvailable = tobaleStock,
-                            SyncStatus = SyncStatus.NotSynced.ToString(),
-                            ScanCount = 1,
-                            tobalescanCount = scanData,
-                            Stick = true,
-                            Print = 0,
-                            SendOn = maxsendonvalue + 1
-                        };
-                      
-                        DB.Instance.InsertorReplacedata(Data);
-                        // The counts are refreshed only after the row is written, so they include
-                        // this scan.
-                        UpdateSubmitLoadCount();
-                        ShowHideLabelSpinner();
-
-                    }
-                    else if ((keyText.Equals("0")))
-                    {
-                        Scantxt.Text = "";
-                        keyText = "";
-                    }
-                }
-                else
-                {
-                    string buttonDisplayText = AppResources.Alert;
-                    string tobale = AppResources.ScanNotValid;
-                    UI.GetDialogService().ShowAlert(buttonDisplayText, tobale);
-                    Scantxt.Text = "";
-                    keyText = "";
-                }
-            }
-            }
-
-            // Only on iOS is the field refocused after each completion.
-            if (DeviceInfo.Platform == DevicePlatform.iOS)
-            {
-                Scantxt.Focus();
-            }
-        }
-
-        void scanreq_Clicked(object sender, System.EventArgs e)
-        {
-            // This flag tells ScanViewPage it was opened from the shelf label screen.
-            bool IsLabelPage = true;
-            // The entry loses focus before the modal scanner opens over it.
-            Scantxt.Unfocus();
-            Page_IndentPageViewModel PageIndentPage = new Page_IndentPageViewModel();
-            var mpage = new ScanViewPage
-            {
-                ViewModel = PageIndentPage,
-                IsLabelPage = IsLabelPage,
-            };
-            Navigation.PushModalAsync(mpage);
-        }
-        void Key_OnFocused(object sender, EventArgs e)
-        {
-            Scantxt.Unfocus();
-        }
-
-        public void Button_Clicked(object sender, EventArgs e)
-        {
-            scanreq_Clicked(sender, e);
-        }
-        public void Button_Clicked_1(object sender, EventArgs e)
-        {
-            print_Clicked(sender, e);
-        }
-
-
     }
 
 }

@@ -1,10 +1,6 @@
-using TalriTra.Common;
-using TalriTra.DataService.ShelfLabel;
-using TalriTra.DataService.StockAdjustment;
 using TalriTra.Models;
 using TalriTra.Models.ShelfLabel;
 using TalriTra.ViewModels.ShelfLabel;
-using TalriTra.Views.Stock_Adjustment;
 using Syncfusion.XForms.Buttons;
 using System;
 using System.Linq;
@@ -14,18 +10,13 @@ using Xamarin.Forms.Xaml;
 
 namespace TalriTra.Views.ShelfLabel
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ShelfLabelPage : ContentPage
     {
-        public ShelfLabelPage()
-        {
-            InitializeComponent();
-        }
         /// <summary>
         /// Any exception, including a missing view model or a stock code not in the list, is
         /// swallowed.
         /// </summary>
-        private async void CheckBox_StateChanged(System.Object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
+        private async void stickcheck_StateChanged(System.Object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
         {
             try
             {

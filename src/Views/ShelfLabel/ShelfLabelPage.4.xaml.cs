@@ -23,7 +23,7 @@ namespace TalriTra.Views.ShelfLabel
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center
             };
-            skuCodeLabel.SetBinding(Label.TextProperty, nameof(Models.ShelfItem.SkuCode));
+            skuCodeLabel.SetBinding(Label.TextProperty, nameof(Models.ShelfLabel.ShelfLabelModel.SkuCode));
             Grid.SetColumn(skuCodeLabel, 0);
             Grid.SetRow(skuCodeLabel, 0);
             Grid.SetColumnSpan(skuCodeLabel, 2);
@@ -37,7 +37,7 @@ namespace TalriTra.Views.ShelfLabel
                 VerticalOptions = LayoutOptions.Center,
                 HorizontalTextAlignment = TextAlignment.Center
             };
-            skuLongNameLabel.SetBinding(Label.TextProperty, nameof(Models.ShelfItem.SkuLongName));
+            skuLongNameLabel.SetBinding(Label.TextProperty, nameof(Models.ShelfLabel.ShelfLabelModel.SkuLongName));
             Grid.SetColumn(skuLongNameLabel, 2);
             Grid.SetRow(skuLongNameLabel, 0);
             Grid.SetColumnSpan(skuLongNameLabel, 2);
@@ -53,7 +53,7 @@ namespace TalriTra.Views.ShelfLabel
                 HorizontalOptions = LayoutOptions.Center,
                 VerticalOptions = LayoutOptions.Center
             };
-            eanCodeLabel.SetBinding(Label.TextProperty, nameof(Models.ShelfItem.EanCode));
+            eanCodeLabel.SetBinding(Label.TextProperty, nameof(Models.ShelfLabel.ShelfLabelModel.EanCode));
             Grid.SetColumn(eanCodeLabel, 0);
             Grid.SetRow(eanCodeLabel, 1);
             Grid.SetColumnSpan(eanCodeLabel, 2);
@@ -69,7 +69,7 @@ namespace TalriTra.Views.ShelfLabel
                 CornerRadius = 5,
                 StyleId = "scannedcheck"
             };
-            scannedCheckBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(Models.ShelfItem.Scannedstatus));
+            scannedCheckBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(Models.ShelfLabel.ShelfLabelModel.Scannedstatus));
             Grid.SetColumn(scannedCheckBox, 4);
             Grid.SetRow(scannedCheckBox, 0);
             Grid.SetRowSpan(scannedCheckBox, 2);
@@ -82,7 +82,7 @@ namespace TalriTra.Views.ShelfLabel
                 CornerRadius = 5,
                 StyleId = "printcheck"
             };
-            printCheckBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(Models.ShelfItem.Printstatus));
+            printCheckBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(Models.ShelfLabel.ShelfLabelModel.Printstatus));
             Grid.SetColumn(printCheckBox, 5);
             Grid.SetRow(printCheckBox, 0);
             Grid.SetRowSpan(printCheckBox, 2);
@@ -94,10 +94,10 @@ namespace TalriTra.Views.ShelfLabel
                 CornerRadius = 5,
                 StyleId = "stickcheck",
             };
-            stickCheckBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(Models.ShelfItem.Stickstatus));
+            stickCheckBox.SetBinding(ToggleButton.IsCheckedProperty, nameof(Models.ShelfLabel.ShelfLabelModel.Stickstatus));
             // The sticking check can only be toggled on items whose EnableStatusStick is true; on
             // other rows it still shows its stored state.
-            stickCheckBox.SetBinding(VisualElement.IsEnabledProperty, nameof(Models.ShelfItem.EnableStatusStick));
+            stickCheckBox.SetBinding(VisualElement.IsEnabledProperty, nameof(Models.ShelfLabel.ShelfLabelModel.EnableStatusStick));
             // Every cell this method builds gets its own subscription, so the handler must act on
             // the sender and its binding context, not on a shared field.
             stickCheckBox.StateChanged += this.stickcheck_StateChanged;

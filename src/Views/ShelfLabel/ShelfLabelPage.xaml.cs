@@ -1,5 +1,4 @@
 using TalriTra.DB;
-using TalriTra.Models.Indent;
 using TalriTra.Models.ShelfLabel;
 using TalriTra.Renderers;
 using TalriTra.SqliteModel;
@@ -25,7 +24,6 @@ namespace TalriTra.Views.ShelfLabel
     public partial class ShelfLabelPage : ContentPage
     {
         ZXingScannerPage scanPage;
-        public List<IndentModel> IndentModelsList;
         public INotifyPropertyChanged Model { get; set; }
         public ShelfLabelPage(ShelfLabelViewModel model)
         {
@@ -181,10 +179,6 @@ namespace TalriTra.Views.ShelfLabel
             // the keyboard.
             cal.KB = true;
             Scantxt.Focus();
-        }
-
-        private async void stickcheck_StateChanged(object sender, Syncfusion.XForms.Buttons.StateChangedEventArgs e)
-        {
         }
     }
 }

@@ -9,31 +9,13 @@ using Syncfusion.XForms.Buttons;
 using TalriTra.Controls;
 namespace TalriTra.Views.ShelfLabel {
     [XamlFilePath("Views\\ShelfLabel\\Styles.xaml")]
-    [global::Xamarin.Forms.Internals.PreserveAttribute(AllMembers=true)]
-    [global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class Styles : global::Xamarin.Forms.ResourceDictionary {
         
         /// <summary>
-        /// Builds the style dictionary in code unless a XAML resource or file provider supplies the
-        /// content, in which case runtime XAML loading wins and nothing below runs. Glyphs and
-        /// "Transparent" must be added before styles that look them up.
+        /// Builds the style dictionary in code. Glyphs and "Transparent" must be added before styles
+        /// that look them up.
         /// </summary>
         private void InitializeComponent() {
-            global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery _rlQuery = new global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery();
-            _rlQuery.AssemblyName = typeof(Styles).GetTypeInfo().Assembly.GetName();
-            _rlQuery.ResourcePath = "Views/ShelfLabel/Styles.xaml";
-            _rlQuery.Instance = this;
-            if (global::Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(_rlQuery)) {
-                __InitComponentRuntime();
-                return;
-            }
-            if ((global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null)) {
-                if ((global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider(this.GetType()) != null)) {
-                    __InitComponentRuntime();
-                    return;
-                }
-            }
-
             double lineHeight = Device.RuntimePlatform == Device.iOS ? -1d : 1.5d;
 
             Add("Transparent", Color.Transparent);
