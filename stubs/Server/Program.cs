@@ -18,6 +18,8 @@ public static class ServerApp
         var app = builder.Build();
         app.MapCore(inventory);
         app.MapShared(inventory);
+        app.MapPo(inventory);
+        app.MapStacking(inventory);
         return app;
     }
 }

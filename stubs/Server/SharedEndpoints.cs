@@ -5,9 +5,12 @@ public static class SharedEndpoints
 {
     public static void MapShared(this WebApplication app, Inventory inventory)
     {
-        // The other locations of the tenant (transfer destinations and sources).
-        app.MapGet("/api/POAPI/Get", (string LocCode) =>
+        // The other locations of the tenant (transfer destinations and sources); with POType=po the
+        // location's open purchase orders (PO GRN).
+        app.MapGet("/api/POAPI/Get", (string LocCode, string POType) =>
         {
+            if (Inventory.Same(POType, "po"))
+                return PoEndpoints.OpenPos(inventory, LocCode);
             lock (inventory.Gate)
                 return Wire.List(inventory.Locations.Where(l => !Inventory.Same(l.LocCode, LocCode)).Select(l => new { l.LocCode, l.LocName }));
         });

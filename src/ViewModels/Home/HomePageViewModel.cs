@@ -1,5 +1,9 @@
 using System.Threading.Tasks;
 using TalriTra.DB;
+using TalriTra.ViewModels.GRNList;
+using TalriTra.ViewModels.POList;
+using TalriTra.Views.GRNList;
+using TalriTra.Views.POList;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -14,11 +18,15 @@ namespace TalriTra.ViewModels.Home
     {
         public string StoreName { get; set; }
         public string LocName { get; set; }
+        public Command POGRNCommand { get; set; }
+        public Command StackingCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
+            POGRNCommand = new Command(async () => await Open(new POListPage(new POListViewModel())));
+            StackingCommand = new Command(async () => await Open(new GRNListPage(new GRNListViewModel())));
         }
 
         private static Task Open(Page page)

@@ -10,20 +10,8 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 
 using Newtonsoft.Json;
-using TalriTra.Views.StockLocationModule;
-using TalriTra.ViewModels.ManualGRNModule;
-using TalriTra.ViewModels.LPOModule;
-using TalriTra.Views.ManualGRNModule;
-using TalriTra_App.Views.LPO.BillValue;
-using TalriTra_App.ViewModels.LPO.BillValue;
-using Syncfusion.XForms.NumericTextBox;
 using System.Timers;
-using TalriTra.ViewModels.GRNModule;
-using TalriTra.Services;
 using Plugin.Connectivity;
-using TalriTra_App.ViewModels.StockLocationModule.QtyExcess;
-using TalriTra.ViewModels.StockLocationModule;
-using TalriTra_App.Views.ManualGRNModule;
 
 
 namespace TalriTra.ViewModels.POList

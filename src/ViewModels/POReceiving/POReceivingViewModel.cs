@@ -4,7 +4,6 @@ using TalriTra.ViewModels.POScan;
 using TalriTra.Views.POScan;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.SfBusyIndicator.XForms;
-using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.XForms.ComboBox;
 using System;
 using System.Collections.ObjectModel;
@@ -423,10 +422,9 @@ namespace TalriTra.ViewModels.POReceiving
                                     if (result)
                                     {
                                         // Batch numbers are compared without case, so "ab12"
-                                        // matches a server batch "AB12". BatchNo is lowered before
-                                        // the blank check further down, so this line is reached
-                                        // with a null BatchNo.
-                                        if (BatchNoData.Where(a => a.BatchNo.ToLower() == BatchNo.ToLower()).Count() == 0)
+                                        // matches a server batch "AB12". A blank BatchNo passes
+                                        // here and is refused by the blank check further down.
+                                        if (BatchNoData.Where(a => a.BatchNo.ToLower() == (BatchNo ?? "").ToLower()).Count() == 0)
                                         {
                                             if (poDetail.RecQty > 0)
                                             {
@@ -547,7 +545,7 @@ namespace TalriTra.ViewModels.POReceiving
                                         var NondecimalResult = IsOnlyNumber(strNonDecCheck);
                                         if (NondecimalResult)
                                         {
-                                            if (BatchNoData.Where(a => a.BatchNo.ToLower() == BatchNo.ToLower()).Count() == 0)
+                                            if (BatchNoData.Where(a => a.BatchNo.ToLower() == (BatchNo ?? "").ToLower()).Count() == 0)
                                             {
                                                 if (poDetail.RecQty > 0)
                                                 {

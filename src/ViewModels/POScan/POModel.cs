@@ -1,4 +1,3 @@
-using TalriTra.ViewModels.Transfers;
 using System.Collections.ObjectModel;
 
 namespace TalriTra.ViewModels.POScan

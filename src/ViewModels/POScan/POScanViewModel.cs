@@ -310,7 +310,7 @@ namespace TalriTra.ViewModels.POScan
             PONO = poNO;
             POScanLoad();
             Invoice(VendorCode);
-            TotalQTY = "T.Lines-0.00";
+            TotalQTY = "T.QTY- 0.00";
             ItemCount = 0;
             TotalIncl = "Total-0.00";
             POScanData = new ObservableCollection<PODetailModel>();
@@ -480,10 +480,8 @@ namespace TalriTra.ViewModels.POScan
                                     }
                                     else
                                     {
-                                        // A failure message is shown with "Oops" removed. The text
-                                        // was already upper-cased at that point, so the removal
-                                        // only matches that exact mixed-case spelling.
-                                        await App.Current.MainPage.DisplayAlert("Info", result.ToString().ToUpper().Replace("Oops", ""), "Return");
+                                        // A failure message is shown upper-cased, with "OOPS" removed.
+                                        await App.Current.MainPage.DisplayAlert("Info", result.ToString().ToUpper().Replace("OOPS", ""), "Return");
                                         IsPostButtonEnableDisable = true;
                                         RunSpinner = false;
                                     }
@@ -859,8 +857,8 @@ namespace TalriTra.ViewModels.POScan
                         {
                             skucode = Skuexist.FirstOrDefault().skucode,
                             skuLongName = Skuexist.FirstOrDefault().skuLongName,
-                            RecQty = varskucodeexistbatch.FirstOrDefault().printQty - varskucodeexistbatch.Sum(a => a.RecQty),
-                            printQty = varskucodeexistbatch.FirstOrDefault().printQty - varskucodeexistbatch.Sum(a => a.RecQty),
+                            RecQty = Skuexist.FirstOrDefault().printQty - varskucodeexistbatch.Sum(a => a.RecQty),
+                            printQty = Skuexist.FirstOrDefault().printQty - varskucodeexistbatch.Sum(a => a.RecQty),
                             MRP = Skuexist.FirstOrDefault().MRP,
                             SalePrice = Skuexist.FirstOrDefault().SalePrice,
                             MBQ = Skuexist.FirstOrDefault().MBQ,

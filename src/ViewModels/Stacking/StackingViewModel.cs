@@ -241,6 +241,7 @@ namespace TalriTra.ViewModels.Stacking
                     }
                     else
                     {
+                        RunSpinner = false;
                         return;
                     }
                 }
@@ -284,7 +285,7 @@ namespace TalriTra.ViewModels.Stacking
                                 if (responseData.ToString().Contains("Oops"))
                                 {
                                     RunSpinner = false;
-                                    await Application.Current.MainPage.DisplayAlert("Oops", responseData.ToString().ToUpper().Replace("Oops", ""), "Return");
+                                    await Application.Current.MainPage.DisplayAlert("Oops", responseData.ToString().ToUpper().Replace("OOPS", ""), "Return");
                                     IsPostButtonEnableDisable = true;
                                 }
                                 else
@@ -426,11 +427,11 @@ namespace TalriTra.ViewModels.Stacking
             {
                 var mylist = GRNScanData;
                 // A line matches when either its rack or its SKU equals the scanned value,
-                // compared case-insensitively.
+                // compared case-insensitively; the scan counts only when one line has both.
                 GRNModel record = GRNScanData.Where(a => a.RackMap.ToLower() == RackNo.ToLower() || a.SkuCode.ToLower() == SkuCode.ToLower()).FirstOrDefault();
                 if (record != null)
                 {
-                    if (record.RackMap.ToLower() == RackNo || record.SkuCode.ToLower() == SkuCode)
+                    if (GRNScanData.Any(a => a.RackMap.ToLower() == RackNo.ToLower() && a.SkuCode.ToLower() == SkuCode.ToLower()))
                     {
                         TextEnabled = true;
                         GRNModel model = new GRNModel();
@@ -439,13 +440,13 @@ namespace TalriTra.ViewModels.Stacking
                         
                         if (GRNScanData.Count() > 0)
                         {
-                            var records = GRNScanData.Where(a => a.SkuCode.ToLower() == RackNo.ToLower() || a.SkuCode.ToLower() == SkuCode.ToLower());
-                            if (records.FirstOrDefault().Qty > records.FirstOrDefault().Qty)
+                            var records = GRNScanData.Where(a => a.RackMap.ToLower() == RackNo.ToLower() && a.SkuCode.ToLower() == SkuCode.ToLower());
+                            if (records != null)
                             {
-                                if (records != null)
+                                if (records.FirstOrDefault().Qty > records.FirstOrDefault().UserQty)
                                 {
                                     int index = GRNScanData.IndexOf(records.FirstOrDefault());
-                                    records.FirstOrDefault().Qty += 1;
+                                    records.FirstOrDefault().UserQty += 1;
                                     // Writing the item back at its own index raises a Replace
                                     // notification on the ObservableCollection, so the list view
                                     // redraws that row.

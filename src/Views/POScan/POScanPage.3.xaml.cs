@@ -1,30 +1,16 @@
-using TalriTra.API;
-using TalriTra.Constants;
 using TalriTra.Controls;
-using TalriTra.CustomEventArgs;
-using TalriTra.Delegates;
-using TalriTra.DependencyServices;
-using TalriTra.Extensions;
 using TalriTra.Models;
 using TalriTra.Renderers;
-using TalriTra.Services.ApiService;
-using TalriTra.Services.DatabaseService;
-using TalriTra.Services.ToastMessage;
-using TalriTra.Views.PopUp;
-using Rg.Plugins.Popup.Extensions;
 using Syncfusion.XForms.ComboBox;
-using SageModule.Services.CallLogs;
 using Syncfusion.DataSource.Extensions;
 using System;
 using System.Net.Http;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static TalriTra.CustomEventArgs.GeneralEventArgs;
 
 namespace TalriTra.Views.POScan
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class POScanPage : ContentPage
     {
         public POScanPage()
