@@ -19,6 +19,8 @@ public static class ServerApp
         app.MapCore(inventory);
         app.MapShared(inventory);
         app.MapShelfLabel(inventory);
+        app.MapPo(inventory);
+        app.MapStacking(inventory);
         return app;
     }
 }

@@ -2,6 +2,10 @@ using System.Threading.Tasks;
 using TalriTra.DB;
 using TalriTra.ViewModels.ShelfLabel;
 using TalriTra.Views.ShelfLabel;
+using TalriTra.ViewModels.GRNList;
+using TalriTra.ViewModels.POList;
+using TalriTra.Views.GRNList;
+using TalriTra.Views.POList;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -17,12 +21,16 @@ namespace TalriTra.ViewModels.Home
         public string StoreName { get; set; }
         public string LocName { get; set; }
         public Command ShelfLabelCommand { get; set; }
+        public Command POGRNCommand { get; set; }
+        public Command StackingCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
             ShelfLabelCommand = new Command(async () => await Open(new ShelfLabelPage(new ShelfLabelViewModel())));
+            POGRNCommand = new Command(async () => await Open(new POListPage(new POListViewModel())));
+            StackingCommand = new Command(async () => await Open(new GRNListPage(new GRNListViewModel())));
         }
 
         private static Task Open(Page page)
