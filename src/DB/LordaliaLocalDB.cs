@@ -41,6 +41,7 @@ namespace TalriTra.DB
             SQLiteConnection db = Database;
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
+            db.CreateTable<IndentSqlModel>();
         }
 
         #region tenant
@@ -80,6 +81,26 @@ namespace TalriTra.DB
         public List<ConfigLocal> GetConfigureData()
         {
             return Database.Table<ConfigLocal>().ToList();
+        }
+        #endregion
+
+        #region indent
+        public void InsertIndentLocalData(IEnumerable<IndentSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<IndentSqlModel> GetIndentLocalData()
+        {
+            return Database.Table<IndentSqlModel>().ToList();
+        }
+
+        /// <summary>
+        /// Deletes the saved indent lines.
+        /// </summary>
+        public void DeleteStudent()
+        {
+            Database.DeleteAll<IndentSqlModel>();
         }
         #endregion
     }

@@ -14,11 +14,13 @@ namespace TalriTra.ViewModels.Home
     {
         public string StoreName { get; set; }
         public string LocName { get; set; }
+        public Command IndentCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
+            IndentCommand = new Command(async () => await Open(new Views.Indent.IndentPage(new Indent.IndentViewModel())));
         }
 
         private static Task Open(Page page)

@@ -3,7 +3,6 @@ using Plugin.Connectivity;
 using Plugin.SimpleAudioPlayer;
 using TalriTra.DB;
 using TalriTra.Models.Indent;
-using TalriTra.Models.Popup;
 using TalriTra.Pages;
 using TalriTra.SqliteModel;
 using System;
@@ -314,6 +313,9 @@ namespace TalriTra.ViewModels.Indent
 
                                 }
                             }
+                            // An unreachable server, a refused reply or an error gives the page back.
+                            RunSpinner = false;
+                            IsPostButtonEnableDisable = true;
                         }
                         else
                         {
@@ -463,9 +465,8 @@ namespace TalriTra.ViewModels.Indent
                                 if (varDataexist.FirstOrDefault().PackItem)
                                 {
                                     // Pack type "c" marks a child pack, compared without case. The
-                                    // user must confirm the switch to the parent. The quantity was
-                                    // already raised before this prompt, so choosing Cancel
-                                    // returns with the raised count still in place.
+                                    // user must confirm the switch to the parent; Cancel takes back
+                                    // the count raised above.
                                     if (varDataexist.FirstOrDefault().PackType.ToLower() == "c")
                                     {
                                         varDataexist.FirstOrDefault().PackItem = varDataexist.FirstOrDefault().PackItem;
@@ -488,6 +489,7 @@ namespace TalriTra.ViewModels.Indent
                                         }
                                         else
                                         {
+                                            varDataexist.FirstOrDefault().Quantity = varDataexist.FirstOrDefault().Quantity - 1;
                                             return;
                                         }
                                     }

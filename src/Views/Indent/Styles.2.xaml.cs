@@ -6,6 +6,12 @@ namespace TalriTra.Views.Indent {
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class Styles : ResourceDictionary {
 
+        public Styles()
+        {
+            // The dictionary's entries are built in code (Styles.xaml.cs).
+            InitializeComponent();
+        }
+
         #region"Alert Dialog Box Custom Styles"
         //Custom style for the alert dialog box controls
         
