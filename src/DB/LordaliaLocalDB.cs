@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SQLite;
 using TalriTra.Interfaces;
+using TalriTra.Models.StockTake;
 using TalriTra.SqliteModel;
 using Xamarin.Forms;
 
@@ -42,6 +43,8 @@ namespace TalriTra.DB
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
             db.CreateTable<IndentSqlModel>();
+            db.CreateTable<StockTakeSqlModel>();
+            db.CreateTable<StockTakeModel>();
         }
 
         #region tenant
@@ -101,6 +104,41 @@ namespace TalriTra.DB
         public void DeleteStudent()
         {
             Database.DeleteAll<IndentSqlModel>();
+        }
+        #endregion
+
+        #region stock take
+        public void InsertStockTakeLocalData(IEnumerable<StockTakeSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<StockTakeSqlModel> GetStockLocalData()
+        {
+            return Database.Table<StockTakeSqlModel>().ToList();
+        }
+
+        public void DeleteStockLocalData()
+        {
+            Database.DeleteAll<StockTakeSqlModel>();
+        }
+
+        /// <summary>
+        /// The count sheet's lines (Views/Indent/StockTakePage), kept apart from the other modules'.
+        /// </summary>
+        public void InsertStockCountLocalData(IEnumerable<StockTakeModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<StockTakeModel> GetStockCountLocalData()
+        {
+            return Database.Table<StockTakeModel>().ToList();
+        }
+
+        public void DeleteStockCountLocalData()
+        {
+            Database.DeleteAll<StockTakeModel>();
         }
         #endregion
     }

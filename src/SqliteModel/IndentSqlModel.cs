@@ -13,5 +13,6 @@ namespace TalriTra.SqliteModel
         public string SkuLongName { get; set; }
         public string EanCode { get; set; }
         public decimal Quantity { get; set; }
+        public bool AllowDecimal { get; set; }
     }
 }

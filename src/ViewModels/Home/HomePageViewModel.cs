@@ -15,12 +15,16 @@ namespace TalriTra.ViewModels.Home
         public string StoreName { get; set; }
         public string LocName { get; set; }
         public Command IndentCommand { get; set; }
+        public Command StockTakeCommand { get; set; }
+        public Command StockCountCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
             IndentCommand = new Command(async () => await Open(new Views.Indent.IndentPage(new Indent.IndentViewModel())));
+            StockTakeCommand = new Command(async () => await Open(new Views.StockTakeNew.StockTakePageNew(new StockTakeNew.StockTakeViewModelNew())));
+            StockCountCommand = new Command(async () => await Open(new Views.Indent.StockTakePage(new Indent.StockTakeViewModel())));
         }
 
         private static Task Open(Page page)

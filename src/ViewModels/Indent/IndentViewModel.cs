@@ -387,7 +387,7 @@ namespace TalriTra.ViewModels.Indent
                     String strGroupedId = "Indent -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString()+ "Items Count"+ IndentData.Count().ToString();
 
                     // Each indent row becomes one local row that carries the location and user,
-                    // with the same SKU, name, EAN and quantity.
+                    // with the same SKU, name, EAN, quantity and decimal flag.
                     foreach (var itm in IndentData)
                     {
                         IndentSqlModel dsNew = new IndentSqlModel();
@@ -399,6 +399,7 @@ namespace TalriTra.ViewModels.Indent
                         dsNew.SkuLongName = itm.SkuLongName;
                         dsNew.EanCode = itm.EanCode;
                         dsNew.Quantity = itm.Quantity;
+                        dsNew.AllowDecimal = itm.AllowDecimal;
                         // IndentLocalData is never cleared here. A second save from the same view
                         // model would add these rows again.
                         IndentLocalData.Add(dsNew);

@@ -1,7 +1,6 @@
 using TalriTra.DB;
 using TalriTra.Models.StockTake;
 using TalriTra.SqliteModel;
-using TalriTra.ViewModels.StockTake;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

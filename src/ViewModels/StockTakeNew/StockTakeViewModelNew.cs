@@ -3,8 +3,8 @@ using TalriTra.DB;
 using TalriTra.Models.StockTake;
 using TalriTra.Pages;
 using TalriTra.SqliteModel;
-using TalriTra.Validators;
 using TalriTra.ViewModels;
+using TalriTra.Views.StockTake;
 using TalriTra.Views.StockTakeNew;
 using Plugin.Connectivity;
 using Plugin.SimpleAudioPlayer;
@@ -521,6 +521,7 @@ namespace TalriTra.ViewModels.StockTakeNew
                         stockTakeSqlModel.MultipriceId = item.MultipriceId;
                         stockTakeSqlModel.Qoh = item.Qoh;
                         stockTakeSqlModel.BatchQty = item.BatchQty;
+                        stockTakeSqlModel.AllowDecimal = item.AllowDecimal;
                         // Rows are added to StockTakeLocalData, which is never cleared here, so
                         // each save passes earlier saved rows to the insert as well.
                         StockTakeLocalData.Add(stockTakeSqlModel);

@@ -120,6 +120,7 @@ namespace TalriTra.Views.Indent
                 iModel.SkuLongName = item.SkuLongName;
                 iModel.EanCode = item.EanCode;
                 iModel.Quantity = item.Quantity;
+                iModel.AllowDecimal = item.AllowDecimal;
                 indentModelsList.Add(iModel);
 
             }

@@ -3,7 +3,6 @@ using TalriTra.Helpers;
 using TalriTra.Models;
 using TalriTra.Models.Indent;
 using TalriTra.Models.StockTake;
-using TalriTra.Services;
 using TalriTra.SqliteModel;
 using TalriTra.ViewModels.Indent;
 using TalriTra.Views.Home;
@@ -89,7 +88,8 @@ namespace TalriTra.Views.Indent
         private async Task LoadItems(bool showActivityIndicator)
         {
             StockTakeViewModel ViewModel = (BindingContext as StockTakeViewModel);
-            List<IndentSqlModel> sqlModel = LordaliaLocalDB.Instance.GetIndentLocalData();
+            // The count sheet's own saved lines, not the indent module's.
+            List<StockTakeModel> sqlModel = LordaliaLocalDB.Instance.GetStockCountLocalData();
             ObservableCollection<StockTakeModel> observableCollection = new ObservableCollection<StockTakeModel>();
             foreach (var item in sqlModel)
             {
@@ -97,7 +97,8 @@ namespace TalriTra.Views.Indent
                 serverModels.SkuCode = item.SkuCode;
                 serverModels.SkuLongName = item.SkuLongName;
                 serverModels.EanCode = item.EanCode;
-                serverModels.StockQty = item.Quantity;
+                serverModels.StockQty = item.StockQty;
+                serverModels.Qoh = item.Qoh;
                 observableCollection.Add(serverModels);
             }
             // Assigning a new collection replaces whatever the view model held; the list binds to
@@ -106,7 +107,7 @@ namespace TalriTra.Views.Indent
             ViewModel.StockTakeData = observableCollection;
             // Local rows are deleted right after being copied into memory, so a second call finds
             // nothing and unsaved counts exist only in the view model from here on.
-            LordaliaLocalDB.Instance.DeleteStudent();
+            LordaliaLocalDB.Instance.DeleteStockCountLocalData();
         }
 
         private async void TapGestureRecognizer_Tapped(object sender, EventArgs e)

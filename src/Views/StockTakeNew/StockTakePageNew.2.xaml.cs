@@ -1,11 +1,9 @@
 using System;
 using TalriTra.Converters;
 using TalriTra.Helpers;
-using Rg.Plugins.Popup.Extensions;
 using TalriTra.Interfaces;
 using TalriTra.Models;
 using TalriTra.Renderers;
-using TalriTra.Services;
 using Syncfusion.SfBusyIndicator.XForms;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.Graphics;
@@ -13,12 +11,9 @@ using Xamarin.Forms;
 using Xamarin.KeyboardHelper;
 using System.Timers;
 using Plugin.Connectivity;
-using TalriTra.Services.Authentication;
-using TalriTra.Views.StockTakeNew.Main.forms;
 
 namespace TalriTra.Views.StockTakeNew
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class StockTakePageNew : ContentPage
     {
         private Image ItemCount;
@@ -43,8 +38,8 @@ namespace TalriTra.Views.StockTakeNew
         {
             var rootLayout = new StackLayout();
 
-            var mergedStyles = new ResourceDictionary();
-            mergedStyles.SetAndLoadSource(new Uri("Styles.xaml", UriKind.RelativeOrAbsolute), "Views/StockTakeNew/Styles.xaml", typeof(StockTakePageNew).Assembly, null);
+            // The folder's styles are the code-built Styles class (it has no XAML to load).
+            var mergedStyles = new Styles();
 
             var pageResources = new ResourceDictionary();
             pageResources.MergedDictionaries.Add(mergedStyles);
@@ -231,10 +226,7 @@ namespace TalriTra.Views.StockTakeNew
             Grid.SetRow(list, 2);
             list.SetDynamicResource(BackgroundColorProperty, "Gray-White");
             list.SetBinding(ListView.ItemsSourceProperty, "StockData");
-            var templateLoader = new StockItemTemplate { root = this };
-            var itemTemplate = new DataTemplate(templateLoader.LoadDataTemplate);
-            templateLoader.parentValues = new object[] { itemTemplate, list, contentGrid, rootLayout, this };
-            list.ItemTemplate = itemTemplate;
+            list.ItemTemplate = LoadDataTemplate();
             contentGrid.Children.Add(list);
 
             rootLayout.Children.Add(contentGrid);

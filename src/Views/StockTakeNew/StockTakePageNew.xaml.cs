@@ -87,6 +87,7 @@ namespace TalriTra.Views.StockTakeNew {
 				obj.MultipriceId = l.MultipriceId;
 				obj.Qoh = l.Qoh;
 				obj.BatchQty = l.BatchQty;
+				obj.AllowDecimal = l.AllowDecimal;
 				list.Add(obj);
 			}
 			vm.StockData = list;
