@@ -24,7 +24,7 @@ public class IndentTests
     }
 
     /// <summary>The number of a row's element: 1 (-), 2 the quantity, 3 (+), 4 delete.</summary>
-    static string In(Rig rig, string sku, int offset) =>
+    internal static string In(Rig rig, string sku, int offset) =>
         (rig.Phone.Read().Targets.First(t => t.Label != null && t.Label.StartsWith(sku + " |")).Number + offset).ToString();
 
     [Fact]
@@ -87,7 +87,8 @@ public class IndentTests
     {
         using var rig = Open();
         Add(rig, "100001", "Basmati Rice 5kg | - | 1 |");
-        Add(rig, "100003", "Toor Dal 1kg | - | 1 |");
+        Add(rig, "100006", "Loose Sugar per kg | - | 1 |");
+        rig.Phone.Type(In(rig, "100006", 2), "1.5");
         rig.Phone.Type(In(rig, "100001", 2), "3");
 
         rig.Phone.Radio(false);
@@ -99,7 +100,7 @@ public class IndentTests
         rig.Phone.Radio(true);
         rig.Phone.Tap("Indent");
         Screen screen = rig.Phone.WaitFor("Basmati Rice 5kg | - | 3 |");
-        Assert.True(screen.Contains("Toor Dal 1kg | - | 1 |"), screen.Text);
+        Assert.True(screen.Contains("Loose Sugar per kg | - | 1.5 |"), screen.Text);
         lock (rig.Inventory.Gate)
             Assert.Empty(rig.Inventory.Indents);
 
@@ -108,7 +109,7 @@ public class IndentTests
         rig.Phone.Answer("Return");
         rig.Phone.WaitFor("== HomePage");
         lock (rig.Inventory.Gate)
-            Assert.Equal(new[] { ("100003", 1m), ("100001", 3m) }, Assert.Single(rig.Inventory.Indents).Lines.Select(l => (l.SkuCode, l.Qty)));
+            Assert.Equal(new[] { ("100006", 1.5m), ("100001", 3m) }, Assert.Single(rig.Inventory.Indents).Lines.Select(l => (l.SkuCode, l.Qty)));
     }
 
     [Fact]
