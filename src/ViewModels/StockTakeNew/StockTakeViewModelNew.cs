@@ -435,6 +435,9 @@ namespace TalriTra.ViewModels.StockTakeNew
                                     catch (Exception)
                                     { }
                                 }
+                                // An unreachable server, a refused reply or an error gives the page back.
+                                RunSpinner = false;
+                                IsPostButtonEnableDisable = true;
                             }
                             else
                             {
