@@ -4,6 +4,7 @@ using SQLite;
 using TalriTra.Interfaces;
 using TalriTra.SqliteModel;
 using Xamarin.Forms;
+using TalriTra.Models.StockTake;
 
 namespace TalriTra.DB
 {
@@ -42,6 +43,9 @@ namespace TalriTra.DB
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
             db.CreateTable<ShelfLabelSqlModel>();
+            db.CreateTable<IndentSqlModel>();
+            db.CreateTable<StockTakeSqlModel>();
+            db.CreateTable<StockTakeModel>();
         }
 
         #region tenant
@@ -98,6 +102,61 @@ namespace TalriTra.DB
         public void ShelfLabelDelete()
         {
             Database.DeleteAll<ShelfLabelSqlModel>();
+        }
+        #endregion
+
+        #region indent
+        public void InsertIndentLocalData(IEnumerable<IndentSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<IndentSqlModel> GetIndentLocalData()
+        {
+            return Database.Table<IndentSqlModel>().ToList();
+        }
+
+        /// <summary>
+        /// Deletes the saved indent lines.
+        /// </summary>
+        public void DeleteStudent()
+        {
+            Database.DeleteAll<IndentSqlModel>();
+        }
+        #endregion
+
+        #region stock take
+        public void InsertStockTakeLocalData(IEnumerable<StockTakeSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<StockTakeSqlModel> GetStockLocalData()
+        {
+            return Database.Table<StockTakeSqlModel>().ToList();
+        }
+
+        public void DeleteStockLocalData()
+        {
+            Database.DeleteAll<StockTakeSqlModel>();
+        }
+
+        /// <summary>
+        /// The count sheet's lines (Views/Indent/StockTakePage), kept apart from the other modules'.
+        /// </summary>
+        public void InsertStockCountLocalData(IEnumerable<StockTakeModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+
+        public List<StockTakeModel> GetStockCountLocalData()
+        {
+            return Database.Table<StockTakeModel>().ToList();
+        }
+
+        public void DeleteStockCountLocalData()
+        {
+            Database.DeleteAll<StockTakeModel>();
         }
         #endregion
     }

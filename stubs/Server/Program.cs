@@ -21,6 +21,8 @@ public static class ServerApp
         app.MapShelfLabel(inventory);
         app.MapPo(inventory);
         app.MapStacking(inventory);
+        app.MapIndent(inventory);
+        app.MapStockTake(inventory);
         return app;
     }
 }

@@ -23,6 +23,9 @@ namespace TalriTra.ViewModels.Home
         public Command ShelfLabelCommand { get; set; }
         public Command POGRNCommand { get; set; }
         public Command StackingCommand { get; set; }
+        public Command IndentCommand { get; set; }
+        public Command StockTakeCommand { get; set; }
+        public Command StockCountCommand { get; set; }
 
         public HomePageViewModel()
         {
@@ -31,6 +34,9 @@ namespace TalriTra.ViewModels.Home
             ShelfLabelCommand = new Command(async () => await Open(new ShelfLabelPage(new ShelfLabelViewModel())));
             POGRNCommand = new Command(async () => await Open(new POListPage(new POListViewModel())));
             StackingCommand = new Command(async () => await Open(new GRNListPage(new GRNListViewModel())));
+            IndentCommand = new Command(async () => await Open(new Views.Indent.IndentPage(new Indent.IndentViewModel())));
+            StockTakeCommand = new Command(async () => await Open(new Views.StockTakeNew.StockTakePageNew(new StockTakeNew.StockTakeViewModelNew())));
+            StockCountCommand = new Command(async () => await Open(new Views.Indent.StockTakePage(new Indent.StockTakeViewModel())));
         }
 
         private static Task Open(Page page)

@@ -3,7 +3,6 @@ using Plugin.Connectivity;
 using Plugin.SimpleAudioPlayer;
 using TalriTra.DB;
 using TalriTra.Models.Indent;
-using TalriTra.Models.Popup;
 using TalriTra.Pages;
 using TalriTra.SqliteModel;
 using System;
@@ -314,6 +313,9 @@ namespace TalriTra.ViewModels.Indent
 
                                 }
                             }
+                            // An unreachable server, a refused reply or an error gives the page back.
+                            RunSpinner = false;
+                            IsPostButtonEnableDisable = true;
                         }
                         else
                         {
@@ -385,7 +387,7 @@ namespace TalriTra.ViewModels.Indent
                     String strGroupedId = "Indent -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString()+ "Items Count"+ IndentData.Count().ToString();
 
                     // Each indent row becomes one local row that carries the location and user,
-                    // with the same SKU, name, EAN and quantity.
+                    // with the same SKU, name, EAN, quantity and decimal flag.
                     foreach (var itm in IndentData)
                     {
                         IndentSqlModel dsNew = new IndentSqlModel();
@@ -397,6 +399,7 @@ namespace TalriTra.ViewModels.Indent
                         dsNew.SkuLongName = itm.SkuLongName;
                         dsNew.EanCode = itm.EanCode;
                         dsNew.Quantity = itm.Quantity;
+                        dsNew.AllowDecimal = itm.AllowDecimal;
                         // IndentLocalData is never cleared here. A second save from the same view
                         // model would add these rows again.
                         IndentLocalData.Add(dsNew);
@@ -463,9 +466,8 @@ namespace TalriTra.ViewModels.Indent
                                 if (varDataexist.FirstOrDefault().PackItem)
                                 {
                                     // Pack type "c" marks a child pack, compared without case. The
-                                    // user must confirm the switch to the parent. The quantity was
-                                    // already raised before this prompt, so choosing Cancel
-                                    // returns with the raised count still in place.
+                                    // user must confirm the switch to the parent; Cancel takes back
+                                    // the count raised above.
                                     if (varDataexist.FirstOrDefault().PackType.ToLower() == "c")
                                     {
                                         varDataexist.FirstOrDefault().PackItem = varDataexist.FirstOrDefault().PackItem;
@@ -488,6 +490,7 @@ namespace TalriTra.ViewModels.Indent
                                         }
                                         else
                                         {
+                                            varDataexist.FirstOrDefault().Quantity = varDataexist.FirstOrDefault().Quantity - 1;
                                             return;
                                         }
                                     }

@@ -5,11 +5,7 @@ using TalriTra.DB;
 using TalriTra.Helpers;
 using TalriTra.Interfaces;
 using TalriTra.Models.Indent;
-using TalriTra.Resources.LanguageResource;
-using TalriTra.Resources.LanguageResource.Language;
 using TalriTra.SqliteModel;
-using TalriTra.Utility;
-using TalriTra.Utility.Constants;
 using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.Indent;
 using Rg.Plugins.Popup.Pages;
@@ -124,6 +120,7 @@ namespace TalriTra.Views.Indent
                 iModel.SkuLongName = item.SkuLongName;
                 iModel.EanCode = item.EanCode;
                 iModel.Quantity = item.Quantity;
+                iModel.AllowDecimal = item.AllowDecimal;
                 indentModelsList.Add(iModel);
 
             }
