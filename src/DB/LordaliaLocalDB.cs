@@ -41,6 +41,8 @@ namespace TalriTra.DB
             SQLiteConnection db = Database;
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
+            db.CreateTable<TOSqlModel>();
+            db.CreateTable<TISqlModel>();
         }
 
         #region tenant
@@ -80,6 +82,40 @@ namespace TalriTra.DB
         public List<ConfigLocal> GetConfigureData()
         {
             return Database.Table<ConfigLocal>().ToList();
+        }
+        #endregion
+
+        #region transfer out
+        public List<TOSqlModel> GetTOLocalData()
+        {
+            return Database.Table<TOSqlModel>().ToList();
+        }
+
+        public void DeleteTOLocalData()
+        {
+            Database.DeleteAll<TOSqlModel>();
+        }
+
+        public void InsertTOLocalData(IEnumerable<TOSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+        #endregion
+
+        #region transfer in
+        public List<TISqlModel> GetTILocalData()
+        {
+            return Database.Table<TISqlModel>().ToList();
+        }
+
+        public void DeleteTILocalData()
+        {
+            Database.DeleteAll<TISqlModel>();
+        }
+
+        public void InsertTILocalData(IEnumerable<TISqlModel> rows)
+        {
+            Database.InsertAll(rows);
         }
         #endregion
     }

@@ -14,11 +14,15 @@ namespace TalriTra.ViewModels.Home
     {
         public string StoreName { get; set; }
         public string LocName { get; set; }
+        public Command TransferOutCommand { get; set; }
+        public Command TransferInCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
+            TransferOutCommand = new Command(async () => await Open(new Views.TO.TOPage(new TO.TOViewModel())));
+            TransferInCommand = new Command(async () => await Open(new Views.TI.TIPage(new TI.TIViewModel())));
         }
 
         private static Task Open(Page page)

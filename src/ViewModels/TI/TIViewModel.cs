@@ -782,7 +782,7 @@ namespace TalriTra.ViewModels.TI
                         {
                             // This uses the backing field tiData, which is the same collection as
                             // TIData.
-                            var result = tiData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
+                            result = tiData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
                             if (result.Count() > 0)
                             {
                                 int index = TIData.IndexOf(result.FirstOrDefault());

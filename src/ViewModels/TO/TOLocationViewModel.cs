@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using TalriTra.DB;
 using TalriTra.Models.TO;
-using TalriTra.Popup;
 using TalriTra.SqliteModel;
 using TalriTra.Views;
 using System;

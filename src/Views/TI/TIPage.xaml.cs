@@ -5,7 +5,6 @@ using TalriTra.Helpers;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using System.Collections.Generic;
-using XamarinUIValidation;
 using Xamarin.Forms.Xaml;
 using System.Text.RegularExpressions;
 using TalriTra.Models;
@@ -23,7 +22,6 @@ using Syncfusion.DataSource.Extensions;
 using TalriTra.DB;
 using System.Threading.Tasks;
 using TalriTra.SqliteModel;
-using TalriTra.SqliteModel.TISqliteModels;
 using TalriTra.Views.TO;
 
 namespace TalriTra.Views.TI

@@ -1,7 +1,5 @@
-using TalriTra.Models.Indent;
 using TalriTra.Models.TO;
 using TalriTra.ViewModels;
-using TalriTra.ViewModels.Common;
 using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.TI;
 using Rg.Plugins.Popup.Animations;
@@ -21,7 +19,6 @@ namespace TalriTra.Views.TI
     {
         ZXingScannerPage scanPage;
         Popup_ViewModel pv = new Popup_ViewModel();
-        public List<IndentModel> IndentModelsList;
         public INotifyPropertyChanged Model { get; set; }
         /// <summary>
         /// The view model is the binding context; OnAppearing casts it back to TILocationViewModel,

@@ -11,7 +11,6 @@ using Xamarin.KeyboardHelper;
 
 namespace TalriTra.Views.TO
 {
-	[Preserve(AllMembers = true)]
 	public partial class TOPage : ContentPage
 	{
 		/// <summary>

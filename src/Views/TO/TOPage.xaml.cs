@@ -1,4 +1,3 @@
-using TalriTra.CommonMethods;
 using TalriTra.DB;
 using TalriTra.Helpers;
 using TalriTra.Models;

@@ -3,12 +3,10 @@ using TalriTra.Views.Home;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
-using TalriTra.Models.Indent;
 using ZXing;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
-using Syncfusion.ListView.XForms.Control;
 using TalriTra.ViewModels;
 using System.Threading.Tasks;
 using System.ComponentModel;
@@ -23,7 +21,6 @@ namespace TalriTra.Views.TO
     public partial class TOStoreList
     {
         ZXingScannerPage scanPage;
-		public List<IndentModel> IndentModelsList;
 		public INotifyPropertyChanged Model { get; set; }
         Popup_ViewModel pv = new Popup_ViewModel();
 
