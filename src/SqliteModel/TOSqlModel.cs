@@ -1,7 +1,7 @@
 namespace TalriTra.SqliteModel
 {
     /// <summary>
-    /// Transfer-out line; unlike the transfer-in line it has no AllowDecimal flag.
+    /// Transfer-out line kept on the phone while it is offline.
     /// </summary>
     public class TOSqlModel
     {
@@ -21,6 +21,8 @@ namespace TalriTra.SqliteModel
         public string BatchId { get; set; }
         public string MultipriceId { get; set; }
         public decimal Qoh{ get; set; }
+        public bool AllowDecimal { get; set; }
+        public decimal BatchQty { get; set; }
     }
 
     /// <summary>

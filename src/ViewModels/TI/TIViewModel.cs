@@ -840,8 +840,7 @@ namespace TalriTra.ViewModels.TI
                     MessagingCenter.Send("LordaliaPo", "LordaliaTransferInScan", false);
                 }
 
-                // RunSpinner is left true after every scan that does not throw.
-                RunSpinner = true;
+                RunSpinner = false;
 
             }
             catch (Exception e)

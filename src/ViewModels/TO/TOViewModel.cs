@@ -653,7 +653,9 @@ namespace TalriTra.ViewModels.TO
                             ExpiryDate = _item.ExpiryDate,
                             BatchId = _item.BatchId,
                             MultipriceId = _item.MultipriceId,
-                            Qoh = _item.Qoh
+                            Qoh = _item.Qoh,
+                            AllowDecimal = _item.AllowDecimal,
+                            BatchQty = _item.BatchQty
                         };
                         // TOLocalData is a field, so rows from an earlier save in the same view
                         // model are still present when the list is inserted.
@@ -1229,11 +1231,9 @@ namespace TalriTra.ViewModels.TO
                                                             _qtyPower = Convert.ToDecimal(Weight) / 1000;
                                                         }
 
-                                                        // Stock must be strictly greater than the requested
-                                                        // amount, so an amount equal to Qoh is refused. For
-                                                        // example, Qoh 2 with weight 2.000 shows the limit
-                                                        // message.
-                                                        if (_checkIteem.Qoh > _qtyPower)
+                                                        // The amount may be up to Qoh: for example, Qoh 2
+                                                        // takes a weight of 2.000 but not 2.001.
+                                                        if (_checkIteem.Qoh >= _qtyPower)
                                                         {
                                                             _checkIteem.Qty = _qtyPower;
                                                             _checkIteem.WeighItemDisable = false;
@@ -1253,7 +1253,7 @@ namespace TalriTra.ViewModels.TO
                                                         // Non-decimal items take the weight digits as a
                                                         // whole count, with no division. For example,
                                                         // "00003" gives 3.
-                                                        if (_checkIteem.Qoh > Convert.ToDecimal(Weight))
+                                                        if (_checkIteem.Qoh >= Convert.ToDecimal(Weight))
                                                         {
                                                             _checkIteem.Qty = Convert.ToDecimal(Weight);
                                                             _checkIteem.WeighItemDisable = false;
@@ -1286,9 +1286,9 @@ namespace TalriTra.ViewModels.TO
                                                         {
                                                             // For example, 1.25 already in the list plus a new
                                                             // 0.50 gives 1.75, which is accepted only if Qoh is
-                                                            // above 1.75.
+                                                            // at least 1.75.
                                                             var throughscannertotal = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
-                                                            if (_checkIteem.Qoh > throughscannertotal)
+                                                            if (_checkIteem.Qoh >= throughscannertotal)
                                                             {
                                                                 _checkIteem.Qty = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
                                                                 TOData.Remove(fitedData.FirstOrDefault());
@@ -1307,9 +1307,9 @@ namespace TalriTra.ViewModels.TO
                                                         else
                                                         {
                                                             // A unit scan adds one unit. For example, 4 already
-                                                            // in the list needs Qoh of at least 6 to become 5.
+                                                            // in the list needs Qoh of at least 5 to become 5.
                                                             var throughscannernotTotal = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
-                                                            if (_checkIteem.Qoh > throughscannernotTotal)
+                                                            if (_checkIteem.Qoh >= throughscannernotTotal)
                                                             {
                                                                 _checkIteem.Qty = throughscannernotTotal;
                                                                 _checkIteem.WeighItemDisable = true;

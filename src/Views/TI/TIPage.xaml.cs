@@ -74,6 +74,10 @@ namespace TalriTra.Views.TI
 
         protected override void OnDisappearing()
         {
+            // The camera page covers this page without closing it: the subscriptions stay until
+            // the page itself is closed.
+            if (Application.Current.MainPage.Navigation.ModalStack.Contains(this))
+                return;
             MessagingCenter.Unsubscribe<string, TransferInModel>("LordaliaTI", "SendBatchTInData");
             MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTransferInScan");
 
@@ -98,14 +102,14 @@ namespace TalriTra.Views.TI
             var vm = this.BindingContext as TIViewModel;
             List<TISqlModel> orders;
 
-            // Leftover receipts saved on the device are read and counted, then deleted from the
-            // local store, which clears them on every entry.
+            // Receipts saved on the device are read back into the list and counted, then deleted
+            // from the local store, so from then on the only copy is TIData in memory.
             orders = LordaliaLocalDB.Instance.GetTILocalData();
             vm.ItemCount = orders.Count();
-            ObservableCollection<TInModel> temData = new ObservableCollection<TInModel>();
+            ObservableCollection<TransferInModel> temData = new ObservableCollection<TransferInModel>();
             foreach (var item in orders)
             {
-                var tempList = new TInModel()
+                var tempList = new TransferInModel()
                 {
                     SkuCode = item.SkuCode,
                     Remarks = item.Remarks,
@@ -125,12 +129,13 @@ namespace TalriTra.Views.TI
                     NoOfDays=item.NoOfDays,
                     ExpiryDate=item.ExpiryDate,
                     BatchId=item.BatchId,
-                    MultiPriceId=item.MultiPriceId
-
+                    MultiPriceId=item.MultiPriceId,
+                    AllowDecimal=item.AllowDecimal
                 };
 
                 temData.Add(tempList);
             }
+            vm.TIData = temData;
 
             LordaliaLocalDB.Instance.DeleteTILocalData();
 
@@ -217,9 +222,8 @@ namespace TalriTra.Views.TI
 
             if (await DisplayAlert("Confirmation", "Are you sure you want to Remove?", "OK", "Cancel") == true)
             {
-                // The line is found again by SkuCode, ignoring case, and only the first match is
-                // removed. ItemCount is reduced by one to match.
-                tempList = vm.TIData.Where(a => a.SkuCode.ToLower() == tempList.SkuCode.ToLower()).FirstOrDefault();
+                // The tapped line is removed; other batches of the same SkuCode stay. ItemCount is
+                // reduced by one to match.
                 vm.TIData.Remove(tempList);
                 vm.ItemCount = vm.ItemCount - 1;
             }

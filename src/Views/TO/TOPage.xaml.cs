@@ -113,7 +113,9 @@ namespace TalriTra.Views.TO
                     ExpiryDate = item.ExpiryDate,
                     BatchId = item.BatchId,
                     MultipriceId = item.MultipriceId,
-                    Qoh = item.Qoh
+                    Qoh = item.Qoh,
+                    AllowDecimal = item.AllowDecimal,
+                    BatchQty = item.BatchQty
 
                 };
                 data.Add(val);
@@ -155,6 +157,10 @@ namespace TalriTra.Views.TO
         }
         protected override void OnDisappearing()
         {
+            // The camera page covers this page without closing it: the subscriptions stay until
+            // the page itself is closed.
+            if (Application.Current.MainPage.Navigation.ModalStack.Contains(this))
+                return;
             MessagingCenter.Unsubscribe<string, TOutModelBatch>("LordaliaTO", "SendBatchToutData");
             MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTout");
 
@@ -221,9 +227,8 @@ namespace TalriTra.Views.TO
                 if (await DisplayAlert("Confirmation", "Are you sure you want to Remove?", "OK", "Cancel"))
 
                 {
-                    // The line to remove is matched by SkuCode ignoring case, and only the first
-                    // match is removed, so other lines with the same SkuCode stay.
-                    tempList = vm.TOData.Where(a => (a.SkuCode).ToLower() == (tempList.SkuCode).ToLower()).FirstOrDefault();
+                    // The tapped line is removed; other lines of the same SkuCode (other batches)
+                    // stay.
                     vm.TOData.Remove(tempList);
                     vm.ItemCount = vm.ItemCount - 1;
 
