@@ -46,6 +46,8 @@ namespace TalriTra.DB
             db.CreateTable<IndentSqlModel>();
             db.CreateTable<StockTakeSqlModel>();
             db.CreateTable<StockTakeModel>();
+            db.CreateTable<TOSqlModel>();
+            db.CreateTable<TISqlModel>();
         }
 
         #region tenant
@@ -157,6 +159,40 @@ namespace TalriTra.DB
         public void DeleteStockCountLocalData()
         {
             Database.DeleteAll<StockTakeModel>();
+        }
+        #endregion
+
+        #region transfer out
+        public List<TOSqlModel> GetTOLocalData()
+        {
+            return Database.Table<TOSqlModel>().ToList();
+        }
+
+        public void DeleteTOLocalData()
+        {
+            Database.DeleteAll<TOSqlModel>();
+        }
+
+        public void InsertTOLocalData(IEnumerable<TOSqlModel> rows)
+        {
+            Database.InsertAll(rows);
+        }
+        #endregion
+
+        #region transfer in
+        public List<TISqlModel> GetTILocalData()
+        {
+            return Database.Table<TISqlModel>().ToList();
+        }
+
+        public void DeleteTILocalData()
+        {
+            Database.DeleteAll<TISqlModel>();
+        }
+
+        public void InsertTILocalData(IEnumerable<TISqlModel> rows)
+        {
+            Database.InsertAll(rows);
         }
         #endregion
     }

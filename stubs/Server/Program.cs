@@ -23,6 +23,7 @@ public static class ServerApp
         app.MapStacking(inventory);
         app.MapIndent(inventory);
         app.MapStockTake(inventory);
+        app.MapTransfers(inventory);
         return app;
     }
 }

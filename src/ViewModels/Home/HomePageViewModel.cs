@@ -26,6 +26,8 @@ namespace TalriTra.ViewModels.Home
         public Command IndentCommand { get; set; }
         public Command StockTakeCommand { get; set; }
         public Command StockCountCommand { get; set; }
+        public Command TransferOutCommand { get; set; }
+        public Command TransferInCommand { get; set; }
 
         public HomePageViewModel()
         {
@@ -37,6 +39,8 @@ namespace TalriTra.ViewModels.Home
             IndentCommand = new Command(async () => await Open(new Views.Indent.IndentPage(new Indent.IndentViewModel())));
             StockTakeCommand = new Command(async () => await Open(new Views.StockTakeNew.StockTakePageNew(new StockTakeNew.StockTakeViewModelNew())));
             StockCountCommand = new Command(async () => await Open(new Views.Indent.StockTakePage(new Indent.StockTakeViewModel())));
+            TransferOutCommand = new Command(async () => await Open(new Views.TO.TOPage(new TO.TOViewModel())));
+            TransferInCommand = new Command(async () => await Open(new Views.TI.TIPage(new TI.TIViewModel())));
         }
 
         private static Task Open(Page page)

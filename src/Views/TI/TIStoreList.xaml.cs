@@ -1,7 +1,6 @@
 using TalriTra.Models.Indent;
 using TalriTra.Models.TO;
 using TalriTra.ViewModels;
-using TalriTra.ViewModels.Common;
 using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.TI;
 using Rg.Plugins.Popup.Animations;

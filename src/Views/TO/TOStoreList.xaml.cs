@@ -8,7 +8,6 @@ using ZXing;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
-using Syncfusion.ListView.XForms.Control;
 using TalriTra.ViewModels;
 using System.Threading.Tasks;
 using System.ComponentModel;
