@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using SQLite;
 using TalriTra.Interfaces;
@@ -41,6 +42,8 @@ namespace TalriTra.DB
             SQLiteConnection db = Database;
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
+            db.CreateTable<LPOSqlModelLocal>();
+            db.CreateTable<PRNSqlModel>();
         }
 
         #region tenant
@@ -80,6 +83,40 @@ namespace TalriTra.DB
         public List<ConfigLocal> GetConfigureData()
         {
             return Database.Table<ConfigLocal>().ToList();
+        }
+        #endregion
+
+        #region LPO: lines saved while offline
+        public void InsertLPOData(ObservableCollection<LPOSqlModelLocal> lines)
+        {
+            Database.InsertAll(lines);
+        }
+
+        public List<LPOSqlModelLocal> GetLPOLocalData()
+        {
+            return Database.Table<LPOSqlModelLocal>().ToList();
+        }
+
+        public void LPODelete()
+        {
+            Database.DeleteAll<LPOSqlModelLocal>();
+        }
+        #endregion
+
+        #region PRN: lines saved while offline
+        public void InsertPRNData(ObservableCollection<PRNSqlModel> lines)
+        {
+            Database.InsertAll(lines);
+        }
+
+        public List<PRNSqlModel> GetPRNLocalData()
+        {
+            return Database.Table<PRNSqlModel>().ToList();
+        }
+
+        public void PRNDelete()
+        {
+            Database.DeleteAll<PRNSqlModel>();
         }
         #endregion
     }

@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
 using TalriTra.DB;
+using TalriTra.ViewModels.LPOModule;
+using TalriTra.Views.LPOModule;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -14,11 +16,13 @@ namespace TalriTra.ViewModels.Home
     {
         public string StoreName { get; set; }
         public string LocName { get; set; }
+        public Command LPOCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
+            LPOCommand = new Command(async () => await Open(new LPOScanPage(new LPOScanViewModel())));
         }
 
         private static Task Open(Page page)

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading;
-using TalriTra.Converter;
 using TalriTra.DB;
 using TalriTra.Models.LPOModel;
 using TalriTra.Pages;
@@ -17,7 +16,6 @@ using TalriTra.SqliteModel;
 using TalriTra.Views.LPOModule;
 using Rg.Plugins.Popup.Services;
 using Newtonsoft.Json;
-using Syncfusion.DataSource;
 using Syncfusion.SfBusyIndicator.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -245,10 +243,11 @@ namespace TalriTra.ViewModels.LPOModule
         public LPOScanViewModel()
         {
             IsPostButtonEnableDisable = true;
+            VendorButtonEnable = true;
             LPOScanData = new ObservableCollection<LPOSkucodelist>();
             LPOLocalData = new ObservableCollection<LPOSqlModelLocal>();
             InvoiceDataCheck = new ObservableCollection<InvoiceCheckModel>();
-            TotalQTY = "T.Lines-0.00";
+            TotalQTY = "T.QTY- 0.00";
             ItemCount = 0;
             TotalIncl = "Total-0.00";
             // Asks before leaving when items are listed, because leaving discards them. The post
@@ -295,6 +294,8 @@ namespace TalriTra.ViewModels.LPOModule
                             LPOSkucodelist lPOSkucodelist1 = new LPOSkucodelist();
 
                             lPOSkucodelist1.SkuCode = arg.SkuCode;
+                            lPOSkucodelist1.LocCode = arg.LocCode;
+                            lPOSkucodelist1.AllowDecimal = arg.AllowDecimal;
                             lPOSkucodelist1.SkuLongName = arg.SkuLongName;
                             lPOSkucodelist1.CGSTPerc = arg.CGSTPerc;
                             lPOSkucodelist1.SGSTPerc = arg.SGSTPerc;
@@ -342,6 +343,8 @@ namespace TalriTra.ViewModels.LPOModule
                             LPOSkucodelist lPOSkucodelist = new LPOSkucodelist();
 
                             lPOSkucodelist.SkuCode = arg.SkuCode;
+                            lPOSkucodelist.LocCode = arg.LocCode;
+                            lPOSkucodelist.AllowDecimal = arg.AllowDecimal;
                             lPOSkucodelist.SkuLongName = arg.SkuLongName;
                             lPOSkucodelist.CGSTPerc = arg.CGSTPerc;
                             lPOSkucodelist.SGSTPerc = arg.SGSTPerc;
@@ -396,6 +399,8 @@ namespace TalriTra.ViewModels.LPOModule
                             LPOSkucodelist lPOSkucodelist1 = new LPOSkucodelist();
 
                             lPOSkucodelist1.SkuCode = arg.SkuCode;
+                            lPOSkucodelist1.LocCode = arg.LocCode;
+                            lPOSkucodelist1.AllowDecimal = arg.AllowDecimal;
                             lPOSkucodelist1.SkuLongName = arg.SkuLongName;
                             lPOSkucodelist1.CGSTPerc = arg.CGSTPerc;
                             lPOSkucodelist1.SGSTPerc = arg.SGSTPerc;
@@ -718,6 +723,10 @@ namespace TalriTra.ViewModels.LPOModule
                         lPOSkucodelist1.Expirydate = test.FirstOrDefault().Expirydate;
                         lPOSkucodelist1.ManfactureDate = test.FirstOrDefault().ManfactureDate;
                         lPOSkucodelist1.QTY = test.FirstOrDefault().QTY;
+                        lPOSkucodelist1.FreeQTY = test.FirstOrDefault().FreeQTY;
+                        lPOSkucodelist1.DiscPerc = test.FirstOrDefault().DiscPerc;
+                        lPOSkucodelist1.DiscPerPC = test.FirstOrDefault().DiscPerPC;
+                        lPOSkucodelist1.BatchNo = test.FirstOrDefault().BatchNo;
 
 
 

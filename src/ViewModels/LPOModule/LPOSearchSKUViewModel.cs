@@ -1,14 +1,11 @@
 using Newtonsoft.Json;
 using TalriTra.DB;
-using TalriTra.LPOModel;
 using TalriTra.Models.LPOModel;
 using TalriTra.SqliteModel;
 using System;
 using System.Net.Http;
-using TalriTra.Views.Popup;
 using Xamarin.Forms;
 using System.Collections.ObjectModel;
-using TalriTra.Common;
 using Plugin.Connectivity;
 using TalriTra.ViewModels.LPOModule;
 

@@ -1,15 +1,12 @@
 using Newtonsoft.Json;
 using TalriTra.DB;
-using TalriTra.LPOModel;
 using TalriTra.Models.LPOModel;
 using TalriTra.SqliteModel;
 using System;
 using System.Net.Http;
-using TalriTra.Views.Popup;
 using Xamarin.Forms;
 using Plugin.Connectivity;
 using System.Collections.ObjectModel;
-using TalriTra.Common;
 
 namespace TalriTra.ViewModels.LPOModule
 {

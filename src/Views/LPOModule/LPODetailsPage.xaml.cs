@@ -1,5 +1,4 @@
 using System;
-using TalriTra.Helper.Constants;
 using TalriTra.Views.Home;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

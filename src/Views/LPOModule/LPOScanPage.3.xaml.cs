@@ -1,14 +1,10 @@
 using Newtonsoft.Json;
-using TalriTra.Common;
 using TalriTra.DB;
-using TalriTra.Interface;
-using TalriTra.Interface.Audio;
 using TalriTra.Models.LPOModel;
 using TalriTra.Renderers;
 using TalriTra.SqliteModel;
 using TalriTra.ViewModels;
 using TalriTra.ViewModels.LPOModule;
-using Rg.Plugins.Popup.Extensions;
 using Syncfusion.SfBusyIndicator.XForms;
 using System;
 using System.Collections.Generic;
@@ -22,13 +18,8 @@ using ZXing.Net.Mobile.Forms;
 
 namespace TalriTra.Views.LPOModule
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class LPOScanPage : ContentPage
     {
-        public LPOScanPage()
-        {
-            InitializeComponent();
-        }
         /// <summary>
         /// Any exception, including a failed read, leaves the count and list as they were and is
         /// not surfaced.

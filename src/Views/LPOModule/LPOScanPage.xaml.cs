@@ -4,7 +4,12 @@ using TalriTra.ViewModels;
 using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.LPOModule;
 using TalriTra.Views.Home;
+using TalriTra.Controls;
+using TalriTra.Converters;
+using TalriTra.Renderers;
 using Rg.Plugins.Popup.Services;
+using Syncfusion.SfBusyIndicator.XForms;
+using Syncfusion.XForms.Graphics;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -68,10 +73,14 @@ namespace TalriTra.Views.LPOModule
         }
         protected async override void OnDisappearing()
         {
-            MessagingCenter.Unsubscribe<String, PRNSkucodelist>("LocalPurchase", "LPODataTransfer");
+            // A page pushed over this one (details, scanner) needs the subscriptions; only leaving drops them.
+            if (Application.Current.MainPage.Navigation.ModalStack.Contains(this))
+                return;
+            MessagingCenter.Unsubscribe<String, LPOSkucodelist>("LocalPurchase", "LPODataTransfer");
             MessagingCenter.Unsubscribe<String, bool>("TalriTra", "LPOSCanText");
             MessagingCenter.Unsubscribe<string, PRNSkucodelist>("LordaliaLPO", "LordaliaLPOListFocus");
-            MessagingCenter.Unsubscribe<string, PRNSkucodelist>("LPO", "AdvanceSearchSKU");
+            MessagingCenter.Unsubscribe<string, LPOSkucodelist>("LPO", "AdvanceSearchSKU");
+            MessagingCenter.Unsubscribe<string, LPOVendor>("LPO", "LPOVendorModel");
         }
 
         protected override bool OnBackButtonPressed()
@@ -89,6 +98,7 @@ namespace TalriTra.Views.LPOModule
 
         private async Task LoadItems(bool showActivityIndicator)
         {
+            await GetData();
         }
         void SKU_EANTxt_Completed(object sender, EventArgs e)
         {
@@ -314,5 +324,469 @@ namespace TalriTra.Views.LPOModule
             }
         }
 
+
+        Image ItemCount, ScanBtn, Advancesearch;
+        CustomEntry VendorTxt, SKU_EANTxt;
+        SfBusyIndicator busyindicatorLogin;
+        ListView LPOScanList;
+
+        #region Layout
+        /// <summary>
+        /// The layout is built in code. The style dictionary is merged before any resource lookup
+        /// so the font key can be found.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            ResourceDictionary styles = new ResourceDictionary();
+            styles.SetAndLoadSource(new Uri("Styles.xaml", UriKind.RelativeOrAbsolute), "Views/LPOModule/Styles.xaml", typeof(LPOScanPage).Assembly, null);
+            Resources = new ResourceDictionary();
+            Resources.MergedDictionaries.Add(styles);
+            Resources.Add("ColorConverter", new BooleanToColorConverter());
+
+            Title = "LPO Scan";
+            SetDynamicResource(BackgroundColorProperty, "Gray-200");
+            NavigationPage.SetHasNavigationBar(this, false);
+
+            Color headerColor = Color.FromHex("#00CCFF");
+            string semiBold = GetResourceString("Montserrat-SemiBold");
+
+            // Header
+            SfLinearGradientBrush headerBrush = new SfLinearGradientBrush();
+            headerBrush.GradientStops.Add(new SfGradientStop { Color = headerColor, Offset = 0 });
+            headerBrush.GradientStops.Add(new SfGradientStop { Color = Color.FromHex("#99CCFF"), Offset = 1 });
+
+            Grid headerGrid = new Grid { HeightRequest = 60 };
+            headerGrid.Children.Add(new SfGradientView { BackgroundBrush = headerBrush });
+            headerGrid.Children.Add(new Label
+            {
+                Text = "Local Purchase Order",
+                TextColor = Color.White,
+                FontFamily = semiBold,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 14,
+                Margin = new Thickness(10, 0, 0, 0),
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.CenterAndExpand
+            });
+
+            ItemCount = new Image
+            {
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.Center,
+                InputTransparent = true,
+                HeightRequest = 30,
+                Source = PlatformImage("Cart.png")
+            };
+            headerGrid.Children.Add(ItemCount);
+
+            Label itemCountLabel = new Label
+            {
+                TextColor = Color.Red,
+                FontFamily = semiBold,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 13,
+                Margin = new Thickness(10, 0, 10, 0),
+                HorizontalOptions = LayoutOptions.End,
+                VerticalOptions = LayoutOptions.CenterAndExpand,
+                InputTransparent = true
+            };
+            itemCountLabel.SetBinding(Label.TextProperty, "ItemCount");
+            headerGrid.Children.Add(itemCountLabel);
+
+            StackLayout headerLayout = new StackLayout();
+            headerLayout.Children.Add(headerGrid);
+
+            // Scan fields
+            Grid contentGrid = new Grid
+            {
+                RowDefinitions =
+                {
+                    new RowDefinition { Height = new GridLength(120) },
+                    new RowDefinition { Height = GridLength.Star }
+                }
+            };
+
+            Grid fieldGrid = new Grid
+            {
+                Margin = new Thickness(5, 0, 5, 0),
+                BackgroundColor = Color.White,
+                RowDefinitions = { new RowDefinition(), new RowDefinition(), new RowDefinition() },
+                ColumnDefinitions = { new ColumnDefinition(), new ColumnDefinition(), new ColumnDefinition(), new ColumnDefinition() }
+            };
+
+            fieldGrid.Children.Add(CreateFieldLabel("Vendor Name", 13, semiBold, headerColor), 0, 0);
+
+            VendorTxt = new CustomEntry
+            {
+                FontSize = 13,
+                Placeholder = "Vendor Name",
+                FontFamily = semiBold,
+                IsEnabled = false
+            };
+            VendorTxt.Completed += SKU_EANTxt_Completed;
+            VendorTxt.SetValue(CustomEntry.CornerRadiusProperty, 0d);
+            fieldGrid.Children.Add(VendorTxt, 1, 3, 0, 1);
+
+            Button vendorButton = new Button
+            {
+                Text = "≡",
+                BackgroundColor = Color.White,
+                FontSize = 16,
+                WidthRequest = 40,
+                HeightRequest = 50,
+                CornerRadius = 20,
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                TextColor = Color.Black
+            };
+            vendorButton.SetBinding(IsEnabledProperty, "VendorButtonEnable");
+            vendorButton.SetBinding(Button.CommandProperty, "VendorLoadCommand");
+            fieldGrid.Children.Add(vendorButton, 3, 0);
+
+            fieldGrid.Children.Add(CreateFieldLabel("SKU/EAN", 13, semiBold, headerColor), 0, 1);
+
+            SKU_EANTxt = new CustomEntry
+            {
+                FontSize = 13,
+                Placeholder = "SKU/EAN",
+                FontFamily = semiBold
+            };
+            SKU_EANTxt.Completed += SKU_EANTxt_Completed;
+            SKU_EANTxt.SetValue(CustomEntry.CornerRadiusProperty, 0d);
+            fieldGrid.Children.Add(SKU_EANTxt, 1, 3, 1, 2);
+
+            ScanBtn = new Image
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                Source = PlatformImage("ScanImage.png")
+            };
+            TapGestureRecognizer scanTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            scanTap.Tapped += Button_Clicked;
+            ScanBtn.GestureRecognizers.Add(scanTap);
+            fieldGrid.Children.Add(ScanBtn, 3, 1);
+
+            fieldGrid.Children.Add(CreateFieldLabel("Invoice No", 14, semiBold, headerColor), 0, 2);
+
+            CustomEntry invoiceEntry = new CustomEntry
+            {
+                Placeholder = "Invoice No",
+                FontFamily = semiBold,
+                FontSize = 14,
+                MaxLength = 20
+            };
+            invoiceEntry.Unfocused += Invoice_Unfocused;
+            invoiceEntry.SetValue(CustomEntry.CornerRadiusProperty, 0d);
+            invoiceEntry.SetBinding(Entry.TextProperty, "InvoiceNo");
+            fieldGrid.Children.Add(invoiceEntry, 1, 3, 2, 3);
+
+            Advancesearch = new Image
+            {
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center,
+                Source = PlatformImage("SearchImage.png")
+            };
+            TapGestureRecognizer searchTap = new TapGestureRecognizer { NumberOfTapsRequired = 1 };
+            searchTap.Tapped += AdvanceSearch_Button;
+            Advancesearch.GestureRecognizers.Add(searchTap);
+            fieldGrid.Children.Add(Advancesearch, 3, 2);
+
+            contentGrid.Children.Add(fieldGrid, 0, 0);
+
+            busyindicatorLogin = new SfBusyIndicator
+            {
+                Title = "Loading...",
+                AnimationType = AnimationTypes.Ball,
+                ViewBoxHeight = 100,
+                ViewBoxWidth = 100,
+                TextColor = Color.FromHex("#E83F94")
+            };
+            busyindicatorLogin.SetBinding(SfBusyIndicator.IsBusyProperty, "RunSpinner");
+            contentGrid.Children.Add(busyindicatorLogin, 0, 1);
+
+            LPOScanList = new ListView
+            {
+                HasUnevenRows = true,
+                ItemTemplate = new DataTemplate(LoadScanItemTemplate)
+            };
+            LPOScanList.SetBinding(ListView.ItemsSourceProperty, "LPOScanData");
+            LPOScanList.ItemTapped += PrnScan_ItemTapped;
+            contentGrid.Children.Add(LPOScanList, 0, 1);
+
+            // Totals and actions
+            Grid footerGrid = new Grid
+            {
+                RowDefinitions =
+                {
+                    new RowDefinition { Height = GridLength.Auto },
+                    new RowDefinition { Height = new GridLength(50) }
+                },
+                ColumnDefinitions = { new ColumnDefinition(), new ColumnDefinition(), new ColumnDefinition(), new ColumnDefinition() }
+            };
+
+            Label linesLabel = CreateTotalLabel(semiBold);
+            linesLabel.SetBinding(Label.TextProperty, new Binding("ItemCount", stringFormat: "T.Lines-{0:F2}"));
+            footerGrid.Children.Add(linesLabel, 0, 0);
+
+            Label qtyLabel = CreateTotalLabel(semiBold);
+            qtyLabel.SetBinding(Label.TextProperty, "TotalQTY");
+            footerGrid.Children.Add(qtyLabel, 1, 0);
+
+            Label totalLabel = CreateTotalLabel(semiBold);
+            totalLabel.SetBinding(Label.TextProperty, "TotalIncl");
+            footerGrid.Children.Add(totalLabel, 2, 0);
+
+            footerGrid.Children.Add(CreateFooterButton("Details", "DetailsCommand", new Thickness(0), headerColor), 3, 0);
+            footerGrid.Children.Add(CreateFooterButton("BACK", "BackCommand", new Thickness(10, 0, 0, 10), headerColor), 0, 2, 1, 2);
+            footerGrid.Children.Add(CreateFooterButton("POST", "PostCommand", new Thickness(0, 0, 10, 10), headerColor), 2, 4, 1, 2);
+
+            StackLayout footerLayout = new StackLayout { VerticalOptions = LayoutOptions.EndAndExpand };
+            footerLayout.Children.Add(footerGrid);
+
+            StackLayout pageLayout = new StackLayout();
+            pageLayout.Children.Add(headerLayout);
+            pageLayout.Children.Add(contentGrid);
+            pageLayout.Children.Add(footerLayout);
+            Content = pageLayout;
+        }
+
+        private Label CreateFieldLabel(string text, double fontSize, string fontFamily, Color backgroundColor)
+        {
+            return new Label
+            {
+                Text = text,
+                FontSize = fontSize,
+                FontFamily = fontFamily,
+                VerticalTextAlignment = TextAlignment.Center,
+                HorizontalTextAlignment = TextAlignment.Center,
+                BackgroundColor = backgroundColor,
+                TextColor = Color.White
+            };
+        }
+
+        private Label CreateTotalLabel(string fontFamily)
+        {
+            return new Label
+            {
+                FontFamily = fontFamily,
+                FontSize = 11,
+                VerticalOptions = LayoutOptions.Center,
+                FontAttributes = FontAttributes.Bold,
+                TextColor = Color.Black,
+                HorizontalOptions = LayoutOptions.Center
+            };
+        }
+
+        /// <summary>
+        /// Footer buttons take their command from the named path on the current binding context.
+        /// </summary>
+        private Button CreateFooterButton(string text, string commandPath, Thickness margin, Color backgroundColor)
+        {
+            Button button = new Button
+            {
+                Text = text,
+                CornerRadius = 20,
+                Margin = margin,
+                BackgroundColor = backgroundColor,
+                TextColor = Color.White
+            };
+            button.SetBinding(Button.CommandProperty, commandPath);
+            // Every footer button shares this one flag, so Details, BACK and POST are enabled or
+            // disabled together.
+            button.SetBinding(IsEnabledProperty, "IsPostButtonEnableDisable");
+            return button;
+        }
+
+        /// <summary>
+        /// Builds an image source from a file name, adjusted for the platform's packaging.
+        /// </summary>
+        private static ImageSource PlatformImage(string fileName)
+        {
+            // On UWP, images are packaged under an Assets folder; other platforms resolve the bare
+            // file name.
+            return Device.RuntimePlatform == Device.UWP ? ImageSource.FromFile("Assets/" + fileName) : ImageSource.FromFile(fileName);
+        }
+
+        private string GetResourceString(string key)
+        {
+            object value;
+            // Page resources are checked first, then application resources. A non-string value or
+            // a missing key gives null.
+            if (Resources.TryGetValue(key, out value) || (Application.Current != null && Application.Current.Resources.TryGetValue(key, out value)))
+                return value as string;
+            return null;
+        }
+
+        /// <summary>
+        /// The card of one scanned line, built once per row.
+        /// </summary>
+        private object LoadScanItemTemplate()
+        {
+            ExtendedViewCell viewCell = new ExtendedViewCell
+            {
+                SelectedBackgroundColor = Color.LightGray
+            };
+            #region Outer Frame
+            CustomShadowFrame outerFrame = new CustomShadowFrame();
+            outerFrame.Margin = new Thickness(0, 5, 0, 5);
+            outerFrame.Padding = new Thickness(2);
+            outerFrame.SetDynamicResource(VisualElement.BackgroundColorProperty, "Gray-White");
+            outerFrame.SetDynamicResource(Frame.BorderColorProperty, "Gray-White");
+            outerFrame.CornerRadius = 4f;
+            outerFrame.HasShadow = true;
+            // A fixed height of 95 holds the rows together; with four Auto rows, a
+            // two-line description can push content past it.
+            outerFrame.HeightRequest = 95;
+            #endregion
+            #region Grid 
+            //Below defined Grid is used to design inside the frame.
+            Grid pStack = new Grid();
+            // Four Auto rows, but only rows 0 to 2 get children, so row 3 takes no
+            // height.
+            pStack.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+            pStack.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+            pStack.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+            pStack.RowDefinitions.Add(new RowDefinition { Height = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("Auto") });
+
+            // Three equal star columns share the width left after the 40-unit delete
+            // column; for a 400-unit-wide grid each gets 120.
+            pStack.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*") });
+            pStack.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*") });
+            pStack.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("*") });
+            pStack.ColumnDefinitions.Add(new ColumnDefinition { Width = (GridLength)new GridLengthTypeConverter().ConvertFromInvariantString("40") });
+
+            Label ItemCode = new Label
+            {
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 15,
+                TextColor = Color.FromRgb(53, 79, 60),
+            };
+            Grid.SetRow(ItemCode, 0);
+            Grid.SetColumn(ItemCode, 0);
+            ItemCode.SetBinding(Label.TextProperty, "SkuCode");
+            pStack.Children.Add(ItemCode);
+
+            Label ItemDesc = new Label
+            {
+                HorizontalOptions = LayoutOptions.StartAndExpand,
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 15,
+                TextColor = Color.FromRgb(53, 79, 60),
+                LineBreakMode = LineBreakMode.WordWrap,
+                MaxLines = 2
+
+            };
+            Grid.SetRow(ItemDesc, 0);
+            Grid.SetColumn(ItemDesc, 1);
+            // Spanning three columns lets the description use the rest of the width
+            // beside the item code, with up to two wrapped lines.
+            Grid.SetColumnSpan(ItemDesc, 3);
+            ItemDesc.SetBinding(Label.TextProperty, "SkuLongName");
+            pStack.Children.Add(ItemDesc);
+
+            Label lblQuantity = new Label
+            {
+                Text = "Quantity",
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 15,
+                TextColor = Color.Black,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(lblQuantity, 1);
+            Grid.SetColumn(lblQuantity, 1);
+            pStack.Children.Add(lblQuantity);
+
+            Label lblQuantityValue = new Label
+            {
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                FontSize = 15,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(lblQuantityValue, 2);
+            Grid.SetColumn(lblQuantityValue, 1);
+            lblQuantityValue.SetBinding(Label.TextProperty, "QTY");
+            pStack.Children.Add(lblQuantityValue);
+
+            Label lblPrice = new Label
+            {
+                Text = "Cost Price ",
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                FontAttributes = FontAttributes.Bold,
+                FontSize = 15,
+                TextColor = Color.Black,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(lblPrice, 1);
+            Grid.SetColumn(lblPrice, 2);
+            pStack.Children.Add(lblPrice);
+
+            Label lblPriceValue = new Label
+            {
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                FontSize = 15,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(lblPriceValue, 2);
+            Grid.SetColumn(lblPriceValue, 2);
+            lblPriceValue.SetBinding(Label.TextProperty, "CostPrice");
+            pStack.Children.Add(lblPriceValue);
+
+            Label lblCode = new Label
+            {
+                Margin = new Thickness(0, 0, 0, 0),
+                FontSize = 13,
+                FontFamily = Application.Current.Resources["Montserrat-SemiBold"] as String,
+                VerticalOptions = LayoutOptions.Center,
+                HorizontalOptions = LayoutOptions.Start,
+            };
+            Grid.SetRow(lblCode, 1);
+            Grid.SetColumn(lblCode, 0);
+            // The barcode label spans columns 0 to 2 in row 1, the same cells as the
+            // Quantity and Cost Price captions, so a long barcode can run under them.
+            Grid.SetColumnSpan(lblCode, 3);
+            lblCode.SetBinding(Label.TextProperty, "EanCode");
+            pStack.Children.Add(lblCode);
+
+            //Image Delete
+            var deleteimage = new Image()
+            {
+                StyleId = "DeleteBtn",
+                Source = new OnPlatform<ImageSource>
+                {
+                    iOS = "Delete.png",
+                    Android = "Delete.png",
+                    WinPhone = "Assets/Delete.png"
+                },
+                HorizontalOptions = LayoutOptions.Center,
+                VerticalOptions = LayoutOptions.Center
+            };
+            Grid.SetRow(deleteimage, 0);
+            Grid.SetColumn(deleteimage, 3);
+            // The delete icon spans rows 0 to 2 in the fixed 40-unit fourth column;
+            // the description also spans into that column in row 0, so the two overlap
+            // there.
+            Grid.SetRowSpan(deleteimage, 3);
+            TapGestureRecognizer tapGestureRecognizerDelete = new TapGestureRecognizer();
+            // All delete icons route to the same handler, so the handler has to find
+            // the tapped line from the sender's binding context rather than from this
+            // closure.
+            tapGestureRecognizerDelete.Tapped += DeleteBtn_Clicked;
+            tapGestureRecognizerDelete.NumberOfTapsRequired = 1;
+            deleteimage.GestureRecognizers.Add(tapGestureRecognizerDelete);
+            pStack.Children.Add(deleteimage);
+            #endregion
+            // Add Grid to Main Frame.
+            outerFrame.Content = pStack;
+            viewCell.View = outerFrame;
+            return viewCell;
+        }
+        #endregion
     }
 }
