@@ -10,6 +10,8 @@ using System.Reflection;
 using System.Threading;
 using Plugin.Connectivity.Abstractions;
 using Rg.Plugins.Popup.Services;
+using Syncfusion.SfNumericTextBox.XForms;
+using Syncfusion.XForms.ComboBox;
 using TalriTra;
 using TalriTra.Interfaces;
 using Xamarin.Forms;
@@ -187,6 +189,12 @@ namespace PhoneStandIn
                 case DatePicker date:
                     date.Date = DateTime.Parse(text);
                     break;
+                case SfNumericTextBox number:
+                    element.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                    number.Value = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                    number.SendCompleted();
+                    element.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                    break;
                 default:
                     throw new PhoneException("[" + t.Number + "] is not a field");
             }
@@ -201,6 +209,15 @@ namespace PhoneStandIn
 
         public void Pick(string target, string item) => Act(target, t =>
         {
+            if (t.Element is SfComboBox combo)
+            {
+                var items = combo.DataSource?.Cast<object>().ToList() ?? new List<object>();
+                combo.SelectedItem = (int.TryParse(item, out int i) && i >= 1 && i <= items.Count ? items[i - 1] : null)
+                    ?? items.FirstOrDefault(o => string.Equals(Screen.ComboText(combo, o), item, StringComparison.OrdinalIgnoreCase))
+                    ?? items.FirstOrDefault(o => Screen.ComboText(combo, o).IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0)
+                    ?? throw new PhoneException("no item " + item);
+                return;
+            }
             if (!(t.Element is Picker picker))
                 throw new PhoneException("[" + t.Number + "] is not a picker");
             int index = int.TryParse(item, out int n) ? n - 1 : picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase))

@@ -13,7 +13,7 @@ namespace PhoneStandIn
 @"Commands (N is a number on the screen, or a label in quotes, e.g. ""Tenant ID""):
   type N TEXT     type TEXT into a field and press Done
   tap N           tap a button, an image, a check box or a list row
-  pick N ITEM     pick an item (its text or number) in a picker
+  pick N ITEM     pick an item (its text or number) in a picker or combo box
   scan CODE [F]   the camera reads CODE on a scanner page (F: a ZXing format, EAN_13 by default)
   answer BUTTON   answer the alert with one of its buttons
   back            the hardware back button

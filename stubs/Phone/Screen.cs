@@ -4,7 +4,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Syncfusion.SfBusyIndicator.XForms;
+using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.XForms.Buttons;
+using Syncfusion.XForms.ComboBox;
 using Xamarin.Forms;
 using ZXing.Net.Mobile.Forms;
 
@@ -118,6 +120,13 @@ namespace PhoneStandIn
                     Add(indent, picker.Title + " \u25be " + (picker.SelectedIndex >= 0 && picker.SelectedIndex < picker.Items.Count ? picker.Items[picker.SelectedIndex] : "")
                         + "   {" + string.Join(" / ", picker.Items) + "}", picker.Title, picker, enabled, null);
                     return;
+                case SfComboBox combo:
+                    var items = (combo.DataSource?.Cast<object>() ?? Enumerable.Empty<object>()).Select(i => ComboText(combo, i));
+                    Add(indent, combo.Watermark + " \u25be " + combo.Text + "   {" + string.Join(" / ", items) + "}", combo.Watermark, combo, enabled, null);
+                    return;
+                case SfNumericTextBox number:
+                    Add(indent, Field(number.Watermark, number.Value?.ToString()), number.Watermark, number, enabled, null);
+                    return;
                 case CheckBox check:
                     Add(indent, "[" + (check.IsChecked ? "x" : " ") + "]", "check", check, enabled, () => check.IsChecked = !check.IsChecked);
                     return;
@@ -158,6 +167,10 @@ namespace PhoneStandIn
             targets.Add(target);
             lines.Add(indent + "[" + target.Number + "] " + text + (enabled ? "" : "  (disabled)"));
         }
+
+        /// <summary>The text a combo box item shows: its DisplayMemberPath property, else the item.</summary>
+        internal static string ComboText(SfComboBox combo, object item) =>
+            (string.IsNullOrEmpty(combo.DisplayMemberPath) ? item : item?.GetType().GetProperty(combo.DisplayMemberPath)?.GetValue(item))?.ToString() ?? "";
 
         static string Field(string name, string value) => (string.IsNullOrEmpty(name) ? "field" : name) + ": " + (value ?? "");
 

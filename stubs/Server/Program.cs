@@ -19,6 +19,7 @@ public static class ServerApp
         app.MapCore(inventory);
         app.MapShared(inventory);
         app.MapLPO(inventory);
+        app.MapPRN(inventory);
         return app;
     }
 }

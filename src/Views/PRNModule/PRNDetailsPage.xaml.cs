@@ -1,7 +1,6 @@
 using System;
 using TalriTra.ViewModels;
 using Xamarin.Forms;
-using TalriTra.Resources;
 using System.ComponentModel;
 using TalriTra.ViewModels.Home;
 using TalriTra.Views.Home;

@@ -4,8 +4,6 @@ using System.Reflection;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Xamarin.Forms.PlatformConfiguration;
-using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 
 using TalriTra.Converters;
 using TalriTra.Renderers;
@@ -15,14 +13,13 @@ using Syncfusion.XForms.Graphics;
 
 namespace TalriTra.Views.PRNModule
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class PRNScanPage : ContentPage
 	{
-		public PRNScanPage ()
-		{
-			InitializeComponent ();
-			
-		}
+		Image ItemCount, ScanBtn;
+		CustomEntry VendorTxt, SKU_EANTxt;
+		DatePicker InvoiceDate;
+		SfBusyIndicator busyindicatorLogin;
+		ListView PRNScanList;
 
 		/// <summary>
 		/// This builds in code the same tree a XAML file would describe. Resources must be set
@@ -212,9 +209,7 @@ namespace TalriTra.Views.PRNModule
 			// The busy indicator and the list both sit in row 1. The list is added later, so it
 			// draws on top of the spinner.
 			Grid.SetRow (PRNScanList, 1);
-			// The row template gets this page as root so the row views can reach the page. This
-			// ties each template instance to this page.
-			PRNScanList.ItemTemplate = new DataTemplate (new ScanItemTemplate { root = this }.LoadDataTemplate);
+			PRNScanList.ItemTemplate = CreateItemTemplate ();
 			bodyGrid.Children.Add (PRNScanList);
 
 			// Totals and actions

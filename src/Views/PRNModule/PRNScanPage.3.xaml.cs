@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using TalriTra.ViewModels.GRN;
 using TalriTra.DB;
 using TalriTra.Models.PRNModel;
 using TalriTra.Renderers;
@@ -13,10 +12,9 @@ using Syncfusion.SfBusyIndicator.XForms;
 
 namespace TalriTra.Views.PRNModule
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class PRNScanPage : ContentPage
     {
-        async Task GetPRNLocalData()
+        async Task LoadItems(bool showActivityIndicator)
         {
             try
             {

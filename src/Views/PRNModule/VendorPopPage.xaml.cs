@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using Syncfusion.ListView.XForms;
-using TalriTra.CommonServices;
 using TalriTra.Models.PRNModel;
 
 using Xamarin.Forms;
