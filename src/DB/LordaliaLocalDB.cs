@@ -5,6 +5,7 @@ using TalriTra.Interfaces;
 using TalriTra.SqliteModel;
 using Xamarin.Forms;
 using TalriTra.Models.StockTake;
+using System.Collections.ObjectModel;
 
 namespace TalriTra.DB
 {
@@ -48,6 +49,8 @@ namespace TalriTra.DB
             db.CreateTable<StockTakeModel>();
             db.CreateTable<TOSqlModel>();
             db.CreateTable<TISqlModel>();
+            db.CreateTable<LPOSqlModelLocal>();
+            db.CreateTable<PRNSqlModel>();
         }
 
         #region tenant
@@ -193,6 +196,40 @@ namespace TalriTra.DB
         public void InsertTILocalData(IEnumerable<TISqlModel> rows)
         {
             Database.InsertAll(rows);
+        }
+        #endregion
+
+        #region LPO: lines saved while offline
+        public void InsertLPOData(ObservableCollection<LPOSqlModelLocal> lines)
+        {
+            Database.InsertAll(lines);
+        }
+
+        public List<LPOSqlModelLocal> GetLPOLocalData()
+        {
+            return Database.Table<LPOSqlModelLocal>().ToList();
+        }
+
+        public void LPODelete()
+        {
+            Database.DeleteAll<LPOSqlModelLocal>();
+        }
+        #endregion
+
+        #region PRN: lines saved while offline
+        public void InsertPRNData(ObservableCollection<PRNSqlModel> lines)
+        {
+            Database.InsertAll(lines);
+        }
+
+        public List<PRNSqlModel> GetPRNLocalData()
+        {
+            return Database.Table<PRNSqlModel>().ToList();
+        }
+
+        public void PRNDelete()
+        {
+            Database.DeleteAll<PRNSqlModel>();
         }
         #endregion
     }

@@ -10,6 +10,8 @@ using System.Reflection;
 using System.Threading;
 using Plugin.Connectivity.Abstractions;
 using Rg.Plugins.Popup.Services;
+using Syncfusion.SfNumericTextBox.XForms;
+using Syncfusion.XForms.ComboBox;
 using TalriTra;
 using TalriTra.Interfaces;
 using Xamarin.Forms;
@@ -45,6 +47,7 @@ namespace PhoneStandIn
         readonly List<Exception> crashes = new List<Exception>();
         PhoneDevice device;
         Page shown;
+        Page acted;
 
         Phone(PhoneSettings settings)
         {
@@ -187,6 +190,12 @@ namespace PhoneStandIn
                 case DatePicker date:
                     date.Date = DateTime.Parse(text);
                     break;
+                case SfNumericTextBox number:
+                    element.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+                    number.Value = double.Parse(text, System.Globalization.CultureInfo.InvariantCulture);
+                    number.SendCompleted();
+                    element.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+                    break;
                 default:
                     throw new PhoneException("[" + t.Number + "] is not a field");
             }
@@ -201,6 +210,15 @@ namespace PhoneStandIn
 
         public void Pick(string target, string item) => Act(target, t =>
         {
+            if (t.Element is SfComboBox combo)
+            {
+                var items = combo.DataSource?.Cast<object>().ToList() ?? new List<object>();
+                combo.SelectedItem = (int.TryParse(item, out int i) && i >= 1 && i <= items.Count ? items[i - 1] : null)
+                    ?? items.FirstOrDefault(o => string.Equals(Screen.ComboText(combo, o), item, StringComparison.OrdinalIgnoreCase))
+                    ?? items.FirstOrDefault(o => Screen.ComboText(combo, o).IndexOf(item, StringComparison.OrdinalIgnoreCase) >= 0)
+                    ?? throw new PhoneException("no item " + item);
+                return;
+            }
             if (!(t.Element is Picker picker))
                 throw new PhoneException("[" + t.Number + "] is not a picker");
             int index = int.TryParse(item, out int n) ? n - 1 : picker.Items.IndexOf(picker.Items.FirstOrDefault(i => string.Equals(i, item, StringComparison.OrdinalIgnoreCase))
@@ -211,7 +229,7 @@ namespace PhoneStandIn
         });
 
         /// <summary>The camera reads a code while a scanner page is shown.</summary>
-        public void Scan(string code, BarcodeFormat format = BarcodeFormat.EAN_13) => Main.Invoke(() =>
+        public void Scan(string code, BarcodeFormat format = BarcodeFormat.EAN_13) => Ready().Invoke(() =>
         {
             if (!(TopPage() is ZXingScannerPage))
                 throw new PhoneException("no scanner is open");
@@ -219,7 +237,7 @@ namespace PhoneStandIn
         });
 
         /// <summary>The hardware back button: an alert is cancelled, else the top page may handle it, else it closes.</summary>
-        public void Back() => Main.Invoke(() =>
+        public void Back() => Ready().Invoke(() =>
         {
             if (alerts.Count > 0 || sheets.Count > 0)
             {
@@ -238,7 +256,7 @@ namespace PhoneStandIn
         });
 
         /// <summary>Answers the oldest alert with one of its buttons (null: cancel).</summary>
-        public void Answer(string button) => Main.Invoke(() =>
+        public void Answer(string button) => Ready().Invoke(() =>
         {
             if (alerts.Count > 0)
             {
@@ -269,7 +287,7 @@ namespace PhoneStandIn
             Tell("(radio " + (on ? "on" : "off") + ")");
         }
 
-        void Act(string what, Action<Target> action) => Main.Invoke(() =>
+        void Act(string what, Action<Target> action) => Ready().Invoke(() =>
         {
             if (alerts.Count > 0 || sheets.Count > 0)
                 throw new PhoneException("answer the alert first");
@@ -279,6 +297,20 @@ namespace PhoneStandIn
                 throw new PhoneException("[" + target.Number + "] is disabled");
             action(target);
         });
+
+        /// <summary>
+        /// A user acts on a page only once it has been shown: after the top page changes, the first action
+        /// waits until the app is done with the page's appearing.
+        /// </summary>
+        MainThread Ready()
+        {
+            if (Main.Invoke(TopPage) != acted)
+            {
+                Settle(150, 5000);
+                acted = Main.Invoke(TopPage);
+            }
+            return Main;
+        }
 
         #endregion
 

@@ -24,6 +24,8 @@ public static class ServerApp
         app.MapIndent(inventory);
         app.MapStockTake(inventory);
         app.MapTransfers(inventory);
+        app.MapLPO(inventory);
+        app.MapPRN(inventory);
         return app;
     }
 }

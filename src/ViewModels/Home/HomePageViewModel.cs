@@ -6,6 +6,10 @@ using TalriTra.ViewModels.GRNList;
 using TalriTra.ViewModels.POList;
 using TalriTra.Views.GRNList;
 using TalriTra.Views.POList;
+using TalriTra.ViewModels.LPOModule;
+using TalriTra.ViewModels.PRNModule;
+using TalriTra.Views.LPOModule;
+using TalriTra.Views.PRNModule;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -28,6 +32,8 @@ namespace TalriTra.ViewModels.Home
         public Command StockCountCommand { get; set; }
         public Command TransferOutCommand { get; set; }
         public Command TransferInCommand { get; set; }
+        public Command LPOCommand { get; set; }
+        public Command PRNCommand { get; set; }
 
         public HomePageViewModel()
         {
@@ -41,6 +47,8 @@ namespace TalriTra.ViewModels.Home
             StockCountCommand = new Command(async () => await Open(new Views.Indent.StockTakePage(new Indent.StockTakeViewModel())));
             TransferOutCommand = new Command(async () => await Open(new Views.TO.TOPage(new TO.TOViewModel())));
             TransferInCommand = new Command(async () => await Open(new Views.TI.TIPage(new TI.TIViewModel())));
+            LPOCommand = new Command(async () => await Open(new LPOScanPage(new LPOScanViewModel())));
+            PRNCommand = new Command(async () => await Open(new PRNScanPage(new PRNScanViewModel())));
         }
 
         private static Task Open(Page page)
