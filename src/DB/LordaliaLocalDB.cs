@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using SQLite;
 using TalriTra.Interfaces;
@@ -41,6 +42,7 @@ namespace TalriTra.DB
             SQLiteConnection db = Database;
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
+            db.CreateTable<TOIndentModel>();
         }
 
         #region tenant
@@ -80,6 +82,26 @@ namespace TalriTra.DB
         public List<ConfigLocal> GetConfigureData()
         {
             return Database.Table<ConfigLocal>().ToList();
+        }
+        #endregion
+
+        #region transfer out with indent
+        /// <summary>
+        /// The lines of a transfer out with indent saved while offline; the rows of one save share their Id.
+        /// </summary>
+        public void InsertTOIndentLocalData(ObservableCollection<TOIndentModel> lines)
+        {
+            Database.InsertAll(lines);
+        }
+
+        public List<TOIndentModel> GetTOIndentLocalData()
+        {
+            return Database.Table<TOIndentModel>().ToList();
+        }
+
+        public void DeleteTOIndentLocalData()
+        {
+            Database.DeleteAll<TOIndentModel>();
         }
         #endregion
     }

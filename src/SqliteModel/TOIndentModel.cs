@@ -27,6 +27,7 @@ namespace TalriTra.SqliteModel
         public Nullable<decimal> IndentQty { get; set; }
         public string BatchId { get; set; }
         public string MultipriceId { get; set; }
+        public string IndentNo { get; set; }
     }
     /// <summary>
     /// Envelope for indent lines, carrying the source and target locations and the indent number.

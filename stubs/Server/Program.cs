@@ -18,6 +18,7 @@ public static class ServerApp
         var app = builder.Build();
         app.MapCore(inventory);
         app.MapShared(inventory);
+        app.MapTOIndent(inventory);
         return app;
     }
 }

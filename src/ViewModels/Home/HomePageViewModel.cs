@@ -1,5 +1,7 @@
 using System.Threading.Tasks;
 using TalriTra.DB;
+using TalriTra.ViewModels.TOWithIndent;
+using TalriTra.Views.TOWithIndent;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -14,11 +16,13 @@ namespace TalriTra.ViewModels.Home
     {
         public string StoreName { get; set; }
         public string LocName { get; set; }
+        public Command TOWithIndentCommand { get; set; }
 
         public HomePageViewModel()
         {
             StoreName = LordaliaLocalDB.Tenantdata?.StoreName;
             LocName = LordaliaLocalDB.Tenantdata?.LocName;
+            TOWithIndentCommand = new Command(async () => await Open(new TOWithIndentPage(new TOWithIndentViewModel())));
         }
 
         private static Task Open(Page page)

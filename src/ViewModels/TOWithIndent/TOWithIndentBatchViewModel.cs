@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using TalriTra.DB;
 using TalriTra.Models.TO;
 using TalriTra.SqliteModel;
-using TalriTra.View.TO.TOWithIndent;
 using Plugin.Connectivity;
 using System;
 using System.Collections.ObjectModel;

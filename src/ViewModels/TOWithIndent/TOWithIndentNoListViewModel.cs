@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using Newtonsoft.Json;
 using TalriTra.Models.TO;
-using TalriTra.View.TO.TOWithIndent;
-using TalriTra.Popup.TO;
 using Xamarin.Forms;
 using Plugin.Connectivity;
 using System.Net.Http;

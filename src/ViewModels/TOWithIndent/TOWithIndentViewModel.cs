@@ -279,7 +279,7 @@ namespace TalriTra.ViewModels.TOWithIndent
                         try
                         {
                             // define Items for BatchComponenet
-                            var itemTrans = IndentListItems.Where(a => a.BatchNo.ToLower() == arg.BatchNo.ToLower());
+                            var itemTrans = IndentListItems.Where(a => a.SKUCode.ToLower() == arg.SKUCode.ToLower() && a.BatchNo.ToLower() == arg.BatchNo.ToLower());
                             if (itemTrans.Count() > 0)
                             {
                                 // Un Select Old Selected Item
@@ -769,6 +769,7 @@ namespace TalriTra.ViewModels.TOWithIndent
                         model.IndentQty = item.IndentQty;
                         model.BatchId = item.BatchId;
                         model.MultipriceId = item.MultipriceId;
+                        model.IndentNo = IndentNo;
 
                         // Rows are added to TOIndentLocalData without clearing it first, so the
                         // whole collection is passed to the local insert each time.

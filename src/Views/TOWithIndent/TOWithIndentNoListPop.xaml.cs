@@ -52,7 +52,7 @@ namespace TalriTra.Views.TOWithIndent
 
             }
         }
-        public async void SelectedStoreItem(object sender, ItemTappedEventArgs e)
+        public async void SelectedStoreItem(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
             try
             {

@@ -5,7 +5,6 @@ using TalriTra.Interfaces;
 using TalriTra.Models;
 using TalriTra.Renderers;
 using TalriTra.ViewModels;
-using TalriTra.ViewModels.Indent;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
@@ -13,56 +12,8 @@ using ZXing.Mobile;
 
 namespace TalriTra.Views.TOWithIndent
 {
-    [Preserve (AllMembers = true)]
-    [XamlCompilation (XamlCompilationOptions.Compile)]
     public partial class TOWithIndentPage : ContentPage
     {
-        public TOWithIndentPage ()
-        {
-            InitializeComponent ();
-            // Without stored business data the app falls back to the main page, but the
-            // constructor carries on, so the location and vendor checks below still run.
-            if (Application.Current.Properties.ContainsKey ("BusinessData"))
-            {
-                BusineessProcessID = App.BussinessProcessModel.BusineessProcessID;
-                businessprocessname = App.BussinessProcessModel.BusineessProcessName;
-                recordsLbl.Text = $"{businessprocessname} Records";
-                transactiontypeid = App.BussinessProcessModel.TransactionTypeID;
-                binAllocationRequired = App.BussinessProcessModel.HasBinAllocation;
-                account_name = "";
-                getJobCode ();
-                loadIndentdata ();
-                GetServerDate ();
-            }
-            else
-            {
-                Application.Current.MainPage = new MainPage ();
-            }
-            if (Application.Current.Properties.ContainsKey ("DefaultLocation"))
-            {
-                // Assumes the stored value is a JSON string of a LocationModel; malformed content
-                // makes the deserializer throw here, inside the constructor.
-                var defaultLocationModel = JsonConvert.DeserializeObject<LocationModel> (Application.Current.Properties["DefaultLocation"].ToString ());
-                locationId = defaultLocationModel.ID;
-                locationName = defaultLocationModel.Name;
-            }
-            else
-            {
-                // Fallback used when no default location has been saved, so the view model always
-                // receives a location.
-                locationId = 6;
-                locationName = "Main Store";
-            }
-            // The view model is created only when a vendor is stored; without one, the page is
-            // left with no binding context and the app's main page is replaced instead.
-            if (Application.Current.Properties.ContainsKey ("VendorModel")) {
-                vendorId = JsonConvert.DeserializeObject<VendorModel> (Application.Current.Properties["VendorModel"].ToString ()).VendorId;
-                BindingContext = new ToWithIndentViewModel (vendorId, locationId, locationName);
-            }else {
-                Application.Current.MainPage = new MainPage ();
-            }
-        }
-
         /// <summary>
         /// Builds one list row per item: a frame holding a 4-column grid with code and barcode
         /// stacked left, long name, quantity controls, and a fixed 40-unit delete column. Bindings

@@ -1,19 +1,20 @@
+using TalriTra.DB;
 using TalriTra.Helpers;
 using TalriTra.Models.TO;
 using TalriTra.Renderers;
+using TalriTra.SqliteModel;
 using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.TOWithIndent;
 using TalriTra.Views.Home;
-using TalriTra.Views.TransferOut;
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using ZXing.Net.Mobile.Forms;
-using Rg.Plugins.Popup.Extensions;
-using TalriTra.Views.TOWithBatch;
 using System.ComponentModel;
 
 namespace TalriTra.Views.TOWithIndent
@@ -28,6 +29,7 @@ namespace TalriTra.Views.TOWithIndent
         {
             Model = model;
             InitializeComponent();
+            list.ItemTemplate = new DataTemplate(LoadItemTemplate);
             BindingContext = this.Model;
             
             // The page listens here for a request to put focus back on the scan entry, so a
@@ -62,14 +64,57 @@ namespace TalriTra.Views.TOWithIndent
             {
             }
         }
+        private async Task LoadItems(bool showActivityIndicator)
+        {
+            // BindingContext is expected to be a TOWithIndentViewModel; with any other
+            // context s is null and the catch in OnAppearing swallows the failure silently.
+            var s = BindingContext as TOWithIndentViewModel;
+            List<TOIndentModel> list = LordaliaLocalDB.Instance.GetTOIndentLocalData();
+            // ItemCount is set from the saved rows before they are cleared, so it
+            // shows how many lines were restored, and 0 for an empty table.
+            s.ItemCount = list.Count();
+            ObservableCollection<ToutIndent> tOUTtableModels = new ObservableCollection<ToutIndent>();
+            foreach (var i in list)
+            {
+                ToutIndent tOUT = new ToutIndent();
+                tOUT.SKUCode = i.SKUCode;
+                tOUT.EanCode = i.EanCode;
+                tOUT.SkuLongName = i.SkuLongName;
+                tOUT.EanCode = i.EanCode;
+                tOUT.Qty = i.Qty;
+                tOUT.HSNCode = i.HSNCode;
+                tOUT.BatchFlag = i.BatchFlag;
+                tOUT.BatchType = i.BatchType;
+                tOUT.BatchNo = i.BatchNo;
+                tOUT.NoOfDays = i.NoOfDays;
+                tOUT.ExpiryDate = i.ExpiryDate;
+                tOUT.QOH = i.QOH;
+                tOUT.IndentQty = i.IndentQty;
+                tOUT.BatchId = i.BatchId;
+                tOUT.MultipriceId = i.MultipriceId;
+                tOUTtableModels.Add(tOUT);
+                s.IndentNo = i.IndentNo;
+            }
+            // The whole collection is replaced rather than appended to, so anything
+            // already in the list is dropped when saved lines are restored.
+            s.IndentListItems = tOUTtableModels;
+            // Deletion runs only after IndentListItems is replaced, so a throw while
+            // reading or copying leaves the saved lines in the database for the next
+            // open.
+            LordaliaLocalDB.Instance.DeleteTOIndentLocalData();
+        }
         /// <summary>
         /// These unsubscribe calls must use the same sender type, argument type and message names
-        /// as the subscriptions, or the handlers stay registered after the page is gone.
+        /// as the subscriptions, or the handlers stay registered after the page is gone. A page
+        /// opened over this one (the camera) leaves it open, still listening.
         /// </summary>
         protected override void OnDisappearing()
         {
+            if (Application.Current.MainPage.Navigation.ModalStack.Contains(this))
+                return;
             MessagingCenter.Unsubscribe<string, ToutIndent>("LordaliaTO", "SendBatchToutIndentData");
-            MessagingCenter.Unsubscribe<string, string>("LordaliaTransferOut", "StoreLocSubmit");
+            MessagingCenter.Unsubscribe<string, LocationsTOModel>("LordaliaTransferOut", "StoreLocSubmit");
+            MessagingCenter.Unsubscribe<string, string>("LordaliaTO", "IndentListItems");
             MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
         }
         /// <summary>
@@ -129,9 +174,9 @@ namespace TalriTra.Views.TOWithIndent
             try
             {
                 var a = (ToutIndent)((Button)sender).BindingContext;
-                // Qty may rise by one only while it is at or below QOH and below IndentQty. With
+                // Qty may rise by one only while it is below QOH and below IndentQty. With
                 // IndentQty 5 and Qty 5 the indent alert shows and Qty stays at 5.
-                if (a.Qty <= a.QOH)
+                if (a.Qty < a.QOH)
                 {
                     if (a.Qty >= a.IndentQty)
                     {
@@ -191,10 +236,8 @@ namespace TalriTra.Views.TOWithIndent
                 var tempList = (ToutIndent)img.BindingContext;
                 if (await DisplayAlert("Confirmation", "Are you sure you want to Remove?", "OK", "Cancel"))
                 {
-                    // The line to remove is matched again by SKU code, ignoring case, and the
-                    // first match is removed. ItemCount is lowered by one to stay in step with the
-                    // list.
-                    tempList = vm.IndentListItems.Where(a => a.SKUCode.ToLower() == tempList.SKUCode.ToLower()).FirstOrDefault();
+                    // The tapped line is removed. ItemCount is lowered by one to stay in step with
+                    // the list.
                     vm.IndentListItems.Remove(tempList);
                     vm.ItemCount = vm.ItemCount-1;
 
@@ -235,17 +278,15 @@ namespace TalriTra.Views.TOWithIndent
                             {
                                 ent.Text = "0";
                                 await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Less Than Zero", "Return");
-                                MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                                MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                                MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                                MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                             }
                         }
                         // The check uses the total Qty of every line with the same SKU code,
                         // ignoring case, rather than the typed text alone.
                         var sumOfQty = vm.IndentListItems.Where(a => a.SKUCode.ToLower() == tempList.SKUCode.ToLower()).Sum(a => a.Qty);
                         var ExistingQty = Convert.ToDecimal(sumOfQty);
-                        // For decimal lines the total may equal QOH. For whole-number lines it
-                        // must stay strictly below QOH, so with QOH 10 a total of 10 is rejected
-                        // there.
+                        // The total may equal QOH, for decimal and whole-number lines alike.
                         if (ExistingQty <= tempList.QOH)
                         {
                             var AvailableQty = Convert.ToDecimal(sumOfQty); 
@@ -255,8 +296,8 @@ namespace TalriTra.Views.TOWithIndent
                             {
                                 ent.Text = e.OldTextValue;
                                 await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Greater than Indent Qty ", "Return");
-                                MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                                MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                                MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                                MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                             }
                             if (tempList.BatchFlag)
                             {
@@ -267,8 +308,8 @@ namespace TalriTra.Views.TOWithIndent
                                 {
                                     ent.Text = e.OldTextValue;
                                     await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Greater than Batch Qty ", "Return");
-                                    MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                                    MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                                    MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                                    MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                                 }
                             }
                         }
@@ -276,8 +317,8 @@ namespace TalriTra.Views.TOWithIndent
                         {
                             ent.Text = e.OldTextValue;
                             await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Greater than QOH Qty", "Return");
-                            MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                            MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                            MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                            MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                         }
                     }
                     else
@@ -293,8 +334,8 @@ namespace TalriTra.Views.TOWithIndent
                         {
                             ent.Text = "0";
                             await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Less Than Zero", "Return");
-                            MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                            MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                            MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                            MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                         }
                         if (strQty.Contains('.'))
                         {
@@ -305,15 +346,15 @@ namespace TalriTra.Views.TOWithIndent
                     }
                     var sumOfQty = vm.IndentListItems.Where(a => a.SKUCode.ToLower() == tempList.SKUCode.ToLower()).Sum(a => a.Qty);
                     var existingQuantity = Convert.ToDecimal(sumOfQty);
-                    if (existingQuantity < tempList.QOH)
+                    if (existingQuantity <= tempList.QOH)
                     {
                         var availableQty = Convert.ToDecimal(sumOfQty);
                         if (availableQty > tempList.IndentQty)
                         {
                             ent.Text = e.OldTextValue;
                             _ = Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Greater than Indent Qty ", "Return");
-                            MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                            MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                            MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                            MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                         }
                         if (tempList.BatchFlag)
                         {
@@ -322,8 +363,8 @@ namespace TalriTra.Views.TOWithIndent
                             {
                                 ent.Text = e.OldTextValue;
                                 await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Greater than Batch Qty ", "Return");
-                                MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                                MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                                MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                                MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                             }
                         }
                     }
@@ -331,8 +372,8 @@ namespace TalriTra.Views.TOWithIndent
                     {
                         ent.Text = e.OldTextValue;
                         await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Greater than QOH Qty", "Return");
-                        MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
-                        MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+                        MessagingCenter.Send("LordaliaPo", "LordaliaTOIndent", false);
+                        MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaTOIndent");
                     }
                 }
             }

@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using TalriTra.Models.TO;
-using TalriTra.Services;
 using TalriTra.ViewModels;
 using TalriTra.ViewModels.Home;
 using TalriTra.Views.Home;
-using TalriTra.Views.POList;
 using TalriTra.ViewModels.TOWithIndent;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
 using TalriTra.Helpers;
-using TalriTra.Models.Home;
 
 namespace TalriTra.Views.TOWithIndent
 {
@@ -79,7 +76,7 @@ namespace TalriTra.Views.TOWithIndent
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        public async void SelectedStoreItem(object sender, ItemTappedEventArgs e)
+        public async void SelectedStoreItem(object sender, Syncfusion.ListView.XForms.ItemTappedEventArgs e)
         {
             try
             {
