@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using SQLite;
+using TalriTra.Helpers;
 using TalriTra.Interfaces;
+using TalriTra.Models.StockTake;
 using TalriTra.SqliteModel;
 using Xamarin.Forms;
 
@@ -43,6 +45,8 @@ namespace TalriTra.DB
             db.CreateTable<TenantAPIURLInfo>();
             db.CreateTable<ConfigLocal>();
             db.CreateTable<TOIndentModel>();
+            db.CreateTable<MultiStockTakeModule>();
+            db.CreateTable<AuditController.AuditMobile>();
         }
 
         #region tenant
@@ -102,6 +106,71 @@ namespace TalriTra.DB
         public void DeleteTOIndentLocalData()
         {
             Database.DeleteAll<TOIndentModel>();
+        }
+        #endregion
+
+        #region multi-user stock take
+        /// <summary>
+        /// The lines this user counted in the open session, kept as they change; Id tells one line from another.
+        /// </summary>
+        public ObservableCollection<MultiStockTakeModule> GetMultiStockLocalData()
+        {
+            return new ObservableCollection<MultiStockTakeModule>(Database.Table<MultiStockTakeModule>().ToList());
+        }
+
+        /// <summary>
+        /// The lines of the item with that SKU or EAN code.
+        /// </summary>
+        public List<MultiStockTakeModule> GetMultiStockLocalData(string code)
+        {
+            string lower = code.ToLower();
+            return Database.Table<MultiStockTakeModule>().ToList()
+                .Where(a => (a.SkuCode ?? "").ToLower() == lower || (a.EanCode ?? "").ToLower() == lower).ToList();
+        }
+
+        public void InsertMultiStockTakeLocalData(MultiStockTakeModule line)
+        {
+            Database.Insert(line);
+        }
+
+        /// <summary>
+        /// Replaces the stored lines with the whole count.
+        /// </summary>
+        public void InsertMultiStockTakeLocalDataTotal(ObservableCollection<MultiStockTakeModule> lines)
+        {
+            SQLiteConnection db = Database;
+            db.RunInTransaction(() =>
+            {
+                db.DeleteAll<MultiStockTakeModule>();
+                db.InsertAll(lines);
+            });
+        }
+
+        public void DeleteMultiStockLocalDataSingle(string id)
+        {
+            Database.Table<MultiStockTakeModule>().Delete(a => a.Id == id);
+        }
+
+        public void DeleteMultiStockLocalData()
+        {
+            Database.DeleteAll<MultiStockTakeModule>();
+        }
+        #endregion
+
+        #region audit
+        public void InsertAuditLocalData(AuditController.AuditMobile row)
+        {
+            Database.Insert(row);
+        }
+
+        public ObservableCollection<AuditController.AuditMobile> GetAuditLocalData()
+        {
+            return new ObservableCollection<AuditController.AuditMobile>(Database.Table<AuditController.AuditMobile>().ToList());
+        }
+
+        public void DeleteAuditStockLocalData()
+        {
+            Database.DeleteAll<AuditController.AuditMobile>();
         }
         #endregion
     }

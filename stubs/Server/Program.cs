@@ -19,6 +19,7 @@ public static class ServerApp
         app.MapCore(inventory);
         app.MapShared(inventory);
         app.MapTOIndent(inventory);
+        app.MapStockTakeMulti(inventory);
         return app;
     }
 }

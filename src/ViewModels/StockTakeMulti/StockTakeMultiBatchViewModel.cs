@@ -1,9 +1,6 @@
-using TalriTra.ApiModel;
 using TalriTra.DB;
 using TalriTra.Helpers;
 using TalriTra.Models.StockTake;
-using TalriTra.Models.Transfers;
-using TalriTra.Views.Transfers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -11,9 +8,7 @@ using System.Collections.ObjectModel;
 using System.Net.Http;
 using Xamarin.Forms;
 using Plugin.Connectivity;
-using TalriTra.Views.Stock;
 using TalriTra.SqliteModel;
-using TalriTra.Views.StockTake;
 using TalriTra.Models;
 
 namespace TalriTra.ViewModels.StockTakeMulti

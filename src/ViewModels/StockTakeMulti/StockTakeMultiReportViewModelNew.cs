@@ -1,11 +1,8 @@
-using TalriTra.ApiModel;
 using TalriTra.DB;
 using TalriTra.Helpers;
 using TalriTra.Models;
-using TalriTra.Models.Purchase_Order;
 using TalriTra.Models.StockTake;
 using TalriTra.SqliteModel;
-using TalriTra.Views.StockTake;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;

@@ -16,10 +16,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Plugin.Connectivity;
 using TalriTra.Helpers;
-using TalriTra.Services;
 using TalriTra.SqliteModel;
 using TalriTra.Views;
-using TalriTra.Views.StockTake;
 using Rg.Plugins.Popup.Pages;
 using Syncfusion.XForms.ComboBox;
 using Xamarin.Essentials;
@@ -97,16 +95,15 @@ namespace TalriTra.ViewModels.StockTakeMulti
             // this user and device.
             ReadIMEI();
             RunSpinner = false;
-            // Receives a batch line picked in the batch popup. Lines are matched on batch number,
+            // Receives a batch line picked in the batch popup. Lines are matched on SKU and batch number,
             // ignoring case, so the same batch scanned again adds one to its row instead of adding
             // a new row.
             MessagingCenter.Subscribe<string, StockModelBatch>("LordaliaStockTake", "SendBatchStocktData", async (sender, arg) =>
             {
                 try
                 {
-                    // Only the first row with this batch number is updated. Rows are keyed by
-                    // batch number alone, not by SKU as well.
-                    var Count = StockData.Where(a => a.BatchNo.ToLower() == arg.BatchNo.ToLower());
+                    // Only the first row of this SKU with this batch number is updated.
+                    var Count = StockData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower() && a.BatchNo.ToLower() == arg.BatchNo.ToLower());
                     if (Count.Count() > 0)
                     {
                         var check = Count.FirstOrDefault();
@@ -287,6 +284,8 @@ namespace TalriTra.ViewModels.StockTakeMulti
                             stockTakeModule.Variance = stockTakeModule.Qoh - stockTakeModule.Qty;
                             StockData.Add(stockTakeModule);
                         }
+                        // Merged once: a second SUBMIT does not add them again.
+                        UserWiseDataCollection.Clear();
                         ItemCount = StockData.Count();
                     }
                     if (StockData.Count > 0)
@@ -429,8 +428,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
         }
 
         /// <summary>
-        /// Copies each line into StockTakeLocalData and stores the whole set in one call. The copy
-        /// carries no Id and no Variance.
+        /// Copies each line into StockTakeLocalData and stores the whole set in one call.
         /// </summary>
         public async void LocalDBSave()
         {
@@ -453,10 +451,12 @@ namespace TalriTra.ViewModels.StockTakeMulti
                     foreach (var item in StockData)
                     {
                         MultiStockTakeModule stockTakeModule = new MultiStockTakeModule();
+                        stockTakeModule.Id = item.Id;
                         stockTakeModule.SkuCode = item.SkuCode;
                         stockTakeModule.SkuLongName = item.SkuLongName;
                         stockTakeModule.EanCode = item.EanCode;
                         stockTakeModule.Qty = item.Qty;
+                        stockTakeModule.Variance = item.Variance;
                         stockTakeModule.HSNCode = item.HSNCode;
                         stockTakeModule.BatchFlag = item.BatchFlag;
                         stockTakeModule.BatchType = item.BatchType;

@@ -1,24 +1,13 @@
-using Acr.UserDialogs;
 using System;
 using TalriTra.Helpers;
-using TalriTra.BLL;
-using TalriTra.Services;
 using TalriTra.Models;
 using System.Windows.Input;
 using Xamarin.Essentials;
-using TalriTra.DAL;  
 
-using TalriTra.ViewModels.hotBoxService;
-using TalriTra.Views.Summary;
-using TalriTra.Models.Notification;
-using TalriTra.Helpers.Common;
 using System.Threading.Tasks;
-using TalriTra.ViewModels.Branch;
 using Plugin.Connectivity;
-using TalriTra.Views.LiveOutward;
 using Syncfusion.Licensing;
 using System.Security.Cryptography;
-using XamEffects;
 using Xamarin.Forms;
 using TalriTra.Converters;
 using TalriTra.Renderers;
@@ -27,8 +16,6 @@ using Xamarin.KeyboardHelper;
 
 namespace TalriTra.Views.StockTakeMulti
 {
-    [Xamarin.Forms.Internals.Preserve(AllMembers = true)]
-    [Xamarin.Forms.Xaml.XamlCompilation(Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
     public partial class StockTakePageNewMulti : ContentPage
     {
         private Image ItemCount;
@@ -37,44 +24,6 @@ namespace TalriTra.Views.StockTakeMulti
         private Image scanImage;
         private ListView list;
         private SfBusyIndicator busyindicatorLogin;
-
-        public StockTakePageNewMulti()
-        {
-            InitializeComponent();
-            // The cart icon starts hidden; the count label beside it is bound and is not hidden
-            // here.
-            ItemCount.IsVisible = false;
-
-            list.BindingContext = this;
-            scanImage.IsVisible = false;
-            try
-            {
-                // VM receives the list and entry before Initialize so it can drive them; a null
-                // token skips Initialize entirely.
-                VM.list = list;
-                VM.scan = Scantxt; string accessToken = Settings.AccessToken;
-                if (accessToken == null)
-                {
-                    LogOut();
-                    UserDialogs.Instance.Toast("Session Expired!");
-                }
-                else
-                {
-                    // A false result only shows a toast; the page stays open without logging out.
-                    if (VM.Initialize(this))
-                    { }
-                    else
-                    {
-                        UserDialogs.Instance.Toast("Session Expired!");
-                    }
-                    // Clears any text left in the entry so the first scan starts empty.
-                    if (Scantxt.Text != "")
-                    { Scantxt.Text = ""; }
-                }
-            }
-            catch (Exception ex)
-            { UserDialogs.Instance.Toast(ex.Message); }
-        }
 
         private void InitializeComponent()
         {
@@ -246,7 +195,7 @@ namespace TalriTra.Views.StockTakeMulti
             Grid.SetRow(list, 2);
             list.SetDynamicResource(BackgroundColorProperty, "Gray-White");
             list.SetBinding(ListView.ItemsSourceProperty, "StockData");
-            list.ItemTemplate = new DataTemplate(LoadStockItemTemplate);
+            list.ItemTemplate = LoadDataTemplate();
             mainGrid.Children.Add(list);
 
             busyindicatorLogin = new SfBusyIndicator
@@ -349,89 +298,5 @@ namespace TalriTra.Views.StockTakeMulti
                 return platformValue;
             return value as string;
         }
-
-        private async void Button_Clicked(object sender, EventArgs e)
-        {
-            try
-            {
-                // The image ignores taps for 2000 ms so a double tap cannot start a second switch
-                // while the first is pending; it is re-enabled before the prompt, so a tap during
-                // the dialog can still queue another one.
-                scanImage.InputTransparent = true;
-                await Task.Delay(2000);
-                scanImage.InputTransparent = false;
-
-                // A null setting means "ask only when online"; true always asks; false or offline
-                // switches without asking.
-                if (AppSettings.isShowDialogBox == true || (AppSettings.isShowDialogBox == null && CrossConnectivity.Current.IsConnected == true))
-                {
-                    bool status = await DisplayAlert("Alert!", "Please confirm your barcode identification system (SKU/EAN)?", "Ok", "Cancel");
-
-                    if (status == true)
-                    {
-                        scanImage.IsVisible = false;
-                        Key.IsVisible = true;
-                        // AutomationId "1" on Scantxt and "0" on Key mark scanner entry; the
-                        // keyboard branch sets the reverse pair, so both ids must change together.
-                        Scantxt.AutomationId = "1";
-                        Key.AutomationId = "0";
-                    }
-                }
-                else
-                {
-                    scanImage.IsVisible = false;
-                    Key.IsVisible = true;
-                    Scantxt.AutomationId = "1";
-                    Key.AutomationId = "0";
-                }
-            }
-            catch (Exception exe)
-            {
-                UserDialogs.Instance.Toast(exe.Message);
-            }
-        }
-
-        private async void Button_Clicked_1(object sender, EventArgs e)
-        {
-            try
-            {
-                // Same 2000 ms tap guard as the scan image, here for the keyboard icon.
-                Key.InputTransparent = true;
-                await Task.Delay(2000);
-                Key.InputTransparent = false;
-
-                if (AppSettings.isShowDialogBox == true || (AppSettings.isShowDialogBox == null && CrossConnectivity.Current.IsConnected == true))
-                {
-                    bool status = await DisplayAlert("Alert!", "Please confirm your barcode identification system (WMS)?", "Ok", "Cancel");
-                    if (status == true)
-                    {
-                        // Showing scanImage and hiding Key is the mirror of the scan handler;
-                        // exactly one of the two icons is visible at a time.
-                        scanImage.IsVisible = true;
-                        Key.IsVisible = false;
-                        Scantxt.AutomationId = "0";
-                        Key.AutomationId = "1";
-                    }
-                    // Focus is given even when the user cancels, so the entry stays ready for
-                    // input either way.
-                    Scantxt.Focus();
-                }
-                else
-                {
-                    scanImage.IsVisible = true;
-                    Key.IsVisible = false;
-                    Scantxt.AutomationId = "0";
-                    Key.AutomationId = "1";
-                    Scantxt.Focus();
-                }
-                   
-            }
-            catch (Exception exe)
-            {
-                UserDialogs.Instance.Toast(exe.Message);
-            }
-        }
-
-        
     }
 }

@@ -1,25 +1,17 @@
 using Newtonsoft.Json;
-using TalriTra.ViewModels.Indent;
 using TalriTra.Helpers;
-using Rg.Plugins.Popup.Extensions;
 using Rg.Plugins.Popup.Pages;
 using TalriTra.Controls;
 using TalriTra.Interfaces;
 using TalriTra.Models;
+using TalriTra.Models.StockTake;
 using TalriTra.Renderers;
-using TalriTra.Service;
 using TalriTra.ViewModels;
-using TalriTra.Views.IndentApproval;
-using TalriTra.Views.Login;
 
-using TalriTra.Views.Logout;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;
-using TalriTra.Views.Popup;
-using TalriTra.Views.School;
-using TalriTra.ViewModels.GrnMultiModels;
 using System.Net.NetworkInformation;
 using TalriTra.Views.StockTakeMulti;
 
@@ -78,16 +70,16 @@ namespace TalriTra.Views.StockTakeMulti
                };
 
                Label skuCodeLabel = new Label { FontFamily = fontFamily, HorizontalOptions = LayoutOptions.Center, TextColor = Color.Black, FontSize = fontSize, VerticalOptions = LayoutOptions.Center };
-               skuCodeLabel.SetBinding(Label.TextProperty, nameof(ScanRequestSkuModel.SkuCode));
+               skuCodeLabel.SetBinding(Label.TextProperty, nameof(MultiStockTakeModule.SkuCode));
                grid.Children.Add(skuCodeLabel, 0, 0);
 
                Label eanLabel = new Label { FontFamily = fontFamily, TextColor = Color.Black, HorizontalOptions = LayoutOptions.Center, FontSize = fontSize, VerticalOptions = LayoutOptions.Center };
-               eanLabel.SetBinding(Label.TextProperty, nameof(ScanRequestSkuModel.EanCode));
+               eanLabel.SetBinding(Label.TextProperty, nameof(MultiStockTakeModule.EanCode));
                // The barcode sits under the SKU code in the first column, in the 20-unit row.
                grid.Children.Add(eanLabel, 0, 1);
 
                Label longNameLabel = new Label { FontFamily = fontFamily, TextColor = Color.Black, HorizontalOptions = LayoutOptions.Center, FontSize = fontSize, VerticalOptions = LayoutOptions.Center };
-               longNameLabel.SetBinding(Label.TextProperty, nameof(ScanRequestSkuModel.SkuLongName));
+               longNameLabel.SetBinding(Label.TextProperty, nameof(MultiStockTakeModule.SkuLongName));
                // The long name spans both rows of the second column (column 1 to 2, row 0 to 2).
                grid.Children.Add(longNameLabel, 1, 2, 0, 2);
 
@@ -117,7 +109,7 @@ namespace TalriTra.Views.StockTakeMulti
                    FontSize = 10
                };
                // Two-way binding writes the typed quantity straight back to the item's Qty.
-               qtyEntry.SetBinding(Entry.TextProperty, nameof(ScanRequestSkuModel.Qty), BindingMode.TwoWay);
+               qtyEntry.SetBinding(Entry.TextProperty, nameof(MultiStockTakeModule.Qty), BindingMode.TwoWay);
                qtyEntry.Unfocused += Qtytxt_Unfocused;
                RegisterTemplateName(nameScope, "QTYtxt", qtyEntry);
                qtyGrid.Children.Add(qtyEntry, 1, 0);

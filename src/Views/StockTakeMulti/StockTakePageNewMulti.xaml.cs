@@ -7,7 +7,6 @@ using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.StockTakeMulti;
 using TalriTra.Views.Home;
 using Rg.Plugins.Popup.Services;
-using Syncfusion.SfNumericTextBox.XForms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -19,6 +18,7 @@ using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
+using Xamarin.Forms.Xaml;
 using static Xamarin.Forms.Internals.Profile;
 using ZXing.Net.Mobile.Forms;
 using Newtonsoft.Json;
@@ -149,8 +149,11 @@ namespace TalriTra.Views.StockTakeMulti
         }
         protected override void OnDisappearing()
         {
+            // A page opened over this one (the camera) leaves it open, still listening.
+            if (Application.Current.MainPage.Navigation.ModalStack.Contains(this))
+                return;
             // Unsubscribe from messages related to batch stock data
-            MessagingCenter.Unsubscribe<string, TOutModelBatch>("LordaliaStockTake", "SendBatchStocktData");
+            MessagingCenter.Unsubscribe<string, StockModelBatch>("LordaliaStockTake", "SendBatchStocktData");
         }
 
         async void btnIncrease_Click(object sender, EventArgs e)
