@@ -6,6 +6,7 @@ using TalriTra.SqliteModel;
 using Xamarin.Forms;
 using TalriTra.Models.StockTake;
 using System.Collections.ObjectModel;
+using TalriTra.Helpers;
 
 namespace TalriTra.DB
 {
@@ -51,6 +52,9 @@ namespace TalriTra.DB
             db.CreateTable<TISqlModel>();
             db.CreateTable<LPOSqlModelLocal>();
             db.CreateTable<PRNSqlModel>();
+            db.CreateTable<TOIndentModel>();
+            db.CreateTable<MultiStockTakeModule>();
+            db.CreateTable<AuditController.AuditMobile>();
         }
 
         #region tenant
@@ -230,6 +234,91 @@ namespace TalriTra.DB
         public void PRNDelete()
         {
             Database.DeleteAll<PRNSqlModel>();
+        }
+        #endregion
+
+        #region transfer out with indent
+        /// <summary>
+        /// The lines of a transfer out with indent saved while offline; the rows of one save share their Id.
+        /// </summary>
+        public void InsertTOIndentLocalData(ObservableCollection<TOIndentModel> lines)
+        {
+            Database.InsertAll(lines);
+        }
+
+        public List<TOIndentModel> GetTOIndentLocalData()
+        {
+            return Database.Table<TOIndentModel>().ToList();
+        }
+
+        public void DeleteTOIndentLocalData()
+        {
+            Database.DeleteAll<TOIndentModel>();
+        }
+        #endregion
+
+        #region multi-user stock take
+        /// <summary>
+        /// The lines this user counted in the open session, kept as they change; Id tells one line from another.
+        /// </summary>
+        public ObservableCollection<MultiStockTakeModule> GetMultiStockLocalData()
+        {
+            return new ObservableCollection<MultiStockTakeModule>(Database.Table<MultiStockTakeModule>().ToList());
+        }
+
+        /// <summary>
+        /// The lines of the item with that SKU or EAN code.
+        /// </summary>
+        public List<MultiStockTakeModule> GetMultiStockLocalData(string code)
+        {
+            string lower = code.ToLower();
+            return Database.Table<MultiStockTakeModule>().ToList()
+                .Where(a => (a.SkuCode ?? "").ToLower() == lower || (a.EanCode ?? "").ToLower() == lower).ToList();
+        }
+
+        public void InsertMultiStockTakeLocalData(MultiStockTakeModule line)
+        {
+            Database.Insert(line);
+        }
+
+        /// <summary>
+        /// Replaces the stored lines with the whole count.
+        /// </summary>
+        public void InsertMultiStockTakeLocalDataTotal(ObservableCollection<MultiStockTakeModule> lines)
+        {
+            SQLiteConnection db = Database;
+            db.RunInTransaction(() =>
+            {
+                db.DeleteAll<MultiStockTakeModule>();
+                db.InsertAll(lines);
+            });
+        }
+
+        public void DeleteMultiStockLocalDataSingle(string id)
+        {
+            Database.Table<MultiStockTakeModule>().Delete(a => a.Id == id);
+        }
+
+        public void DeleteMultiStockLocalData()
+        {
+            Database.DeleteAll<MultiStockTakeModule>();
+        }
+        #endregion
+
+        #region audit
+        public void InsertAuditLocalData(AuditController.AuditMobile row)
+        {
+            Database.Insert(row);
+        }
+
+        public ObservableCollection<AuditController.AuditMobile> GetAuditLocalData()
+        {
+            return new ObservableCollection<AuditController.AuditMobile>(Database.Table<AuditController.AuditMobile>().ToList());
+        }
+
+        public void DeleteAuditStockLocalData()
+        {
+            Database.DeleteAll<AuditController.AuditMobile>();
         }
         #endregion
     }

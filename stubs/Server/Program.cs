@@ -26,6 +26,8 @@ public static class ServerApp
         app.MapTransfers(inventory);
         app.MapLPO(inventory);
         app.MapPRN(inventory);
+        app.MapTOIndent(inventory);
+        app.MapStockTakeMulti(inventory);
         return app;
     }
 }

@@ -76,7 +76,7 @@ public class IndentTests
 
         lock (rig.Inventory.Gate)
         {
-            var indent = Assert.Single(rig.Inventory.Indents);
+            var indent = Assert.Single(rig.Inventory.Indents, i => i.LocCode == "L001");
             Assert.Equal(("1", "L001", false), (indent.IndentNo, indent.LocCode, indent.Closed));
             Assert.Equal(new[] { ("100003", 4m), ("100001", 1m) }, indent.Lines.Select(l => (l.SkuCode, l.Qty)));
         }
@@ -102,14 +102,14 @@ public class IndentTests
         Screen screen = rig.Phone.WaitFor("Basmati Rice 5kg | - | 3 |");
         Assert.True(screen.Contains("Loose Sugar per kg | - | 1.5 |"), screen.Text);
         lock (rig.Inventory.Gate)
-            Assert.Empty(rig.Inventory.Indents);
+            Assert.DoesNotContain(rig.Inventory.Indents, i => i.LocCode == "L001");
 
         rig.Phone.Tap("SUBMIT");
         rig.Phone.WaitFor("INDENT SAVED SUCCESSFULLY");
         rig.Phone.Answer("Return");
         rig.Phone.WaitFor("== HomePage");
         lock (rig.Inventory.Gate)
-            Assert.Equal(new[] { ("100006", 1.5m), ("100001", 3m) }, Assert.Single(rig.Inventory.Indents).Lines.Select(l => (l.SkuCode, l.Qty)));
+            Assert.Equal(new[] { ("100006", 1.5m), ("100001", 3m) }, Assert.Single(rig.Inventory.Indents, i => i.LocCode == "L001").Lines.Select(l => (l.SkuCode, l.Qty)));
     }
 
     [Fact]
@@ -145,6 +145,6 @@ public class IndentTests
         rig.Dismiss("Quantity is Required Please Check Once");
         rig.Phone.WaitFor("== IndentPage");
         lock (rig.Inventory.Gate)
-            Assert.Empty(rig.Inventory.Indents);
+            Assert.DoesNotContain(rig.Inventory.Indents, i => i.LocCode == "L001");
     }
 }

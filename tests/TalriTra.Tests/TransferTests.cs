@@ -287,6 +287,6 @@ public class TransferTests
         Assert.True(back.Contains("Sunflower Oil 1L | - | 1 |"), back.Text);
         Assert.Equal(2, back.Targets.Count(t => t.Element is Cell));
         lock (rig.Inventory.Gate)
-            Assert.False(rig.Inventory.Transfers.Single().Received);
+            Assert.False(rig.Inventory.Transfers.Single(t => t.TransferNo == "L002-15").Received);
     }
 }

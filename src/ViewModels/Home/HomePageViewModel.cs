@@ -10,6 +10,10 @@ using TalriTra.ViewModels.LPOModule;
 using TalriTra.ViewModels.PRNModule;
 using TalriTra.Views.LPOModule;
 using TalriTra.Views.PRNModule;
+using TalriTra.ViewModels.StockTakeMulti;
+using TalriTra.ViewModels.TOWithIndent;
+using TalriTra.Views.StockTakeMulti;
+using TalriTra.Views.TOWithIndent;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -34,6 +38,8 @@ namespace TalriTra.ViewModels.Home
         public Command TransferInCommand { get; set; }
         public Command LPOCommand { get; set; }
         public Command PRNCommand { get; set; }
+        public Command TOWithIndentCommand { get; set; }
+        public Command MultiStockTakeCommand { get; set; }
 
         public HomePageViewModel()
         {
@@ -49,6 +55,8 @@ namespace TalriTra.ViewModels.Home
             TransferInCommand = new Command(async () => await Open(new Views.TI.TIPage(new TI.TIViewModel())));
             LPOCommand = new Command(async () => await Open(new LPOScanPage(new LPOScanViewModel())));
             PRNCommand = new Command(async () => await Open(new PRNScanPage(new PRNScanViewModel())));
+            TOWithIndentCommand = new Command(async () => await Open(new TOWithIndentPage(new TOWithIndentViewModel())));
+            MultiStockTakeCommand = new Command(async () => await Open(new StockTakePageNewMulti(new StockTakeMultiViewModelNew())));
         }
 
         private static Task Open(Page page)
