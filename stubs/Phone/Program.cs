@@ -42,30 +42,66 @@ namespace PhoneStandIn
 
             using (Phone phone = Phone.Start(settings))
             {
-                int shownLog = 0;
+                var screen = new Display(phone);
                 Console.WriteLine("Phone on (device " + settings.DeviceId + ", data in " + settings.DataFolder + "). Type  help  for the commands.");
-                while (true)
+                // While the user reads, the screen is drawn again whenever the app changes it.
+                using (new System.Threading.Timer(_ => screen.Show(false), null, 500, 500))
                 {
-                    phone.Settle();
+                    while (true)
+                    {
+                        phone.Settle();
+                        if (!screen.Show(true))
+                            return 0;
+                        string command = Console.ReadLine();
+                        screen.Busy = true;
+                        if (command == null || command.Trim() == "quit")
+                            return 0;
+                        try
+                        {
+                            Run(phone, command.Trim());
+                        }
+                        catch (PhoneException e)
+                        {
+                            Console.WriteLine("! " + e.Message);
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>Prints the device's new lines and the screen, then the prompt.</summary>
+        sealed class Display
+        {
+            readonly Phone phone;
+            int shownLog;
+            string shown;
+
+            public Display(Phone phone) => this.phone = phone;
+
+            public bool Busy { get; set; } = true;
+
+            /// <summary>Shows the screen (always, or only when it changed while the user reads); false once the app closed.</summary>
+            public bool Show(bool always)
+            {
+                lock (this)
+                {
+                    if (!always && Busy || phone.Closed && !always)
+                        return true;
                     IReadOnlyList<string> log = phone.Log;
+                    string text = phone.Closed ? null : phone.Read().Text;
+                    if (!always && text == shown && log.Count == shownLog)
+                        return true;
+                    if (!always)
+                        Console.WriteLine();
                     foreach (string line in log.Skip(shownLog))
                         Console.WriteLine(line);
                     shownLog = log.Count;
                     if (phone.Closed)
-                        return 0;
-                    Console.WriteLine(phone.Read().Text);
+                        return false;
+                    Console.WriteLine(shown = text);
                     Console.Write("> ");
-                    string command = Console.ReadLine();
-                    if (command == null || command.Trim() == "quit")
-                        return 0;
-                    try
-                    {
-                        Run(phone, command.Trim());
-                    }
-                    catch (PhoneException e)
-                    {
-                        Console.WriteLine("! " + e.Message);
-                    }
+                    Busy = false;
+                    return true;
                 }
             }
         }
