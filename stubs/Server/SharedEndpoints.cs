@@ -1,4 +1,5 @@
-// Part of the server stand-in: the calls several modules make (locations, vendors, batches, invoices).
+// Part of the server stand-in: the calls several modules make (locations, vendors, batches, invoices, an item with
+// its stock).
 namespace ServerStandIn;
 
 public static class SharedEndpoints
@@ -55,5 +56,28 @@ public static class SharedEndpoints
         }
         app.MapGet("/api/POAPI/ToutBatchGet", Batches);
         app.MapGet("/api/StockTakeApi/BatchStockGet", Batches);
+
+        // The scanned code's item (SKU or EAN) with its stock on hand at the location; "[]" when no item has
+        // that code.
+        IResult ItemWithStock(string LocCode, string strParameter)
+        {
+            lock (inventory.Gate)
+            {
+                var item = inventory.FindItem(strParameter);
+                if (item == null)
+                    return Wire.List(Array.Empty<object>());
+                return Wire.List(new[]
+                {
+                    new
+                    {
+                        item.SkuLongName, LocCode, item.SkuCode, item.AllowDecimal, Qoh = inventory.OnHand(LocCode, item.SkuCode), item.EanCode,
+                        item.HSNCode, item.BatchFlag, BatchType = item.Type, MultipriceId = "",
+                    },
+                });
+            }
+        }
+        app.MapGet("/api/POAPI/ToutskuGet", ItemWithStock);
+        app.MapGet("/api/StockTakeApi/StockskuGet", ItemWithStock);
+        app.MapGet("/api/StockTakeApi/StockskuCodeGet", ItemWithStock);
     }
 }

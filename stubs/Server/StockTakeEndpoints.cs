@@ -20,25 +20,6 @@ public static class StockTakeEndpoints
 {
     public static void MapStockTake(this WebApplication app, Inventory inventory)
     {
-        // The scanned code's item with its stock on hand at the location.
-        app.MapGet("/api/StockTakeApi/StockskuGet", (string LocCode, string strParameter) =>
-        {
-            lock (inventory.Gate)
-            {
-                var item = inventory.FindItem(strParameter);
-                if (item == null)
-                    return Wire.List(Array.Empty<object>());
-                return Wire.List(new[]
-                {
-                    new
-                    {
-                        item.SkuLongName, LocCode, item.SkuCode, item.AllowDecimal, Qoh = inventory.OnHand(LocCode, item.SkuCode), item.EanCode,
-                        item.HSNCode, item.BatchFlag, BatchType = item.Type, MultipriceId = "",
-                    },
-                });
-            }
-        });
-
         // The counts become the location's stock: a line with a batch sets that batch, a line without one sets the
         // item's whole stock; ticked, the items nobody counted go to zero.
         app.MapPost("/api/StockTakeApi/StockPost", (StockTakePost post) =>

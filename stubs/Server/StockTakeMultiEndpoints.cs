@@ -132,24 +132,6 @@ public static class StockTakeMultiEndpoints
             }
         });
 
-        // An item with its stock on hand at the location.
-        app.MapGet("/api/StockTakeApi/StockskuCodeGet", (string LocCode, string strParameter) =>
-        {
-            lock (inventory.Gate)
-            {
-                var item = inventory.FindItem(strParameter);
-                var rows = item == null ? Array.Empty<object>() : new object[]
-                {
-                    new
-                    {
-                        item.SkuLongName, LocCode, item.SkuCode, item.AllowDecimal, Qoh = inventory.OnHand(LocCode, item.SkuCode), item.EanCode,
-                        item.HSNCode, item.BatchFlag, BatchType = item.Type, MultipriceId = "",
-                    },
-                };
-                return Wire.List(rows);
-            }
-        });
-
         // The user's and device's lines of the session: they take the place of what the user posted before
         // (the app sends the earlier lines again with the new ones). The user's scanning ends.
         app.MapPost("/api/StockTakeApi/MultiStockPost", (MultiStockPost post) =>

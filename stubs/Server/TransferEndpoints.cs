@@ -57,25 +57,6 @@ public static class TransferEndpoints
                 return Wire.List(inventory.Reasons.Where(r => Inventory.Same(r.Module, "TOUT")).Select(r => new { r.ReasonDesc, r.ReasonCode }));
         });
 
-        // The item (SKU or EAN) with its stock on hand at the location; "[]" when no item has that code.
-        app.MapGet("/api/POAPI/ToutskuGet", (string LocCode, string strParameter) =>
-        {
-            lock (inventory.Gate)
-            {
-                var item = inventory.FindItem(strParameter);
-                if (item == null)
-                    return Wire.List(Array.Empty<object>());
-                return Wire.List(new[]
-                {
-                    new
-                    {
-                        item.SkuLongName, LocCode, item.SkuCode, item.AllowDecimal, Qoh = inventory.OnHand(LocCode, item.SkuCode), item.EanCode,
-                        item.HSNCode, item.BatchFlag, BatchType = item.Type, MultipriceId = "",
-                    },
-                });
-            }
-        });
-
         // Removes the stock at the source, batch by batch, and makes the transfer receivable at the destination.
         app.MapPost("/api/POAPI/TOPost", (TransferOutPost post) =>
         {
