@@ -10,9 +10,7 @@ public class IndentTests
     static Rig Open()
     {
         var rig = new Rig();
-        rig.Login();
-        rig.Phone.Tap("Indent");
-        rig.Phone.WaitFor("== IndentPage");
+        rig.Open("Indent", "IndentPage");
         return rig;
     }
 

@@ -9,9 +9,7 @@ public class LPOTests
     static Rig Open()
     {
         var rig = new Rig();
-        rig.Login();
-        rig.Phone.Tap("LPO");
-        rig.Phone.WaitFor("== LPOScanPage");
+        rig.Open("LPO", "LPOScanPage");
         return rig;
     }
 

@@ -9,9 +9,7 @@ public class PRNTests
     static Rig Open()
     {
         var rig = new Rig();
-        rig.Login();
-        rig.Phone.Tap("PRN");
-        rig.Phone.WaitFor("== PRNScanPage");
+        rig.Open("PRN", "PRNScanPage");
         return rig;
     }
 

@@ -61,6 +61,14 @@ public sealed class Rig : IDisposable
         return Phone.WaitFor("== HomePage");
     }
 
+    /// <summary>Logs in and opens a module from Home with its button.</summary>
+    public Screen Open(string button, string page)
+    {
+        Login();
+        Phone.Tap(button);
+        return Phone.WaitFor("== " + page);
+    }
+
     /// <summary>Taps the popup's only button.</summary>
     public void Dismiss(string message)
     {

@@ -9,9 +9,7 @@ public class ShelfLabelTests
 {
     static Screen Open(Rig rig, bool load = true)
     {
-        rig.Login();
-        rig.Phone.Tap("Shelf Label");
-        rig.Phone.WaitFor("== ShelfLabelPage");
+        rig.Open("Shelf Label", "ShelfLabelPage");
         // The page brings back the rows kept on the phone a moment after it appears.
         rig.Phone.Settle();
         Screen screen = rig.Phone.Read();

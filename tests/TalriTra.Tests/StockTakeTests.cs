@@ -11,9 +11,7 @@ public class StockTakeTests
     static Rig Open(string button, string page)
     {
         var rig = new Rig();
-        rig.Login();
-        rig.Phone.Tap(button);
-        rig.Phone.WaitFor("== " + page);
+        rig.Open(button, page);
         return rig;
     }
 

@@ -10,9 +10,7 @@ public class TOWithIndentTests
     /// <summary>From Home: opens the page, picks City Branch (L002) and loads its open indent IND0501.</summary>
     static Screen OpenIndent(Rig rig)
     {
-        rig.Login();
-        rig.Phone.Tap("TO With Indent");
-        rig.Phone.WaitFor("== TOWithIndentPage");
+        rig.Open("TO With Indent", "TOWithIndentPage");
         PickStore(rig, "City Branch");
         rig.Phone.Tap("≡");
         rig.Phone.WaitFor("IND0501");
@@ -200,9 +198,7 @@ public class TOWithIndentTests
     public void Submit_needs_a_store_and_a_quantity_and_the_server_refuses_stock_the_batch_lacks()
     {
         using var rig = new Rig();
-        rig.Login();
-        rig.Phone.Tap("TO With Indent");
-        rig.Phone.WaitFor("== TOWithIndentPage");
+        rig.Open("TO With Indent", "TOWithIndentPage");
         rig.Phone.Tap("SUBMIT");
         rig.Phone.WaitFor("Please Select TOLocation");
         rig.Phone.Answer("Return");

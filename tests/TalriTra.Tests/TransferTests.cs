@@ -6,14 +6,6 @@ namespace TalriTra.Tests;
 /// <summary>Transfer out (send stock to another store) and transfer in (receive a transfer), from Home.</summary>
 public class TransferTests
 {
-    /// <summary>Logs in and opens the module from Home.</summary>
-    static void Open(Rig rig, string button, string page)
-    {
-        rig.Login();
-        rig.Phone.Tap(button);
-        rig.Phone.WaitFor("== " + page);
-    }
-
     /// <summary>The number of the list row showing the text; its −, quantity, + and delete follow it.</summary>
     static int Row(Rig rig, string text) =>
         rig.Phone.Read().Targets.First(t => t.Element is Cell && t.Label.Contains(text)).Number;
@@ -48,7 +40,7 @@ public class TransferTests
     public void Transfer_out_sends_scanned_units_batches_and_weights_to_the_chosen_store()
     {
         using var rig = new Rig();
-        Open(rig, "Transfer Out", "TOPage");
+        rig.Open("Transfer Out", "TOPage");
         rig.Phone.Tap("Location.png");
         Screen stores = rig.Phone.WaitFor("Central Warehouse");
         Assert.True(stores.Contains("City Branch") && stores.Contains("Central Warehouse") && !stores.Contains("Main Store"), stores.Text);
@@ -93,7 +85,7 @@ public class TransferTests
     public void Transfer_out_checks_the_destination_reason_quantities_and_stock_before_posting()
     {
         using var rig = new Rig();
-        Open(rig, "Transfer Out", "TOPage");
+        rig.Open("Transfer Out", "TOPage");
         Scan(rig, "100007", "QOH not Available for this Product");
         rig.Phone.Answer("Return");
         Scan(rig, "999", "SkuCode is not available");
@@ -130,7 +122,7 @@ public class TransferTests
     public void Transfer_out_batch_rows_keep_their_batch_limit_and_delete_removes_the_tapped_row()
     {
         using var rig = new Rig();
-        Open(rig, "Transfer Out", "TOPage");
+        rig.Open("Transfer Out", "TOPage");
         foreach (string batch in new[] { "SO2401", "SO2402", "SO2402" })
         {
             Scan(rig, "100002", batch + " |");
@@ -152,7 +144,7 @@ public class TransferTests
     public void Transfer_out_saved_offline_comes_back_on_the_next_open()
     {
         using var rig = new Rig();
-        Open(rig, "Transfer Out", "TOPage");
+        rig.Open("Transfer Out", "TOPage");
         ChooseStore(rig, "City Branch", "TOPage");
         rig.Phone.Pick("Select Reason", "Stock Balancing");
         Scan(rig, "100002", "SO2402 |");
@@ -180,7 +172,7 @@ public class TransferTests
 
     static void OpenSeededTransfer(Rig rig)
     {
-        Open(rig, "Transfer In", "TIPage");
+        rig.Open("Transfer In", "TIPage");
         ChooseStore(rig, "City Branch", "TIPage");
         rig.Phone.WaitFor("{L002-15}");
         rig.Phone.Pick("Select Sub Type", "L002-15");
@@ -236,7 +228,7 @@ public class TransferTests
                 TransferNo = "L003-7", FromLoc = "L003", ToLoc = "L001", IndentNo = "IND1",
                 Lines = { new TransferLine { SkuCode = "100005", Qty = 3 } },
             });
-        Open(rig, "Transfer In", "TIPage");
+        rig.Open("Transfer In", "TIPage");
         rig.Phone.Tap("SUBMIT");
         Answer(rig, "Please Select TOLocation", "Return");
         ChooseStore(rig, "Central Warehouse", "TIPage");
