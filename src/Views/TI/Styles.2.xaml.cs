@@ -4,31 +4,14 @@ namespace TalriTra.Views.TI
 	using Xamarin.Forms;
 	using Xamarin.Forms.Xaml;
 	
-	[global::Xamarin.Forms.Internals.PreserveAttribute(AllMembers=true)]
-	[global::Xamarin.Forms.Xaml.XamlCompilationAttribute(global::Xamarin.Forms.Xaml.XamlCompilationOptions.Compile)]
 	[global::Xamarin.Forms.Xaml.XamlFilePathAttribute("Views\\TI\\Styles.xaml")]
 	public partial class Styles : global::Xamarin.Forms.ResourceDictionary
 	{                
 		/// <summary>
-		/// Runtime XAML from the resource loader or file provider takes precedence; otherwise
-		/// styles are built in code and keys added once, Add throwing on duplicates.
+		/// Styles are built in code and keys added once, Add throwing on duplicates.
 		/// </summary>
 		private void InitializeComponent()
 		{
-			global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery __resourceLoadingQuery = new global::Xamarin.Forms.Internals.ResourceLoader.ResourceLoadingQuery();
-			__resourceLoadingQuery.AssemblyName = typeof(global::TalriTra.Views.TI.Styles).GetTypeInfo().Assembly.GetName();
-			__resourceLoadingQuery.ResourcePath = "Views/TI/Styles.xaml";
-			__resourceLoadingQuery.Instance = this;
-			if (global::Xamarin.Forms.Internals.ResourceLoader.CanProvideContentFor(__resourceLoadingQuery))
-			{
-				__InitComponentRuntime();
-				return;
-			}            
-			if (global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider != null && global::Xamarin.Forms.Xaml.Internals.XamlLoader.XamlFileProvider(this.GetType()) != null)
-			{
-				__InitComponentRuntime();
-				return;
-			}
 			var Transparent = Color.Transparent;
 			var Back = "\uE709";
 			var Search = "\uE705";

@@ -8,7 +8,7 @@ namespace TalriTra.Views.TO
     {
         public Styles()
         {
-            // Loads the XAML-defined styles; without this call the dictionary stays empty.
+            // The dictionary's entries are built in code (Styles.xaml.cs).
             InitializeComponent();
         }
     }
