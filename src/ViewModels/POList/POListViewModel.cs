@@ -10,6 +10,7 @@ using Xamarin.Forms;
 using Xamarin.Essentials;
 
 using Newtonsoft.Json;
+using TalriTra.ViewModels.LPOModule;
 using System.Timers;
 using Plugin.Connectivity;
 

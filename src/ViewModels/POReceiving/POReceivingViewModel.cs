@@ -4,6 +4,7 @@ using TalriTra.ViewModels.POScan;
 using TalriTra.Views.POScan;
 using Rg.Plugins.Popup.Services;
 using Syncfusion.SfBusyIndicator.XForms;
+using Syncfusion.SfNumericTextBox.XForms;
 using Syncfusion.XForms.ComboBox;
 using System;
 using System.Collections.ObjectModel;

@@ -9,6 +9,7 @@ using System.Net.Http;
 using Xamarin.Forms;
 using Plugin.Connectivity;
 using TalriTra.SqliteModel;
+using TalriTra.Views.StockTake;
 using TalriTra.Models;
 
 namespace TalriTra.ViewModels.StockTakeMulti

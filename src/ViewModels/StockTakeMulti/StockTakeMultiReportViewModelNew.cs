@@ -3,6 +3,7 @@ using TalriTra.Helpers;
 using TalriTra.Models;
 using TalriTra.Models.StockTake;
 using TalriTra.SqliteModel;
+using TalriTra.Views.StockTake;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Plugin.Connectivity;

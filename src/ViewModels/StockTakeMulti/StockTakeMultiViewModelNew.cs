@@ -18,6 +18,7 @@ using Plugin.Connectivity;
 using TalriTra.Helpers;
 using TalriTra.SqliteModel;
 using TalriTra.Views;
+using TalriTra.Views.StockTake;
 using Rg.Plugins.Popup.Pages;
 using Syncfusion.XForms.ComboBox;
 using Xamarin.Essentials;

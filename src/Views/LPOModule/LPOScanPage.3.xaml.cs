@@ -20,6 +20,10 @@ namespace TalriTra.Views.LPOModule
 {
     public partial class LPOScanPage : ContentPage
     {
+        public LPOScanPage()
+        {
+            InitializeComponent();
+        }
         /// <summary>
         /// Any exception, including a failed read, leaves the count and list as they were and is
         /// not surfaced.

@@ -15,6 +15,12 @@ namespace TalriTra.Views.PRNModule
 {
 	public partial class PRNScanPage : ContentPage
 	{
+		public PRNScanPage ()
+		{
+			InitializeComponent ();
+			
+		}
+
 		Image ItemCount, ScanBtn;
 		CustomEntry VendorTxt, SKU_EANTxt;
 		DatePicker InvoiceDate;

@@ -11,7 +11,9 @@ using TalriTra.Controls;
 using TalriTra.Converters;
 using TalriTra.Models;
 using TalriTra.ViewModels.ShelfLabel;
+using TalriTra.ViewModels.Indent;
 using System.Text.RegularExpressions;
+using TalriTra.Views.Indent;
 using Syncfusion.XForms.Buttons;
 using Syncfusion.XForms.Graphics;
 using Syncfusion.SfBusyIndicator.XForms;
@@ -293,6 +295,10 @@ namespace TalriTra.Views.ShelfLabel
             {
                 Children = { header, body, footer }
             };
+        }
+        void Key_OnFocused(object sender, EventArgs e)
+        {
+            Scantxt.Unfocus();
         }
     }
 

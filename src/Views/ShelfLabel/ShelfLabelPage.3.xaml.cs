@@ -12,6 +12,10 @@ namespace TalriTra.Views.ShelfLabel
 {
     public partial class ShelfLabelPage : ContentPage
     {
+        public ShelfLabelPage()
+        {
+            InitializeComponent();
+        }
         /// <summary>
         /// Any exception, including a missing view model or a stock code not in the list, is
         /// swallowed.

@@ -1,4 +1,5 @@
 using TalriTra.DB;
+using TalriTra.Models.Indent;
 using TalriTra.Models.ShelfLabel;
 using TalriTra.Renderers;
 using TalriTra.SqliteModel;
@@ -24,6 +25,7 @@ namespace TalriTra.Views.ShelfLabel
     public partial class ShelfLabelPage : ContentPage
     {
         ZXingScannerPage scanPage;
+        public List<IndentModel> IndentModelsList;
         public INotifyPropertyChanged Model { get; set; }
         public ShelfLabelPage(ShelfLabelViewModel model)
         {

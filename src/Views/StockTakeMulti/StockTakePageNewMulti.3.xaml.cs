@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using TalriTra.ViewModels.Indent;
 using TalriTra.Helpers;
 using Rg.Plugins.Popup.Pages;
 using TalriTra.Controls;
@@ -7,6 +8,7 @@ using TalriTra.Models;
 using TalriTra.Models.StockTake;
 using TalriTra.Renderers;
 using TalriTra.ViewModels;
+using TalriTra.Views.Login;
 
 
 using Xamarin.Forms;

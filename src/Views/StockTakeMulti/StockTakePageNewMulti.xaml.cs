@@ -7,6 +7,7 @@ using TalriTra.ViewModels.Home;
 using TalriTra.ViewModels.StockTakeMulti;
 using TalriTra.Views.Home;
 using Rg.Plugins.Popup.Services;
+using Syncfusion.SfNumericTextBox.XForms;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -5,6 +5,7 @@ using TalriTra.Interfaces;
 using TalriTra.Models;
 using TalriTra.Renderers;
 using TalriTra.ViewModels;
+using TalriTra.ViewModels.Indent;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Xamarin.Forms.Xaml;

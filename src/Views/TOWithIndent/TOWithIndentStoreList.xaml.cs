@@ -5,6 +5,7 @@ using TalriTra.Models.TO;
 using TalriTra.ViewModels;
 using TalriTra.ViewModels.Home;
 using TalriTra.Views.Home;
+using TalriTra.Views.POList;
 using TalriTra.ViewModels.TOWithIndent;
 using Syncfusion.ListView.XForms;
 using Xamarin.Forms;
