@@ -8,20 +8,12 @@ namespace Plugin.Permissions.Abstractions
 {
     public enum Permission
     {
-        Unknown,
-        Camera,
-        Location,
-        Phone,
-        Storage
+        Phone
     }
 
     public enum PermissionStatus
     {
-        Denied,
-        Disabled,
-        Granted,
-        Restricted,
-        Unknown
+        Granted
     }
 }
 

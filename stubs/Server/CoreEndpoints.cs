@@ -11,8 +11,7 @@ public static class CoreEndpoints
             lock (inventory.Gate)
                 return Wire.List(inventory.Tenants.Where(t => Inventory.Same(t.TenantId, strTenantId)).Select(t => new
                 {
-                    t.TenantId, t.StoreName, t.FirstName, t.LastName, t.Email, t.Phone, t.Address, t.City, t.State, t.Country,
-                    t.Currency, t.TimeZone, t.StoreType, t.SubscriptionType, t.LocCode, t.LocName, t.StoreLogo,
+                    t.TenantId, t.StoreName, t.Country, t.LocCode, t.LocName, t.StoreLogo,
                     TenantAPIUrl = Wire.Self(request),
                     TenantURL = Wire.Self(request),
                 }));
@@ -34,7 +33,7 @@ public static class CoreEndpoints
             lock (inventory.Gate)
                 return Wire.List(inventory.Users.Where(u => Inventory.Same(u.UserName, strUserName) && u.Password == strPassword).Select(u => new
                 {
-                    u.LocCode, u.UserName, u.DisplayName, u.UserId, u.RoleId, u.RoleName, u.EmailId,
+                    u.LocCode, u.UserName, u.UserId,
                 }));
         });
 

@@ -118,18 +118,7 @@ public sealed class Tenant
 {
     public string TenantId { get; set; }
     public string StoreName { get; set; }
-    public string FirstName { get; set; }
-    public string LastName { get; set; }
-    public string Email { get; set; }
-    public string Phone { get; set; }
-    public string Address { get; set; }
-    public string City { get; set; }
-    public string State { get; set; }
     public string Country { get; set; }
-    public string Currency { get; set; }
-    public string TimeZone { get; set; }
-    public string StoreType { get; set; }
-    public string SubscriptionType { get; set; }
     public string LocCode { get; set; }
     public string LocName { get; set; }
     public string StoreLogo { get; set; }
@@ -145,12 +134,8 @@ public sealed class User
 {
     public string UserId { get; set; }
     public string UserName { get; set; }
-    public string DisplayName { get; set; }
     public string Password { get; set; }
     public string LocCode { get; set; }
-    public string RoleId { get; set; }
-    public string RoleName { get; set; }
-    public string EmailId { get; set; }
 }
 
 public sealed class Setting
@@ -164,7 +149,6 @@ public sealed class Vendor
 {
     public string VendorCode { get; set; }
     public string VendorName { get; set; }
-    public string VendorType { get; set; }
 }
 
 public sealed class Item

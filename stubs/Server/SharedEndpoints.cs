@@ -19,7 +19,7 @@ public static class SharedEndpoints
         app.MapGet("/api/LPO/LPOVendorsGet", () =>
         {
             lock (inventory.Gate)
-                return Wire.List(inventory.Vendors.Select(v => new { v.VendorCode, v.VendorName, v.VendorType }));
+                return Wire.List(inventory.Vendors.Select(v => new { v.VendorCode, v.VendorName }));
         });
 
         // Invoice numbers already received from the vendor at the location.
