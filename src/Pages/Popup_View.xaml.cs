@@ -31,8 +31,9 @@ namespace TalriTra.Pages
 
         private async Task Close(bool result)
         {
-            if (answer.TrySetResult(result))
-                await PopupNavigation.Instance.PopAsync();
+            if (!answer.Task.IsCompleted)
+                await PopupNavigation.Instance.RemovePageAsync(this);
+            answer.TrySetResult(result);
         }
 
         private async void OkClicked(object sender, EventArgs e)

@@ -63,7 +63,7 @@ namespace TalriTra.ViewModels
         /// </summary>
         public void PopupAlertMethod(string title, string message, string button)
         {
-            Popup_View view = new Popup_View(ClearMethod(title, message, button, null));
+            Popup_View view = new Popup_View(new Popup_ViewModel().ClearMethod(title, message, button, null));
             view.Show();
         }
 

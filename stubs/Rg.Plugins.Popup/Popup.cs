@@ -65,6 +65,8 @@ namespace Rg.Plugins.Popup.Contracts
         Task PushAsync(PopupPage page, bool animate = true);
 
         Task PopAsync(bool animate = true);
+
+        Task RemovePageAsync(PopupPage page, bool animate = true);
     }
 }
 
@@ -94,8 +96,13 @@ namespace Rg.Plugins.Popup.Services
             {
                 if (stack.Count == 0)
                     throw new IndexOutOfRangeException("No Page in PopupStack");
-                PopupPage page = stack[stack.Count - 1];
-                stack.RemoveAt(stack.Count - 1);
+                return RemovePageAsync(stack[stack.Count - 1], animate);
+            }
+
+            public Task RemovePageAsync(PopupPage page, bool animate = true)
+            {
+                if (!stack.Remove(page))
+                    throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
                 page.SendDisappearing();
                 page.Parent = null;
                 return Task.CompletedTask;

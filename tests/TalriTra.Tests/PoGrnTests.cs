@@ -248,6 +248,14 @@ public class PoGrnTests
         lock (rig.Inventory.Gate)
             Assert.Single(rig.Inventory.Grns);
 
+        // With no network, OK brings the network alert, and closing it gives the page back.
+        rig.Phone.Radio(false);
+        rig.Phone.Tap("POST");
+        rig.Phone.WaitFor("Total Line Items Count 2");
+        rig.Phone.Tap("OK");
+        rig.Dismiss("You don't have internet connection");
+        rig.Phone.WaitFor("== POScanPage");
+        rig.Phone.Radio(true);
         rig.Phone.Tap("POST");
         rig.Phone.WaitFor("Total Line Items Count 2");
         rig.Phone.Tap("OK");
