@@ -53,6 +53,9 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        // Not handled here: the back button closes the popup.
+        protected override bool OnBackButtonPressed() => false;
     }
 }
 
