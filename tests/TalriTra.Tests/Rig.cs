@@ -38,6 +38,9 @@ public sealed class Rig : IDisposable
         Phone = Phone.Start(new PhoneSettings { ServerUrl = ServerUrl, DataFolder = DataFolder });
     }
 
+    /// <summary>Stops the server: the radio stays on, but nothing answers.</summary>
+    public void StopServer() => server.StopAsync().GetAwaiter().GetResult();
+
     /// <summary>Registers the seed's tenant and passes the user access check: the login page shows.</summary>
     public Screen Register(string user = "asha", string password = "asha123")
     {

@@ -114,6 +114,10 @@ public class TransferTests
         Scan(rig, "2012345505000", "| 50.5 |");
         Scan(rig, "2012345000010", "Qty Should Not be More Than 50.5");
         rig.Phone.Answer("Return");
+        // A server that does not answer gives the page back.
+        rig.StopServer();
+        rig.Phone.Tap("SUBMIT");
+        rig.Phone.WaitFor(s => s.Find("SUBMIT").Enabled && s.Find("RETURN").Enabled && !s.Contains("(busy)"), "the page back");
         lock (rig.Inventory.Gate)
             Assert.DoesNotContain(rig.Inventory.Transfers, t => t.FromLoc == "L001");
     }

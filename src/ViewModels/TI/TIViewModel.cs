@@ -524,6 +524,9 @@ namespace TalriTra.ViewModels.TI
 
                                         }
                                     }
+                                    // An unreachable server, a refused reply or an error gives the page back.
+                                    RunSpinner = false;
+                                    IsPostButtonEnableDisable = true;
                                 }
                                 else
                                 {

@@ -555,12 +555,14 @@ namespace TalriTra.ViewModels.TO
                                             {
                                             }
                                         }
+                                        // An unreachable server, a refused reply or an error gives the page back.
+                                        RunSpinner = false;
+                                        IsPostButtonEnableDisable = true;
                                     }
                                     else
                                     {
                                         // This path is reached only when the device reports no
-                                        // connection. When it is connected but the probe fails, no
-                                        // message is shown and Post stays disabled.
+                                        // connection.
                                         LocalDBSave();
                                     }
                                 }

@@ -581,6 +581,9 @@ namespace TalriTra.ViewModels.TOWithIndent
                                                 {
                                                 }
                                             }
+                                            // An unreachable server, a refused reply or an error gives the page back.
+                                            RunSpinner = false;
+                                            IsPostButtonEnableDisable = true;
                                         }
 
                                         else
