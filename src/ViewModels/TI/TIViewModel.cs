@@ -188,6 +188,8 @@ namespace TalriTra.ViewModels.TI
         {
             set
             {
+                if (value == null)
+                    return;
                 selectedTOutNo = value;
                 // Choosing a transfer number starts the reason load and the item load as async
                 // void calls without waiting for them. Both run at once and both change the
