@@ -49,6 +49,9 @@ namespace Rg.Plugins.Popup.Pages
             get => (IPopupAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
+
+        // Not handled here: the back button closes the popup.
+        protected override bool OnBackButtonPressed() => false;
     }
 }
 
@@ -61,6 +64,8 @@ namespace Rg.Plugins.Popup.Contracts
         Task PushAsync(PopupPage page, bool animate = true);
 
         Task PopAsync(bool animate = true);
+
+        Task RemovePageAsync(PopupPage page, bool animate = true);
     }
 }
 
@@ -90,8 +95,13 @@ namespace Rg.Plugins.Popup.Services
             {
                 if (stack.Count == 0)
                     throw new IndexOutOfRangeException("No Page in PopupStack");
-                PopupPage page = stack[stack.Count - 1];
-                stack.RemoveAt(stack.Count - 1);
+                return RemovePageAsync(stack[stack.Count - 1], animate);
+            }
+
+            public Task RemovePageAsync(PopupPage page, bool animate = true)
+            {
+                if (!stack.Remove(page))
+                    throw new InvalidOperationException("The page has not been pushed yet or has been removed already");
                 page.SendDisappearing();
                 page.Parent = null;
                 return Task.CompletedTask;
