@@ -41,6 +41,9 @@ public class StockTakeMultiTests
     public void Joining_shows_the_session_and_an_earlier_count_is_added_to()
     {
         using var rig = new Rig();
+        lock (rig.Inventory.Gate)
+            Session(rig).Lines.AddRange(new[] { new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100002", BatchNo = "SO2402", Qty = 3 },
+                new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100004", BatchNo = "MP101", Qty = 2 } });
         rig.Login();
         Screen screen = Open(rig);
         Assert.Equal("1", screen.Lines[1]);
@@ -49,6 +52,20 @@ public class StockTakeMultiTests
         rig.Phone.Answer("ADD");
         rig.Phone.WaitFor("Toor Dal 1kg | - | 13 |");
         Assert.Equal(13, LordaliaLocalDB.Instance.GetMultiStockLocalData("100003").Single().Qty);
+
+        // An earlier batch line added to or replaced stays a batch line: the next scan asks for the batch.
+        foreach (var (code, answer, qty, batch, row) in new[] { ("100002", "ADD", 4, "SO2402", "Sunflower Oil 1L | - | "), ("100004", "REPLACE", 1, "MP101", "Milk Powder 500g | - | ") })
+        {
+            Scan(rig, code);
+            rig.Phone.Answer(answer);
+            rig.Phone.WaitFor(row + qty + " |");
+            Scan(rig, code);
+            rig.Phone.WaitFor("== StockTakeBatchMulti");
+            rig.Phone.Tap(batch);
+            rig.Phone.WaitFor(row + (qty + 1) + " |");
+        }
+        Assert.Equal(new[] { "100002/SO2402/5", "100003//13", "100004/MP101/2" },
+            LordaliaLocalDB.Instance.GetMultiStockLocalData().Select(l => $"{l.SkuCode}/{l.BatchNo}/{l.Qty:0}").OrderBy(l => l));
     }
 
     [Fact]
@@ -142,6 +159,14 @@ public class StockTakeMultiTests
         Open(rig);
         Scan(rig, "100001");
         rig.Phone.WaitFor("Basmati Rice 5kg | - | 1 |");
+        // Saved offline first: the earlier line is merged once, when the lines are posted.
+        rig.Phone.Radio(false);
+        rig.Phone.Tap("SUBMIT");
+        rig.Phone.WaitFor("Internet is not available");
+        rig.Phone.Tap("Ok");
+        rig.Phone.WaitFor("== HomePage");
+        rig.Phone.Radio(true);
+        Open(rig);
         rig.Phone.Tap("SUBMIT");
         rig.Phone.WaitFor("STOCK TAKE 1 SAVED SUCCESSFULLY WITH 2 ITEMS");
         rig.Phone.Answer("Return");
@@ -177,15 +202,15 @@ public class StockTakeMultiTests
             Assert.Empty(Session(rig).Lines.Where(l => l.SkuCode == "100005"));
 
         Screen screen = Open(rig);
-        Assert.True(screen.Contains("Bath Soap 100g | - | 1 |") && screen.Contains("Toor Dal 1kg | - | 12 |"), screen.Text);
+        Assert.True(screen.Contains("Bath Soap 100g | - | 1 |") && !screen.Contains("Toor Dal"), screen.Text);
         rig.Phone.Tap("RETURN");
-        rig.Phone.WaitFor("You have scanned 2");
+        rig.Phone.WaitFor("You have scanned 1");
         rig.Phone.Tap("Ok");
         rig.Phone.WaitFor("== HomePage");
         Open(rig);
         rig.Phone.WaitFor("Bath Soap 100g | - | 1 |");
         rig.Phone.Tap("RETURN");
-        rig.Phone.WaitFor("You have scanned 2");
+        rig.Phone.WaitFor("You have scanned 1");
         rig.Phone.Tap("Return");
         rig.Phone.WaitFor("== HomePage");
         Assert.True(Open(rig).Contains("(empty list)"));

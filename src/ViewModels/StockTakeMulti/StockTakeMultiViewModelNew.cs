@@ -238,8 +238,9 @@ namespace TalriTra.ViewModels.StockTakeMulti
 
                 }
             });
-            // Submit merges the earlier session's remaining counts into StockData. It then posts
-            // everything when online, or offers a local save when there is no connection.
+            // Submit posts everything when online, merging the earlier session's remaining counts
+            // into StockData just before the POST, or offers a local save of this session's lines
+            // when there is no connection.
             SubmitCommand = new Command(async () =>
             {
                 try
@@ -260,33 +261,6 @@ namespace TalriTra.ViewModels.StockTakeMulti
                     {
                         await App.Current.MainPage.DisplayAlert("Info", "Please Scan Atleast One Item", "Return");
                         return;
-                    }
-                    // Items from the earlier session that were not rescanned in this session are
-                    // still in UserWiseDataCollection. Scanned ones were removed by ADD or
-                    // REPLACE, so they are not sent twice.
-                    if (UserWiseDataCollection.Count > 0)
-                    {
-                        AuditController.AuditLog("MultiStockTake", "User Having Previous Data " + JsonConvert.SerializeObject(StockData).ToString() + " and It's count is " + UserWiseDataCollection.Count.ToString(), UniqueIdString.ToString());
-                        foreach (var item in UserWiseDataCollection)
-                        {
-                            MultiStockTakeModule stockTakeModule = new MultiStockTakeModule();
-                            stockTakeModule.SkuCode = item.SkuCode;
-                            stockTakeModule.SkuLongName = item.SkuLongName;
-                            stockTakeModule.BatchNo = item.BatchNo;
-                            stockTakeModule.Qoh = item.CurrentQty;
-                            stockTakeModule.EanCode = item.EanCode;
-                            // Rounds the earlier quantity to three decimals through a string.
-                            // Example: 2.34567 becomes "2.346", then 2.346. With CurrentQty 5 the
-                            // variance is 2.654.
-                            string DecimalQty = item.StockTakeQty.ToString("0.000");
-                            stockTakeModule.Qty = Convert.ToDecimal(DecimalQty);
-                            stockTakeModule.AllowDecimal = item.AllowDecimal;
-                            stockTakeModule.Variance = stockTakeModule.Qoh - stockTakeModule.Qty;
-                            StockData.Add(stockTakeModule);
-                        }
-                        // Merged once: a second SUBMIT does not add them again.
-                        UserWiseDataCollection.Clear();
-                        ItemCount = StockData.Count();
                     }
                     if (StockData.Count > 0)
                     {
@@ -313,6 +287,33 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                     {
                                         IsPostButtonEnableDisable = false;
                                         TenantAPIURLInfo TenantURL = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                                        // Items from the earlier session that were not rescanned in this session are
+                                        // still in UserWiseDataCollection. Scanned ones were removed by ADD or
+                                        // REPLACE, so they are not sent twice.
+                                        if (UserWiseDataCollection.Count > 0)
+                                        {
+                                            AuditController.AuditLog("MultiStockTake", "User Having Previous Data " + JsonConvert.SerializeObject(StockData).ToString() + " and It's count is " + UserWiseDataCollection.Count.ToString(), UniqueIdString.ToString());
+                                            foreach (var item in UserWiseDataCollection)
+                                            {
+                                                MultiStockTakeModule stockTakeModule = new MultiStockTakeModule();
+                                                stockTakeModule.SkuCode = item.SkuCode;
+                                                stockTakeModule.SkuLongName = item.SkuLongName;
+                                                stockTakeModule.BatchNo = item.BatchNo;
+                                                stockTakeModule.Qoh = item.CurrentQty;
+                                                stockTakeModule.EanCode = item.EanCode;
+                                                // Rounds the earlier quantity to three decimals through a string.
+                                                // Example: 2.34567 becomes "2.346", then 2.346. With CurrentQty 5 the
+                                                // variance is 2.654.
+                                                string DecimalQty = item.StockTakeQty.ToString("0.000");
+                                                stockTakeModule.Qty = Convert.ToDecimal(DecimalQty);
+                                                stockTakeModule.AllowDecimal = item.AllowDecimal;
+                                                stockTakeModule.Variance = stockTakeModule.Qoh - stockTakeModule.Qty;
+                                                StockData.Add(stockTakeModule);
+                                            }
+                                            // Merged once: a second SUBMIT does not add them again.
+                                            UserWiseDataCollection.Clear();
+                                            ItemCount = StockData.Count();
+                                        }
 
                                         // The whole StockData list goes as JsonData, tagged with
                                         // the device, location, user and session unique id.
@@ -781,6 +782,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                                             
                             vmItemData.EanCode = itemdataEXISTING.EanCode;
                                 vmItemData.BatchNo = itemdataEXISTING.BatchNo;
+                                vmItemData.BatchFlag = !string.IsNullOrEmpty(itemdataEXISTING.BatchNo);
                                 vmItemData.Qoh = itemdataEXISTING.CurrentQty;
                                 vmItemData.Variance = vmItemData.Qoh - vmItemData.Qty;
                                 // Removing the earlier entry means the next scan of this item
@@ -805,6 +807,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                 vmItemData.AllowDecimal = itemdataEXISTING.AllowDecimal;
                                 vmItemData.EanCode = itemdataEXISTING.EanCode;
                                 vmItemData.BatchNo = itemdataEXISTING.BatchNo;
+                                vmItemData.BatchFlag = !string.IsNullOrEmpty(itemdataEXISTING.BatchNo);
                                 vmItemData.Qoh = itemdataEXISTING.CurrentQty;
                                 if (vmItemData.AllowDecimal == false)
                                 {
