@@ -14,5 +14,8 @@ namespace TalriTra.SqliteModel
         public string EanCode { get; set; }
         public decimal Quantity { get; set; }
         public bool AllowDecimal { get; set; }
+        public string ParentSkuCode { get; set; }
+        public bool PackItem { get; set; }
+        public string PackType { get; set; }
     }
 }

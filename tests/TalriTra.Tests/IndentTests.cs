@@ -88,6 +88,10 @@ public class IndentTests
         Add(rig, "100006", "Loose Sugar per kg | - | 1 |");
         rig.Phone.Type(In(rig, "100006", 2), "1.5");
         rig.Phone.Type(In(rig, "100001", 2), "3");
+        rig.Phone.Type(Scan, "100005");
+        rig.Phone.WaitFor("You have scanned child item");
+        rig.Phone.Answer("OK");
+        rig.Phone.WaitFor("Bath Soap 4 x 100g | - | 1 |");
 
         rig.Phone.Radio(false);
         rig.Phone.Tap("SUBMIT");
@@ -101,13 +105,20 @@ public class IndentTests
         Assert.True(screen.Contains("Loose Sugar per kg | - | 1.5 |"), screen.Text);
         lock (rig.Inventory.Gate)
             Assert.DoesNotContain(rig.Inventory.Indents, i => i.LocCode == "L001");
+        // The restored parent line still takes its child's scan; an empty scan adds nothing.
+        rig.Phone.Type(Scan, "100005");
+        rig.Phone.WaitFor("You have scanned child item");
+        rig.Phone.Answer("OK");
+        rig.Phone.WaitFor("Bath Soap 4 x 100g | - | 2 |");
+        rig.Phone.Type(Scan, "");
+        rig.Phone.Settle();
 
         rig.Phone.Tap("SUBMIT");
         rig.Phone.WaitFor("INDENT SAVED SUCCESSFULLY");
         rig.Phone.Answer("Return");
         rig.Phone.WaitFor("== HomePage");
         lock (rig.Inventory.Gate)
-            Assert.Equal(new[] { ("100006", 1.5m), ("100001", 3m) }, Assert.Single(rig.Inventory.Indents, i => i.LocCode == "L001").Lines.Select(l => (l.SkuCode, l.Qty)));
+            Assert.Equal(new[] { ("100008", 2m), ("100006", 1.5m), ("100001", 3m) }, Assert.Single(rig.Inventory.Indents, i => i.LocCode == "L001").Lines.Select(l => (l.SkuCode, l.Qty)));
     }
 
     [Fact]

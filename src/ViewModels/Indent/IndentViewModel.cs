@@ -82,9 +82,9 @@ namespace TalriTra.ViewModels.Indent
         {
             set
             {
-                // A null value is ignored. Any other value, including a repeat of the last scan,
-                // runs the scan handling before the text is stored and the change is raised.
-                if (value != null)
+                // A null, empty or blank value is ignored. Any other value, including a repeat of the
+                // last scan, runs the scan handling before the text is stored and the change is raised.
+                if (!string.IsNullOrWhiteSpace(value))
                 {
                     // This returns as soon as the handler reaches its first await, so lookup,
                     // prompts and list changes can finish after the setter has already returned.
@@ -387,7 +387,7 @@ namespace TalriTra.ViewModels.Indent
                     String strGroupedId = "Indent -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString()+ "Items Count"+ IndentData.Count().ToString();
 
                     // Each indent row becomes one local row that carries the location and user,
-                    // with the same SKU, name, EAN, quantity and decimal flag.
+                    // with the same SKU, name, EAN, quantity, decimal flag and pack fields.
                     foreach (var itm in IndentData)
                     {
                         IndentSqlModel dsNew = new IndentSqlModel();
@@ -400,6 +400,9 @@ namespace TalriTra.ViewModels.Indent
                         dsNew.EanCode = itm.EanCode;
                         dsNew.Quantity = itm.Quantity;
                         dsNew.AllowDecimal = itm.AllowDecimal;
+                        dsNew.ParentSkuCode = itm.ParentSkuCode;
+                        dsNew.PackItem = itm.PackItem;
+                        dsNew.PackType = itm.PackType;
                         // IndentLocalData is never cleared here. A second save from the same view
                         // model would add these rows again.
                         IndentLocalData.Add(dsNew);

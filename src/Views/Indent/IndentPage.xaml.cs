@@ -121,6 +121,9 @@ namespace TalriTra.Views.Indent
                 iModel.EanCode = item.EanCode;
                 iModel.Quantity = item.Quantity;
                 iModel.AllowDecimal = item.AllowDecimal;
+                iModel.ParentSkuCode = item.ParentSkuCode;
+                iModel.PackItem = item.PackItem;
+                iModel.PackType = item.PackType;
                 indentModelsList.Add(iModel);
 
             }
