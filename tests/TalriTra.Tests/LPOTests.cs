@@ -77,6 +77,15 @@ public class LPOTests
         PickVendor(rig, "Metro Foods");
         Screen screen = Scan(rig, "2012345012505", "Loose Sugar per kg");
         Assert.True(screen.Contains("T.QTY- 1.25"), screen.Text);
+        // An unknown code is split as a weight barcode once (split twice, the second would be 100001 weighing
+        // 12345), and its weight is not the next item's quantity.
+        foreach (string unknown in new[] { "8900000000001", "100001123456789012" })
+        {
+            rig.Phone.Type("SKU/EAN", unknown);
+            rig.Phone.Settle();
+        }
+        screen = Scan(rig, "100003", "Toor Dal 1kg");
+        Assert.True(screen.Contains("T.QTY- 2.25") && !screen.Contains("Basmati"), screen.Text);
 
         lock (rig.Inventory.Gate)
             rig.Inventory.FindItem("100007").SalePrice = 90;

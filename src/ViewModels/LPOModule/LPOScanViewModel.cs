@@ -757,8 +757,8 @@ namespace TalriTra.ViewModels.LPOModule
 
                             // Runs the SKU lookup again only when weight-barcode splitting below
                             // trims the scanned code and hits continue; every other path leaves
-                            // through break or return. Each lookup that returns "[]" while weight
-                            // barcodes are enabled trims the code again and sends a new request.
+                            // through break or return. The code is split only once: a second "[]"
+                            // ends the scan.
                             while (true)
                             {
                                 RunSpinner = true;
@@ -843,9 +843,9 @@ namespace TalriTra.ViewModels.LPOModule
                                                 lPOSkucodelist.QTY = 1;
 
                                             // If the item is already in the list, the new quantity
-                                            // is added to the old one and the row moves to the
-                                            // top. The scanned weight (or 1) is added, not
-                                            // substituted.
+                                            // is added to the old one and the row, with its own
+                                            // cost and discount, moves to the top. The scanned
+                                            // weight (or 1) is added, not substituted.
                                             if (LPOScanData.Count() > 0)
                                             {
                                                 var testdetail = LPOScanData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower()|| a.EanCode.ToLower()== strScannedItem.ToLower());
@@ -860,6 +860,8 @@ namespace TalriTra.ViewModels.LPOModule
                                                     else
                                                         lPOSkucodelist.QTY = testdetail.FirstOrDefault().QTY + 1;
 
+                                                    testdetail.FirstOrDefault().QTY = lPOSkucodelist.QTY;
+                                                    lPOSkucodelist = testdetail.FirstOrDefault();
                                                     LPOScanData.Remove(testdetail.FirstOrDefault());
                                                     LPOScanData.Insert(0, lPOSkucodelist);
 
@@ -913,7 +915,7 @@ namespace TalriTra.ViewModels.LPOModule
                                                 return;
                                             }
                                         }
-                                        else if (LordaliaLocalDB.WeightBarcodeEnable && LordaliaLocalDB.BarcodeLength > 0)
+                                        else if (LordaliaLocalDB.WeightBarcodeEnable && LordaliaLocalDB.BarcodeLength > 0 && !FromBarcodeWight)
                                         {
                                             if (LordaliaLocalDB.CheckIsDigitLength > 0)
                                             {
@@ -931,8 +933,8 @@ namespace TalriTra.ViewModels.LPOModule
                                             Weight = weighted;
                                             // Setting Weight and FromBarcodeWight here is what
                                             // makes the next pass use the weight as the quantity
-                                            // instead of 1. Both are cleared again once an item is
-                                            // added.
+                                            // instead of 1. Both are cleared again when the scan
+                                            // ends.
                                             FromBarcodeWight = true;
                                             continue;
                                         }
@@ -962,6 +964,8 @@ namespace TalriTra.ViewModels.LPOModule
             finally
             {
                 RunSpinner = false;
+                Weight = string.Empty;
+                FromBarcodeWight = false;
                 MessagingCenter.Send<string, bool>("TalriTra", "LPOSCanText", false);
             }
 
