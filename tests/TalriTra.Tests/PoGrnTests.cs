@@ -125,7 +125,8 @@ public class PoGrnTests
         Batch(rig, "B1", "5", "2027-06-30", "Rec Qty | 5");
         rig.Phone.Type("SKU/EAN", "100002");
         rig.Phone.WaitFor("Rec Qty: 7");
-        Screen s = Batch(rig, "B2", "4", "2027-07-30", "Rec Qty | 4");
+        // A second batch with the same expiry is a line of its own.
+        Screen s = Batch(rig, "B2", "4", "2027-06-30", "Rec Qty | 4");
         Assert.True(HasRow(s, "100002", "7", "4") && HasRow(s, "100002", "12", "5"), s.Text);
 
         rig.Phone.Type("SKU/EAN", "100002");
@@ -195,6 +196,12 @@ public class PoGrnTests
         using var rig = new Rig();
         OpenPo(rig);
         Scan(rig, "100001", "Rec Qty | 1");
+        rig.Phone.Tap("100001 | Basmati");
+        rig.Phone.WaitFor("== POReceivingPage");
+        rig.Phone.Type("Free Qty", "2");
+        rig.Phone.Tap("DONE");
+        rig.Phone.WaitFor("== POScanPage");
+        // The free quantity stays on the line when it is scanned again.
         Scan(rig, "100001", "Rec Qty | 2");
         rig.Phone.Type("SKU/EAN", "100002");
         Batch(rig, "B1", "5", "2027-06-30", "T.QTY- 7.00");
@@ -210,7 +217,7 @@ public class PoGrnTests
         lock (rig.Inventory.Gate)
         {
             var inv = rig.Inventory;
-            Assert.Equal(42, inv.OnHand("L001", "100001"));
+            Assert.Equal(44, inv.OnHand("L001", "100001"));
             var batch = inv.Stock.Single(x => x.LocCode == "L001" && x.BatchNo == "B1");
             Assert.Equal(("100002", 5m, "2027-06-30"), (batch.SkuCode, batch.Qty, batch.ExpiryDate));
             var po = inv.PurchaseOrders.Single(p => p.PoNo == "PO1001");
@@ -218,7 +225,7 @@ public class PoGrnTests
             Assert.Contains(inv.Invoices, i => i.VendorCode == "V001" && i.InvoiceNo == "INV-77");
             var grn = inv.Grns.Single(g => g.GrnNo == "2");
             Assert.False(grn.Stacked);
-            Assert.Equal("100001:2 100002/B1:5", string.Join(" ", grn.Lines.OrderBy(l => l.SkuCode).Select(l => l.SkuCode + (l.BatchNo == "" ? "" : "/" + l.BatchNo) + ":" + l.Qty)));
+            Assert.Equal("100001:4 100002/B1:5", string.Join(" ", grn.Lines.OrderBy(l => l.SkuCode).Select(l => l.SkuCode + (l.BatchNo == "" ? "" : "/" + l.BatchNo) + ":" + l.Qty)));
         }
 
         rig.Phone.Tap("PO No PO1001");

@@ -543,14 +543,13 @@ namespace TalriTra.ViewModels.POScan
                 }
             });
             // Receives a line edited on the receiving page. Batch-tracked items are keyed by SKU
-            // and expiry date, so each expiry becomes its own line. Other items are keyed by SKU
+            // and batch number, so each batch becomes its own line. Other items are keyed by SKU
             // alone. Matches ignore case.
             MessagingCenter.Subscribe<string, PODetailModel>("FENMEDORAppNew", "SendListCMY", (sender, arg) =>
             {
-                POScanData.Where(a => a.BatchNo.ToLower() == arg.BatchNo.ToLower());
                 try
                 {
-                    var varskucodeandexcodeexist = POScanData.Where(a => a.Expirydate.ToLower() == arg.Expirydate.ToLower() && a.skucode.ToLower() == arg.skucode.ToLower());
+                    var varskucodeandexcodeexist = POScanData.Where(a => a.BatchNo?.ToLower() == arg.BatchNo.ToLower() && a.skucode.ToLower() == arg.skucode.ToLower());
 
                     var varskucodeexist = POScanData.Where(a => a.skucode.ToLower() == arg.skucode.ToLower());
                     if (arg.BatchFlag == true)
@@ -615,7 +614,7 @@ namespace TalriTra.ViewModels.POScan
                         }
                         else
                         {
-                            // A new expiry date for a batch item is added as a separate line at
+                            // A new batch number for a batch item is added as a separate line at
                             // the top of the list, leaving the other batch lines of the same SKU
                             // unchanged.
                             PODetailModel podetailModel = new PODetailModel()
@@ -937,6 +936,8 @@ namespace TalriTra.ViewModels.POScan
                                             NoOfDays = varDataexist.FirstOrDefault().NoOfDays,
                                             MinExpDays = varDataexist.FirstOrDefault().MinExpDays,
                                             AllowDecimal = varDataexist.FirstOrDefault().AllowDecimal,
+                                            FreeQTY = varDataexist.FirstOrDefault().FreeQTY,
+                                            BatchNo = varDataexist.FirstOrDefault().BatchNo,
                                             DiscPerc = varDataexist.FirstOrDefault().DiscPerc,
                                             DiscAmountPerPi = varDataexist.FirstOrDefault().DiscAmountPerPi
                                         };
@@ -1003,6 +1004,8 @@ namespace TalriTra.ViewModels.POScan
                                         NoOfDays = varDataexist.FirstOrDefault().NoOfDays,
                                         MinExpDays = varDataexist.FirstOrDefault().MinExpDays,
                                         AllowDecimal = varDataexist.FirstOrDefault().AllowDecimal,
+                                        FreeQTY = varDataexist.FirstOrDefault().FreeQTY,
+                                        BatchNo = varDataexist.FirstOrDefault().BatchNo,
                                         DiscPerc= varDataexist.FirstOrDefault().DiscPerc,
                                         DiscAmountPerPi=varDataexist.FirstOrDefault().DiscAmountPerPi
                                     };
