@@ -256,7 +256,7 @@ public class TransferTests
     }
 
     [Fact]
-    public void Transfer_in_delete_removes_the_tapped_batch_and_offline_lines_come_back_on_the_next_open()
+    public void Transfer_in_delete_removes_the_tapped_batch_and_offline_lines_come_back_with_their_transfer_and_post()
     {
         using var rig = new Rig();
         OpenSeededTransfer(rig);
@@ -276,9 +276,18 @@ public class TransferTests
         rig.Phone.Radio(true);
         rig.Phone.Tap("Transfer In");
         Screen back = rig.Phone.WaitFor("Basmati Rice 5kg | - | 2 |");
-        Assert.True(back.Contains("Sunflower Oil 1L | - | 1 |"), back.Text);
+        Assert.True(back.Contains("Sunflower Oil 1L | - | 1 |") && back.Lines.Contains("L002") && back.Contains("▾ L002-15"), back.Text);
         Assert.Equal(2, back.Targets.Count(t => t.Element is Cell));
+
+        rig.Phone.WaitFor("Remarks: Branch Request");
+        rig.Phone.Tap("SUBMIT");
+        Answer(rig, "TRANSFER IN SAVED SUCCESSFULLY STOCK 1", "Return");
+        rig.Phone.WaitFor("== HomePage");
         lock (rig.Inventory.Gate)
-            Assert.False(rig.Inventory.Transfers.Single(t => t.TransferNo == "L002-15").Received);
+        {
+            TransferIn tin = Assert.Single(rig.Inventory.TransferIns);
+            Assert.Equal(("L002-15", "L002", "100001/:2 100002/SO2401:1"),
+                (tin.TransferNo, tin.FromLoc, string.Join(" ", tin.Lines.OrderBy(l => l.SkuCode).Select(l => $"{l.SkuCode}/{l.BatchNo}:{l.Qty:0}"))));
+        }
     }
 }

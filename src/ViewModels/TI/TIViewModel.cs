@@ -571,6 +571,10 @@ namespace TalriTra.ViewModels.TI
         #region user-defined methods
         public async void TIListLoad()
         {
+            // The transfer's lines are on the page already (restored from a local save), so they
+            // keep their counts.
+            if (TIData.Any(a => a.TOutNo == SelectedTOutNo?.TOutNo))
+                return;
             IsPostButtonEnableDisable = true;
             try
             {
@@ -885,7 +889,7 @@ namespace TalriTra.ViewModels.TI
                         // Every row in TIData is stored, including rows with Qty 0. TILocalData is
                         // never cleared here, so rows from an earlier save in this view model are
                         // passed to InsertTILocalData again.
-                        TILocalData.Add(new TISqlModel { Id = id, UserId = LordaliaLocalDB.UserId, SkuCode = item.SkuCode, SkuLongName = item.SkuLongName, Remarks = item.Remarks, Qoh = item.Qoh, EanCode = item.EanCode, Qty = item.Qty, Quantity = item.Quantity, HSNCode = item.HSNCode, BatchFlag = item.BatchFlag, BatchQty = item.BatchQty, BatchType = item.BatchType, BatchNo = item.BatchNo, NoOfDays = item.NoOfDays, ExpiryDate = item.ExpiryDate, BatchId = item.BatchId, MultiPriceId = item.MultiPriceId, AllowDecimal = item.AllowDecimal ,LocCode=item.LocCode});
+                        TILocalData.Add(new TISqlModel { Id = id, UserId = LordaliaLocalDB.UserId, SkuCode = item.SkuCode, SkuLongName = item.SkuLongName, Remarks = item.Remarks, Qoh = item.Qoh, EanCode = item.EanCode, Qty = item.Qty, Quantity = item.Quantity, HSNCode = item.HSNCode, BatchFlag = item.BatchFlag, BatchQty = item.BatchQty, BatchType = item.BatchType, BatchNo = item.BatchNo, NoOfDays = item.NoOfDays, ExpiryDate = item.ExpiryDate, BatchId = item.BatchId, MultiPriceId = item.MultiPriceId, AllowDecimal = item.AllowDecimal ,LocCode=item.LocCode, TOutNo = item.TOutNo});
                     }
                     LordaliaLocalDB.Instance.InsertTILocalData(TILocalData);
 

@@ -136,6 +136,13 @@ namespace TalriTra.Views.TI
                 temData.Add(tempList);
             }
             vm.TIData = temData;
+            // The source store and the transfer come back with the lines, so they post as counted.
+            if (orders.Count > 0)
+            {
+                vm.ToLocation = vm.LocationName = orders[0].LocCode;
+                vm.TransferInNo = new ObservableCollection<TransferInNo> { new TransferInNo { TOutNo = orders[0].TOutNo } };
+                TxtPicker.SelectedIndex = 0;
+            }
 
             LordaliaLocalDB.Instance.DeleteTILocalData();
 
