@@ -314,6 +314,7 @@ namespace TalriTra.ViewModels.Stacking
                     {
                         pv.PopupAlertMethod("Network Error", "Bad internet connectivity",  "OK");
                         IsPostButtonEnableDisable = true;
+                        RunSpinner = false;
                     }
                 }
                 else
@@ -321,6 +322,7 @@ namespace TalriTra.ViewModels.Stacking
                     pv.PopupAlertMethod("Network Error", "You don't have internet connection", "OK");
                     ProcessText = string.Empty;
                     IsPostButtonEnableDisable = true;
+                    RunSpinner = false;
                 }
             });
         }

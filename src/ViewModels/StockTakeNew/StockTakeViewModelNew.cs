@@ -757,6 +757,7 @@ namespace TalriTra.ViewModels.StockTakeNew
             finally
             {
                 KB = false;
+                RunSpinner = false;
             }
         }
 

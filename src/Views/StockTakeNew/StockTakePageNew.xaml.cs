@@ -117,7 +117,10 @@ namespace TalriTra.Views.StockTakeNew {
 		}
 
 		protected override void OnDisappearing() {
-			MessagingCenter.Unsubscribe<string, TOutModelBatch>("LordaliaTO", "SendBatchToutData");
+			// A page opened over this one (the camera) leaves it open, still listening.
+			if (Application.Current.MainPage.Navigation.ModalStack.Contains(this))
+				return;
+			MessagingCenter.Unsubscribe<string, StockModelBatch>("LordaliaTO", "SendBatchToutData");
 		}
 
 		void stepper_ValueChanged(object sender, ValueChangedEventArgs e) {
