@@ -37,6 +37,17 @@ public class StockTakeMultiTests
 
     static StockTakeSession Session(Rig rig) => rig.Inventory.StockTakeSessions.Single();
 
+    /// <summary>SUBMIT with the radio off, saves the lines in the phone and returns Home; the radio is on again.</summary>
+    static void SaveOffline(Rig rig)
+    {
+        rig.Phone.Radio(false);
+        rig.Phone.Tap("SUBMIT");
+        rig.Phone.WaitFor("Internet is not available");
+        rig.Phone.Tap("Ok");
+        rig.Phone.WaitFor("== HomePage");
+        rig.Phone.Radio(true);
+    }
+
     [Fact]
     public void Joining_shows_the_session_and_an_earlier_count_is_added_to()
     {
@@ -160,12 +171,7 @@ public class StockTakeMultiTests
         Scan(rig, "100001");
         rig.Phone.WaitFor("Basmati Rice 5kg | - | 1 |");
         // Saved offline first: the earlier line is merged once, when the lines are posted.
-        rig.Phone.Radio(false);
-        rig.Phone.Tap("SUBMIT");
-        rig.Phone.WaitFor("Internet is not available");
-        rig.Phone.Tap("Ok");
-        rig.Phone.WaitFor("== HomePage");
-        rig.Phone.Radio(true);
+        SaveOffline(rig);
         Open(rig);
         rig.Phone.Tap("SUBMIT");
         rig.Phone.WaitFor("STOCK TAKE 1 SAVED SUCCESSFULLY WITH 2 ITEMS");
@@ -192,12 +198,7 @@ public class StockTakeMultiTests
         Open(rig);
         Scan(rig, "100005");
         rig.Phone.WaitFor("Bath Soap 100g | - | 1 |");
-        rig.Phone.Radio(false);
-        rig.Phone.Tap("SUBMIT");
-        rig.Phone.WaitFor("Internet is not available");
-        rig.Phone.Tap("Ok");
-        rig.Phone.WaitFor("== HomePage");
-        rig.Phone.Radio(true);
+        SaveOffline(rig);
         lock (rig.Inventory.Gate)
             Assert.Empty(Session(rig).Lines.Where(l => l.SkuCode == "100005"));
 
