@@ -53,7 +53,8 @@ public class StockTakeMultiTests
     {
         using var rig = new Rig();
         lock (rig.Inventory.Gate)
-            Session(rig).Lines.AddRange(new[] { new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100002", BatchNo = "SO2402", Qty = 3 },
+            Session(rig).Lines.AddRange(new[] { new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100002", BatchNo = "SO2401", Qty = 1 },
+                new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100002", BatchNo = "SO2402", Qty = 3 },
                 new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100004", BatchNo = "MP101", Qty = 2 } });
         rig.Login();
         Screen screen = Open(rig);
@@ -63,6 +64,14 @@ public class StockTakeMultiTests
         rig.Phone.Answer("ADD");
         rig.Phone.WaitFor("Toor Dal 1kg | - | 13 |");
         Assert.Equal(13, LordaliaLocalDB.Instance.GetMultiStockLocalData("100003").Single().Qty);
+
+        // A line built by ADD can be deleted (the first of 100002's earlier lines).
+        Scan(rig, "100002");
+        rig.Phone.Answer("ADD");
+        rig.Phone.WaitFor("Sunflower Oil 1L | - | 2 |");
+        rig.Phone.Tap(InRow(rig, "Sunflower Oil 1L | - | 2 |", "<Delete.png>"));
+        rig.Phone.Answer("OK");
+        rig.Phone.WaitFor(s => !s.Contains("Sunflower Oil 1L | - | 2 |"), "the line deleted");
 
         // An earlier batch line added to or replaced stays a batch line: the next scan asks for the batch.
         foreach (var (code, answer, qty, batch, row) in new[] { ("100002", "ADD", 4, "SO2402", "Sunflower Oil 1L | - | "), ("100004", "REPLACE", 1, "MP101", "Milk Powder 500g | - | ") })
@@ -166,24 +175,29 @@ public class StockTakeMultiTests
     public void Submit_posts_the_lines_with_the_earlier_ones_clears_them_and_sends_the_audit()
     {
         using var rig = new Rig();
+        lock (rig.Inventory.Gate)
+            Session(rig).Lines.Add(new CountLine { UserId = "7", DeviceId = Device, SkuCode = "100005", Qty = 2 });
         rig.Login();
         Open(rig);
         Scan(rig, "100001");
         rig.Phone.WaitFor("Basmati Rice 5kg | - | 1 |");
-        // Saved offline first: the earlier line is merged once, when the lines are posted.
+        Scan(rig, "100003");
+        rig.Phone.Answer("ADD");
+        rig.Phone.WaitFor("Toor Dal 1kg | - | 13 |");
+        // Saved offline first: the earlier line not added to is merged once, when the lines are posted.
         SaveOffline(rig);
         Open(rig);
         rig.Phone.Tap("SUBMIT");
-        rig.Phone.WaitFor("STOCK TAKE 1 SAVED SUCCESSFULLY WITH 2 ITEMS");
+        rig.Phone.WaitFor("STOCK TAKE 1 SAVED SUCCESSFULLY WITH 3 ITEMS");
         rig.Phone.Answer("Return");
         rig.Phone.WaitFor("== HomePage");
-        Assert.Contains("(speaks) Stock Take 1 Saved Successfully with 2 items", rig.Phone.Log);
+        Assert.Contains("(speaks) Stock Take 1 Saved Successfully with 3 items", rig.Phone.Log);
         rig.Phone.Settle(); // the audit lines are posted after the reply
         Assert.Empty(LordaliaLocalDB.Instance.GetMultiStockLocalData());
         Assert.Empty(LordaliaLocalDB.Instance.GetAuditLocalData());
         lock (rig.Inventory.Gate)
         {
-            Assert.Equal(new[] { "7/100001/1", "7/100003/12" },
+            Assert.Equal(new[] { "7/100001/1", "7/100003/13", "7/100005/2" },
                 Session(rig).Lines.Select(l => $"{l.UserId}/{l.SkuCode}/{l.Qty:0}").OrderBy(l => l));
             Assert.DoesNotContain(Session(rig).Scanning, s => s.UserId == "7");
             Assert.Contains(rig.Inventory.Audits, a => a.Module == "MultiStockTake" && a.UniqueId == "1" && a.UserId == "7");

@@ -50,6 +50,8 @@ public class TransferTests
         rig.Phone.Pick("Select Reason", "Branch Request");
 
         Scan(rig, "100001", "Basmati Rice 5kg");
+        rig.Phone.Settle();
+        Assert.DoesNotContain("(busy)", rig.Phone.Read().Text);
         Scan(rig, "8901234500011", "| 2 |");
         // The batch item through the camera: the batch popup still reaches the page afterwards.
         rig.Phone.Tap("ScanImage.png");

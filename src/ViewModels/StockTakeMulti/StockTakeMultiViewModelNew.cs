@@ -290,7 +290,8 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                         TenantAPIURLInfo TenantURL = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                                         // Items from the earlier session that were not rescanned in this session are
                                         // still in UserWiseDataCollection. Scanned ones were removed by ADD or
-                                        // REPLACE, so they are not sent twice.
+                                        // REPLACE, and ones restored from the phone by DropRestoredUserWiseData,
+                                        // so they are not sent twice.
                                         if (UserWiseDataCollection.Count > 0)
                                         {
                                             AuditController.AuditLog("MultiStockTake", "User Having Previous Data " + JsonConvert.SerializeObject(StockData).ToString() + " and It's count is " + UserWiseDataCollection.Count.ToString(), UniqueIdString.ToString());
@@ -784,6 +785,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
                             vmItemData.EanCode = itemdataEXISTING.EanCode;
                                 vmItemData.BatchNo = itemdataEXISTING.BatchNo;
                                 vmItemData.BatchFlag = !string.IsNullOrEmpty(itemdataEXISTING.BatchNo);
+                                vmItemData.ExpiryDate = "";
                                 vmItemData.Qoh = itemdataEXISTING.CurrentQty;
                                 vmItemData.Variance = vmItemData.Qoh - vmItemData.Qty;
                                 // Removing the earlier entry means the next scan of this item
@@ -809,6 +811,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                 vmItemData.EanCode = itemdataEXISTING.EanCode;
                                 vmItemData.BatchNo = itemdataEXISTING.BatchNo;
                                 vmItemData.BatchFlag = !string.IsNullOrEmpty(itemdataEXISTING.BatchNo);
+                                vmItemData.ExpiryDate = "";
                                 vmItemData.Qoh = itemdataEXISTING.CurrentQty;
                                 if (vmItemData.AllowDecimal == false)
                                 {
@@ -1102,6 +1105,15 @@ namespace TalriTra.ViewModels.StockTakeMulti
             return null;
         }
         /// <summary>
+        /// Leaves out of UserWiseDataCollection each earlier line whose SKU and batch a line restored
+        /// from the phone already has, so SUBMIT does not send it beside that line.
+        /// </summary>
+        public void DropRestoredUserWiseData()
+        {
+            foreach (var item in UserWiseDataCollection.Where(a => StockData.Any(s => s.SkuCode.ToLower() == a.SkuCode.ToLower() && (s.BatchNo ?? "").ToLower() == (a.BatchNo ?? "").ToLower())).ToList())
+                UserWiseDataCollection.Remove(item);
+        }
+        /// <summary>
         /// Fills UserWiseDataCollection with this user's and device's counts from an earlier
         /// session. These drive the ADD or REPLACE prompt and the merge on submit.
         /// </summary>
@@ -1134,6 +1146,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                 {
                                     var data = JsonConvert.DeserializeObject<ObservableCollection<UserWiseDataModel>>(resultstring);
                                     UserWiseDataCollection = data;
+                                    DropRestoredUserWiseData();
                                 }
                             }
                         }

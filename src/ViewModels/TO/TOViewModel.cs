@@ -1475,6 +1475,7 @@ namespace TalriTra.ViewModels.TO
                 // path.
                 MessagingCenter.Send("LordaliaPo", "LordaliaTout", false);
                 KB = false;
+                RunSpinner = false;
             }
         }
     }

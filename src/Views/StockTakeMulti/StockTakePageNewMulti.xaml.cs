@@ -102,6 +102,7 @@ namespace TalriTra.Views.StockTakeMulti
                 // it, one row at a time.
                 vm.ItemCount = multiStockData.Count();
                 vm.StockData = multiStockData;
+                vm.DropRestoredUserWiseData();
                 AuditController.AuditLog("MultiStockTake", "LoadItems " + JsonConvert.SerializeObject(vm.StockData).ToString());
             }
             catch (Exception ex)
