@@ -78,11 +78,11 @@ namespace TalriTra.ViewModels.LPOModule
             // Tax is charged on the net unit price: ACP, less the percentage discount, less the
             // per-line flat discount spread over the quantity. For example, ACP 100, 10%, flat 20,
             // quantity 2 and tax 5% give (100-10-10)*5%*2 = 8.00.
-            decimal taxValue = header.Sum(a => (a.ACP - ((a.ACP * a.DiscPerc) / 100) - a.DiscPerPC / a.QTY) * a.TaxPerc / 100 * a.QTY);
+            decimal taxValue = header.Sum(a => a.QTY == 0 ? 0m : (a.ACP - ((a.ACP * a.DiscPerc) / 100) - a.DiscPerPC / a.QTY) * a.TaxPerc / 100 * a.QTY);
             TaxValue = taxValue.ToString("0.00");
             // Cess uses the same net unit base as tax, with the cess rate in place of the tax
             // rate.
-            decimal cessTax= header.Sum(a => (a.ACP - ((a.ACP * a.DiscPerc) / 100) - a.DiscPerPC / a.QTY) * a.CessPerc / 100 * a.QTY);
+            decimal cessTax= header.Sum(a => a.QTY == 0 ? 0m : (a.ACP - ((a.ACP * a.DiscPerc) / 100) - a.DiscPerPC / a.QTY) * a.CessPerc / 100 * a.QTY);
             string sumOfACP = header.Sum(a => a.ACP*a.QTY).ToString("0.00");
            // The grand total is built from the rounded text values, except cess, which is still
            // unrounded. Because of this, the result can differ slightly from summing the exact
