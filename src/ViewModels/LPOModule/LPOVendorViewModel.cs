@@ -133,7 +133,7 @@ namespace TalriTra.ViewModels.LPOModule
             JsonConvert.DeserializeObject<ObservableCollection<LPOVendor>>(CONVER);
                                     LPOVendors = test;
                                     RunSpinner = false;
-                                    buttonEnDB = true;
+                                    ButtonEnDB = true;
                                 }
                                 else
                                 {
@@ -145,6 +145,8 @@ namespace TalriTra.ViewModels.LPOModule
                                 RunSpinner = false;
                             }
                         }
+                        RunSpinner = false;
+                        ButtonEnDB = true;
 
                     }
                     else
@@ -163,7 +165,9 @@ namespace TalriTra.ViewModels.LPOModule
             }
             catch (Exception ex)
             {
-                
+                RunSpinner = false;
+                ButtonEnDB = true;
+                pv.PopupAlertMethod("Error", ex.Message, "OK");
             }
         }
     }
