@@ -321,6 +321,13 @@ namespace TalriTra.ViewModels.Login
                                 }
 
                             }
+                            else
+                            {
+                                ProcessText = string.Empty;
+                                RunSpinner = false;
+                                pv.PopupAlertMethod("Error", "Unable to verify credentials, please try again", "Return");
+                                LoginEnabled = true;
+                            }
 
                         }
                         else
@@ -347,6 +354,9 @@ namespace TalriTra.ViewModels.Login
                 }
                 catch (Exception ex)
                 {
+                    ProcessText = string.Empty;
+                    RunSpinner = false;
+                    pv.PopupAlertMethod("Error", "Login failed, please try again", "Return");
                     LoginEnabled = true;
                 }
 
