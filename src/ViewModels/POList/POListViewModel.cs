@@ -186,6 +186,9 @@ namespace TalriTra.ViewModels.POList
                                 return;
                             }
                         }
+                        RunSpinner = false;
+                        IsPostButtonEnableDisable = true;
+                        pv.PopupAlertMethod("Error", "Unable to load orders", "OK");
                     }
                     else
                     {
@@ -203,7 +206,9 @@ namespace TalriTra.ViewModels.POList
             }
             catch (Exception ex)
             {
-
+                RunSpinner = false;
+                IsPostButtonEnableDisable = true;
+                pv.PopupAlertMethod("Error", ex.Message, "OK");
             }
         }
 
