@@ -241,10 +241,10 @@ namespace TalriTra.ViewModels.POReceiving
 
         public bool IsDecimalNumber(string input)
         {
-            // Accepts digits with an optional point and up to three decimals: "12", "12." and
+            // Accepts digits with an optional point or comma and up to three decimals: "12", "12." and
             // "12.500" pass, while "12.5000", ".5" and "-1" fail. The input comes from
             // decimal.ToString(), which uses the current culture's separator.
-            return Regex.IsMatch(input, @"^\d+(?:\.\d{0,3})?$");
+            return Regex.IsMatch(input, @"^\d+(?:[.,]\d{0,3})?$");
         }
 
         public bool IsOnlyNumber(string input)
@@ -268,7 +268,7 @@ namespace TalriTra.ViewModels.POReceiving
                 // getDate, today and podetailData are not read afterwards.
                 var getDate = poDetail.MfgDate;
                 var today = DateTime.Now;
-                // These are the fallback dates if the parse below throws.
+                // These are the fallback dates if the parse below fails.
                 MfgDate = DateTime.Now;
                 // The 1900-01-01 value is kept only in MfgDefaultdate. Its setter raises the
                 // change under "mfgDefaultdate", with a lower-case m.
@@ -296,11 +296,11 @@ namespace TalriTra.ViewModels.POReceiving
                 DiscPerc = poDetail.DiscPerc;
                 DiscAmountPerPi = poDetail.DiscAmountPerPi;
                 ACP = poDetail.ACP;
-                // DateTime.Parse throws on an empty or unparsable string. The empty catch then
-                // skips the country check, the batch flags and BatchNoLoad. The screen then opens
-                // with batch fields disabled and an empty batch list.
-                MfgDate = DateTime.Parse(poDetail.MfgDate);
-                Expirydate = DateTime.Parse(poDetail.Expirydate);
+                // An empty or unparsable date string keeps the fallback date set above.
+                if (DateTime.TryParse(poDetail.MfgDate, out DateTime parsedMfgDate))
+                    MfgDate = parsedMfgDate;
+                if (DateTime.TryParse(poDetail.Expirydate, out DateTime parsedExpirydate))
+                    Expirydate = parsedExpirydate;
 
                 var atpUrl = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
@@ -688,6 +688,7 @@ namespace TalriTra.ViewModels.POReceiving
                 }
                 catch (Exception ex)
                 {
+                    pv.PopupAlertMethod("Alert", ex.Message, "ok");
                 }
 
             });
