@@ -162,8 +162,8 @@ namespace TalriTra.ViewModels.StockTakeMulti
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(uri));
                         RunSpinner = true;
                         buttonEnDB = false;
-                        // On a non-success status nothing is shown to the user and RunSpinner is
-                        // left true.
+                        // On a non-success status an error is shown to the user and RunSpinner is
+                        // cleared.
                         if (response.IsSuccessStatusCode)
                         {
                             buttonEnDB = false;
@@ -171,8 +171,8 @@ namespace TalriTra.ViewModels.StockTakeMulti
                             // been fully received by GetAsync, so this only waits for buffering to
                             // finish.
                             string result = response.Content.ReadAsStringAsync().Result;
-                            // An empty body leaves BatchItems and the spinner untouched, so
-                            // RunSpinner stays true on this path.
+                            // An empty body leaves BatchItems untouched; the spinner is stopped
+                            // and the user is told no data is available.
                             if (result.Length > 0)
                             {
                                 // The response body is a JSON string that itself holds JSON, so it
@@ -199,6 +199,16 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                 }
                                 RunSpinner = false;
                             }
+                            else
+                            {
+                                RunSpinner = false;
+                                pv.PopupAlertMethod("Info", "Data is not available", "Return");
+                            }
+                        }
+                        else
+                        {
+                            RunSpinner = false;
+                            pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
                         }
                     }
                     else
@@ -265,6 +275,11 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                 }
                                 RunSpinner = false;
                             }
+                        }
+                        else
+                        {
+                            RunSpinner = false;
+                            pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
                         }
                     }
                     else
