@@ -117,6 +117,7 @@ namespace TalriTra.ViewModels.StockTakeNew
                     // new Guid, today's date, the short time and the line count, e.g. "...Items
                     // Count3" for three lines.
                     string shipId = "Indent -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString() + "Items Count" + StockTakeData.Count.ToString();
+                    StockTakeLocalData.Clear();
                     foreach (var item in StockTakeData)
                     {
                         StockTakeSqlModel stock = new StockTakeSqlModel();
@@ -150,7 +151,7 @@ namespace TalriTra.ViewModels.StockTakeNew
                 }
                 catch (Exception)
                 {
-
+                    await App.Current.MainPage.DisplayAlert("Alert", "Unable to save data Local", "Ok");
                 }
             }
 
