@@ -155,7 +155,7 @@ namespace TalriTra.ViewModels.TO
                         String uri = string.Empty;
                         TenantAPIURLInfo OTenantAPIURLInfoInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
-                        uri = Constants.ApplicationURL + "/api/POAPI/ToutBatchGet?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfoInfo.LocCode + "&Readtype=batchdata&Parameter=" + model.SkuCode;
+                        uri = Constants.ApplicationURL + "/api/POAPI/ToutBatchGet?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfoInfo.LocCode + "&Readtype=batchdata&Parameter=" + SkuCode;
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(uri));
                         RunSpinner = true;
                         buttonEnDB = false;
@@ -186,6 +186,12 @@ namespace TalriTra.ViewModels.TO
                             }
 
                         }
+                        else
+                        {
+                            RunSpinner = false;
+                            buttonEnDB = true;
+                            pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
+                        }
 
                     }
                     else
@@ -201,6 +207,9 @@ namespace TalriTra.ViewModels.TO
             }
             catch (Exception ex)
             {
+                RunSpinner = false;
+                buttonEnDB = true;
+                pv.PopupAlertMethod("Error", ex.Message, "OK");
             }
         }
         public async void TOBatchList(TOutModel model)
@@ -269,7 +278,9 @@ namespace TalriTra.ViewModels.TO
             }
             catch (Exception ex)
             {
-
+                RunSpinner = false;
+                buttonEnDB = true;
+                pv.PopupAlertMethod("Error", ex.Message, "OK");
             }
         }
 
