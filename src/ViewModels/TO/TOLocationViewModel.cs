@@ -205,6 +205,11 @@ namespace TalriTra.ViewModels.TO
                             }
 
                         }
+                        else
+                        {
+                            RunSpinner = false;
+                            pv.PopupAlertMethod("Error", "Unable to load locations", "OK");
+                        }
 
                     }
                     else
@@ -221,7 +226,8 @@ namespace TalriTra.ViewModels.TO
             }
             catch (Exception ex)
             {
-
+                RunSpinner = false;
+                pv.PopupAlertMethod("Error", "Unable to load locations", "OK");
             }
 
         }
