@@ -200,8 +200,8 @@ namespace TalriTra.ViewModels.TOWithIndent
                         HttpResponseMessage Res = await client.GetAsync(url);
                         RunSpinner = true;
                         buttonEnDB = false;
-                        // A non-success status falls through with no alert, and the existing list
-                        // stays on screen.
+                        // A non-success status stops the spinner and alerts the user, and the
+                        // existing list stays on screen.
                         if (Res.IsSuccessStatusCode)
                         {
                             buttonEnDB = false;
@@ -237,6 +237,16 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 }
                                 RunSpinner = false;
                             }
+                            else
+                            {
+                                RunSpinner = false;
+                                pv.PopupAlertMethod("Info", "Data is not available", "Return");
+                            }
+                        }
+                        else
+                        {
+                            RunSpinner = false;
+                            pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
                         }
                     }
                     else
@@ -253,6 +263,8 @@ namespace TalriTra.ViewModels.TOWithIndent
             }
             catch (Exception ex)
             {
+                RunSpinner = false;
+                pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
             }
         }
         /// <summary>
@@ -308,6 +320,16 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 }
                                 RunSpinner = false;
                             }
+                            else
+                            {
+                                RunSpinner = false;
+                                pv.PopupAlertMethod("Info", "Data is not available", "Return");
+                            }
+                        }
+                        else
+                        {
+                            RunSpinner = false;
+                            pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
                         }
                     }
                     else
@@ -324,6 +346,8 @@ namespace TalriTra.ViewModels.TOWithIndent
             }
             catch (Exception ex)
             {
+                RunSpinner = false;
+                pv.PopupAlertMethod("Error", "Unable to load batch data", "OK");
             }
         }
     }
