@@ -225,7 +225,16 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 }
                                 RunSpinner = false;
                             }
+                            else
+                            {
+                                pv.PopupAlertMethod("Info", "Data is not available", "Return");
+                            }
                         }
+                        else
+                        {
+                            pv.PopupAlertMethod("Error", "Unable to load stores", "OK");
+                        }
+                        RunSpinner = false;
 
                     }
                     else
@@ -245,6 +254,9 @@ namespace TalriTra.ViewModels.TOWithIndent
             }
             catch (Exception ex)
             {
+                RunSpinner = false;
+                ButtonEnDB = true;
+                pv.PopupAlertMethod("Error", ex.Message, "OK");
             }
         }
     }
