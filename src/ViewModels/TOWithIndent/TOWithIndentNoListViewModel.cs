@@ -158,6 +158,11 @@ namespace TalriTra.ViewModels.TOWithIndent
                                     RunSpinner = false;
                                 }
                             }
+                            else
+                            {
+                                RunSpinner = false;
+                                pv.PopupAlertMethod("Error", "Unable to load data", "OK");
+                            }
 
                         }
                         else
@@ -174,6 +179,8 @@ namespace TalriTra.ViewModels.TOWithIndent
                 }
                 catch (Exception ex)
                 {
+                    RunSpinner = false;
+                    pv.PopupAlertMethod("Error", "Unable to load data", "OK");
                 }
             });
         }
@@ -237,6 +244,11 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 RunSpinner = false;
                             }
                         }
+                        else
+                        {
+                            RunSpinner = false;
+                            pv.PopupAlertMethod("Error", "Unable to load data", "OK");
+                        }
                     }
                     else
                     {
@@ -252,6 +264,8 @@ namespace TalriTra.ViewModels.TOWithIndent
             }
             catch (Exception ex)
             {
+                RunSpinner = false;
+                pv.PopupAlertMethod("Error", "Unable to load data", "OK");
             }
         }
     }
