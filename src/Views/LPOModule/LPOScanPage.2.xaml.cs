@@ -182,6 +182,7 @@ namespace TalriTra.Views.LPOModule
                 FontSize = 14,
                 MaxLength = 20
             };
+            InvoiceNo = invoiceEntry;
             invoiceEntry.Unfocused += Invoice_Unfocused;
             invoiceEntry.SetValue(CustomEntry.CornerRadiusProperty, 0d);
             invoiceEntry.SetBinding(Entry.TextProperty, "InvoiceNo");
@@ -593,10 +594,10 @@ namespace TalriTra.Views.LPOModule
         void SaveInvoked(object sender, EventArgs e)
         {
             // The box number must be non-empty before it is stored on the vendor data.
-            // Convert.ToInt32 throws on text that is not a whole number.
-            if (string.IsNullOrEmpty(Box) == false)
+            // Text that is not a whole number is treated as an invalid box.
+            if (string.IsNullOrEmpty(Box) == false && int.TryParse(Box, out int box))
             {
-                VendorData.Box = Convert.ToInt32(Box);
+                VendorData.Box = box;
                 LPOScanegories.SaveSessionCommand.Execute(null);
                 // After a successful save, the cancel path closes the popup and resets its flags
                 // and vendor data.
@@ -614,9 +615,9 @@ namespace TalriTra.Views.LPOModule
         /// <param name="e"></param>
         async void PostInvoked(object sender, EventArgs e)
         {
-            if (string.IsNullOrEmpty(Box) == false)
+            if (string.IsNullOrEmpty(Box) == false && int.TryParse(Box, out int box))
             {
-                VendorData.Box = Convert.ToInt32(Box);
+                VendorData.Box = box;
                 // Posting goes ahead only if a save is allowed. The session is saved first, then
                 // posted with the box number as text and the current series.
                 var response = LPOScanegories.SaveSessionCommand.CanExecute(null);
