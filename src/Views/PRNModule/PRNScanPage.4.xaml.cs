@@ -46,10 +46,10 @@ namespace TalriTra.Views.PRNModule
         #region Callbacks
         public void DeleteBtn_Clicked(object sender, System.EventArgs e)
         {
-            // The cast throws InvalidCastException when the tapped element is not a
-            // Controls.ExtendedButton; the delete icon built in CreateItemTemplate is an Image and
-            // raises this handler, so the sender type must match what the command expects.
-            viewModel.UpdateQtyCommand.Execute((Controls.ExtendedButton)sender);
+            // The delete icon built in CreateItemTemplate is an Image and raises this handler; the
+            // command expects a Controls.ExtendedButton, so one carrying the card's binding context is passed.
+            var view = (View)sender;
+            viewModel.UpdateQtyCommand.Execute(new Controls.ExtendedButton { BindingContext = view.BindingContext, StyleId = view.StyleId });
         }
         #endregion
 
