@@ -163,9 +163,16 @@ namespace TalriTra.Views.StockTakeMulti
             StockTakeMultiViewModelNew vm = BindingContext as StockTakeMultiViewModelNew;
             var ItemtoIncrease = ((Button)sender).BindingContext as MultiStockTakeModule;
             ItemtoIncrease.Qty = ItemtoIncrease.Qty + (decimal)1;
-            // Variance is stock on hand minus the counted quantity. For example, Qoh 10 and Qty 11
-            // give -1, meaning one more was counted than expected.
-            ItemtoIncrease.Variance = ItemtoIncrease.Qoh - ItemtoIncrease.Qty;
+            // Variance is stock on hand (or the batch quantity for batch items) minus the counted
+            // quantity. For example, Qoh 10 and Qty 11 give -1, meaning one more was counted than expected.
+            if (ItemtoIncrease.BatchFlag)
+            {
+                ItemtoIncrease.Variance = ItemtoIncrease.BatchQty - ItemtoIncrease.Qty;
+            }
+            else
+            {
+                ItemtoIncrease.Variance = ItemtoIncrease.Qoh - ItemtoIncrease.Qty;
+            }
 
             // The row is replaced as a whole: the old record is deleted by Id and the updated
             // object is inserted, so every field the object carries, not only Qty and Variance, is
@@ -185,7 +192,14 @@ namespace TalriTra.Views.StockTakeMulti
             // Unlike the increase handler, the decremented quantity is also copied to the view
             // model.
             vm.Quantity = ItemtoDecrease.Qty;
-            ItemtoDecrease.Variance = ItemtoDecrease.Qoh - ItemtoDecrease.Qty;
+            if (ItemtoDecrease.BatchFlag)
+            {
+                ItemtoDecrease.Variance = ItemtoDecrease.BatchQty - ItemtoDecrease.Qty;
+            }
+            else
+            {
+                ItemtoDecrease.Variance = ItemtoDecrease.Qoh - ItemtoDecrease.Qty;
+            }
 
             // Same delete-then-insert by Id as in the increase handler, so the stored row matches
             // the object shown.
@@ -407,7 +421,14 @@ namespace TalriTra.Views.StockTakeMulti
                             // Variance is taken from the typed text, not from a bound Qty, so it
                             // reflects exactly what was entered. For example, Qoh 20 and "18.5"
                             // give 1.5.
-                            tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
+                            if (tempList.BatchFlag)
+                            {
+                                tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
+                            }
+                            else
+                            {
+                                tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
+                            }
                         }
                     }
                     else
@@ -424,6 +445,7 @@ namespace TalriTra.Views.StockTakeMulti
                         if (strQty.Contains('-'))
                         {
                             ent.Text = "0";
+                            strQty = ent.Text;
                             await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Less Than Zero", "Return");
                         }
                         if (strQty.ToString().Contains('.'))
@@ -435,7 +457,14 @@ namespace TalriTra.Views.StockTakeMulti
                             ent.Text = Math.Truncate(a).ToString();
                             strQty = ent.Text;
                         }
-                        tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
+                        if (tempList.BatchFlag)
+                        {
+                            tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
+                        }
+                        else
+                        {
+                            tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
+                        }
 
                     }
 
@@ -521,6 +550,7 @@ namespace TalriTra.Views.StockTakeMulti
                         if (strQty.Contains('-'))
                         {
                             ent.Text = "0";
+                            strQty = ent.Text;
                             await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Less Than Zero", "Return");
                         }
 
