@@ -215,14 +215,16 @@ namespace TalriTra.Views.StockTakeNew {
 							await Application.Current.MainPage.DisplayAlert("Info", "Quantity Should Not Be Less Than Zero", "Return");
 							MessagingCenter.Send("LordaliaPo", "LordaliaIndent", false);
 							MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "LordaliaIndent");
+							return;
 						}
 						if(strQty.Contains('.')) {
 							// Removing the point changes "2.5" to "25" in the entry, and that
 							// raises TextChanged again with the new text.
 							ent.Text = strQty.Replace(".", string.Empty);
+							return;
 						}
 						if(tempList.BatchFlag == true) {
-							// This uses strQty as read before the point was removed. Any
+							// This uses strQty as read at the start of the handler. Any
 							// conversion failure is caught by the handler's catch block.
 							tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
 						} else {
