@@ -19,11 +19,11 @@ namespace TalriTra.Views.TI
         public TIPage()
         {
             // The page shows a shared TIGenericPage in non-indent mode. The navigation shadow,
-            // icon and title are set on that inner view, not on this page.
+            // icon and title are set on this page, which hosts that inner view.
             var newView2 = new TIGenericPage(TIItem.NonIndentTI);
-            NavigationPage.SetHasShadow(newView2, true);
-            NavigationPage.SetTitleIcon(newView2, "TransferInvoice.png");
-            NavigationPage.SetTitleView(newView2, TopBarHeaderControl.SetHeader("Issuance-Non Indent"));
+            NavigationPage.SetHasShadow(this, true);
+            NavigationPage.SetTitleIcon(this, "TransferInvoice.png");
+            NavigationPage.SetTitleView(this, TopBarHeaderControl.SetHeader("Issuance-Non Indent"));
             this.Content  = newView2;
         }
 
