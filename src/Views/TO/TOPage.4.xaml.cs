@@ -1,6 +1,7 @@
 using TalriTra.Interfaces;
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -317,26 +318,25 @@ namespace TalriTra.Views.TO
                             //update FilterList
                             ObservableCollection<IGroupResult> FilterList = new ObservableCollection<IGroupResult>();
                             var CategoryName = (sender as MyEntry).Parent.Parent.Parent.Parent as ViewCell;
-                            // The group row is found by the item's Sku in DisplayItems; if it is
+                            // The row is found by the item itself in DisplayItems; if it is
                             // not there IndexOf returns -1 and the indexer below throws into the
                             // catch.
-                            int index = listView.DataSource.DisplayItems.IndexOf(((item as TOModel).Sku));
+                            int index = listView.DataSource.DisplayItems.IndexOf(item);
                             var UpdateItem = (listView.BindingContext as TOViewModel)._groupedItems[index];
                             FilterList.Add(UpdateItem);
                             // Replacing one display item with its refreshed group result redraws
                             // only that row instead of the whole list.
                             listView.DataSource.DisplayItems.ReplaceRange(index, 1, FilterList);
-                            // This call is not awaited, so the list reload on the next line can
-                            // run before the new quantity is stored.
-                            TODL.UpdateCartItemQuantity((item as TOModel).SID, Convert.ToInt32((item as TOModel).Qty));
+                            // This call is awaited, so the list reload on the next line runs
+                            // after the new quantity is stored.
+                            await TODL.UpdateCartItemQuantity((item as TOModel).SID, Convert.ToInt32((item as TOModel).Qty));
                             listView.ItemsSource = TODL.GetCartItems();
                             if (entry != null)
                             {
                                 entry.Text = qty;
-                                // MaxLength is narrowed to the current text length, so after an
-                                // edit the field accepts no more digits than it now shows; for
-                                // example, "12" limits it to 2 characters instead of 6.
-                                entry.MaxLength = Convert.ToString(entry.Text).Trim().Length;
+                                // MaxLength never drops below its current value, so after an
+                                // edit the field still accepts as many digits as before.
+                                entry.MaxLength = Math.Max(entry.MaxLength, Convert.ToString(entry.Text).Trim().Length);
                             }
                         }                        
                     }                    
@@ -359,8 +359,8 @@ namespace TalriTra.Views.TO
         {
             try
             {
-                // sum starts at 0 and adds one item's quantity only, so the total label shows this
-                // line's quantity, not a sum across the cart.
+                // sum adds the quantities of all displayed cart items, so the total label shows
+                // the cart total.
                 Double sum = 0;
                 if (modelitem == null) return null;
                 // Empty text becomes 0 so Convert.ToInt32 does not throw; a zero quantity returns
@@ -370,12 +370,12 @@ namespace TalriTra.Views.TO
                 if ((modelitem as TOModel).Qty == 0)
                     return modelitem;
                 var qty = Convert.ToDouble(qunatity);               
-                sum = (Double)sum + modelitem.Qty;
+                sum = listView.DataSource.DisplayItems.OfType<TOModel>().Sum(d => Convert.ToDouble(d.Qty));
                 itemTotalQtyLbl.Text = "" + sum;
-                // The cost label is parsed after stripping "$" and reformatted as currency with
+                // The cost label is parsed as currency and reformatted as currency with
                 // the current culture, so its amount is unchanged; for example, "$12.5" becomes
                 // "$12.50" in an en-US culture.
-                double cost = Convert.ToDouble(itemTotalCost.Text.Replace("$", ""));
+                double cost = double.Parse(itemTotalCost.Text, NumberStyles.Currency, CultureInfo.CurrentCulture);
                 itemTotalCost.Text = cost.ToString("C");     
                 return modelitem;
             }
@@ -399,15 +399,17 @@ namespace TalriTra.Views.TO
                 string caption = (from r in App.lstLabels where r.key == "021" select r.Value1).FirstOrDefault();
 
                 var strSID = ((((sender as Image).BindingContext) as TOModel).SID);
+                var deletedQty = ((((sender as Image).BindingContext) as TOModel).Qty);
                 // The line is removed from the store first, and the list is reloaded from the
                 // store so the deleted row disappears.
                 TODL.RemoveItem(strSID);
                 listView.ItemsSource = TODL.GetCartItems();
 
-                // The quantity label is read as a count and reduced by one per deleted line, not
-                // by the deleted line's quantity; non-numeric text throws here and is not caught.
-                int IndicatorCountSummary = Convert.ToInt32($"{itemTotalQtyLbl.Text}");
-                IndicatorCountSummary = IndicatorCountSummary - 1;
+                // The quantity label is read as the cart total and reduced by the deleted line's
+                // quantity; non-numeric text counts as 0.
+                int IndicatorCountSummary;
+                int.TryParse($"{itemTotalQtyLbl.Text}", out IndicatorCountSummary);
+                IndicatorCountSummary = IndicatorCountSummary - Convert.ToInt32(deletedQty);
                 itemTotalQtyLbl.Text = Convert.ToString(IndicatorCountSummary);
                 var dyVal = TODL.GetItem(IndicatorCountSummary);
                 Double sum = 0;
@@ -415,9 +417,9 @@ namespace TalriTra.Views.TO
                 ObservableCollection<IGroupResult> tempList = new ObservableCollection<IGroupResult>();
                 foreach (TOModel item in dyVal)
                 {
-                    // Each item's group is located by Sku in the current display items; an Sku not
-                    // found gives -1 and the indexer throws.
-                    int itemIndex = listView.DataSource.DisplayItems.IndexOf(item.Sku);
+                    // Each item's row is located by matching Sku in the current display items; an
+                    // Sku not found gives -1 and the indexer throws.
+                    int itemIndex = listView.DataSource.DisplayItems.IndexOf(listView.DataSource.DisplayItems.OfType<TOModel>().FirstOrDefault(d => Equals(d.Sku, item.Sku)));
                     ((TOViewModel)this.listView.BindingContext)._groupedItems[itemIndex].ItemsCount = item.Qty;
                     ((TOViewModel)this.listView.BindingContext)._groupedItems[itemIndex].TotalAmount = Convert.ToInt32(item.Qty);
 
