@@ -58,9 +58,9 @@ namespace TalriTra.ViewModels.POScan
             FixedDiscPerc = lines.Sum(a => a.DiscAmountPerPi).ToString("0.00");
             // Tax and cess on the net unit price: ACP less the percentage discount, less the flat
             // discount spread over the quantity.
-            decimal taxValue = lines.Sum(a => (a.ACP - a.ACP * a.DiscPerc / 100 - a.DiscAmountPerPi / a.RecQty) * a.Tax / 100 * a.RecQty);
+            decimal taxValue = lines.Sum(a => a.RecQty == 0 ? 0m : (a.ACP - a.ACP * a.DiscPerc / 100 - a.DiscAmountPerPi / a.RecQty) * a.Tax / 100 * a.RecQty);
             TaxValue = taxValue.ToString("0.00");
-            decimal cessTax = lines.Sum(a => (a.ACP - a.ACP * a.DiscPerc / 100 - a.DiscAmountPerPi / a.RecQty) * a.cessperc / 100 * a.RecQty);
+            decimal cessTax = lines.Sum(a => a.RecQty == 0 ? 0m : (a.ACP - a.ACP * a.DiscPerc / 100 - a.DiscAmountPerPi / a.RecQty) * a.cessperc / 100 * a.RecQty);
             string sumOfACP = lines.Sum(a => a.ACP * a.RecQty).ToString("0.00");
             GrandTotal = (Convert.ToDecimal(sumOfACP) - Convert.ToDecimal(FixedDisc) - Convert.ToDecimal(FixedDiscPerc) + Convert.ToDecimal(TaxValue) + Convert.ToDecimal(cessTax)).ToString("0.00");
         }
