@@ -389,7 +389,7 @@ namespace TalriTra.ViewModels.LPOModule
         /// </summary>
         /// <param name="input"></param>
         /// <returns></returns>
-        public bool IsDecimalNumber(string input) => Regex.IsMatch(input, @"^\d+(?:\.\d{0,3})?$");
+        public bool IsDecimalNumber(string input) => Regex.IsMatch(input, @"^\d+(?:[.,]\d{0,3})?$");
 
         /// <summary>
         /// Method For Checking if only number
@@ -764,8 +764,8 @@ namespace TalriTra.ViewModels.LPOModule
                             // Quantity is validated through decimal.ToString, and a decimal keeps
                             // its scale. With AllowDecimal, up to three decimal places pass and
                             // 1.2345 fails. Without it, a value stored as 5.0 prints "5.0" and
-                            // fails IsOnlyNumber, even though it is whole. The culture's decimal
-                            // separator also has to be "." for the decimal pattern to match.
+                            // fails IsOnlyNumber, even though it is whole. The decimal pattern takes
+                            // the culture's separator, a point or a comma.
                             if (lpoSkuModel.AllowDecimal)
                             {
 
