@@ -388,6 +388,7 @@ namespace TalriTra.ViewModels.Indent
 
                     // Each indent row becomes one local row that carries the location and user,
                     // with the same SKU, name, EAN, quantity, decimal flag and pack fields.
+                    IndentLocalData.Clear();
                     foreach (var itm in IndentData)
                     {
                         IndentSqlModel dsNew = new IndentSqlModel();
@@ -403,8 +404,6 @@ namespace TalriTra.ViewModels.Indent
                         dsNew.ParentSkuCode = itm.ParentSkuCode;
                         dsNew.PackItem = itm.PackItem;
                         dsNew.PackType = itm.PackType;
-                        // IndentLocalData is never cleared here. A second save from the same view
-                        // model would add these rows again.
                         IndentLocalData.Add(dsNew);
 
                     }

@@ -989,7 +989,8 @@ namespace TalriTra.ViewModels.LPOModule
 
                     #region Prepare Offline Data
                     // Copies each scanned row into the SQLite model with the tenant's location
-                    // code. Rows are appended to LPOLocalData and not replaced.
+                    // code.
+                    LPOLocalData.Clear();
                     foreach (var item in LPOScanData)
                     {
                         LPOSqlModelLocal lPOSqlModelLocal = new LPOSqlModelLocal();

@@ -451,6 +451,7 @@ namespace TalriTra.ViewModels.StockTakeMulti
                     // The label combines the first 4 characters of a new Guid, the date, the time
                     // and the item count.
                     string FinalSave = "MultiStock Take -" + Guid.NewGuid().ToString().Substring(0, 4) + System.DateTime.Now.ToString("dd/MMM/yyy") + "- " + System.DateTime.Now.ToShortTimeString() + "Items Count" + StockData.Count().ToString();
+                    StockTakeLocalData.Clear();
                     foreach (var item in StockData)
                     {
                         MultiStockTakeModule stockTakeModule = new MultiStockTakeModule();

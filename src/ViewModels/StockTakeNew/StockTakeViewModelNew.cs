@@ -504,6 +504,7 @@ namespace TalriTra.ViewModels.StockTakeNew
                     // date and time, and the row count.
                     string id = "Stock Take -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString()
                         + "Items Count" + StockData.Count().ToString();
+                    StockTakeLocalData.Clear();
                     foreach (var item in StockData)
                     {
                         StockTakeSqlModel stockTakeSqlModel = new StockTakeSqlModel();
@@ -525,8 +526,6 @@ namespace TalriTra.ViewModels.StockTakeNew
                         stockTakeSqlModel.Qoh = item.Qoh;
                         stockTakeSqlModel.BatchQty = item.BatchQty;
                         stockTakeSqlModel.AllowDecimal = item.AllowDecimal;
-                        // Rows are added to StockTakeLocalData, which is never cleared here, so
-                        // each save passes earlier saved rows to the insert as well.
                         StockTakeLocalData.Add(stockTakeSqlModel);
                     }
                     LordaliaLocalDB.Instance.InsertStockTakeLocalData(StockTakeLocalData);

@@ -889,11 +889,10 @@ namespace TalriTra.ViewModels.TI
                     // date, the short time and the item count. One id is shared by every row saved
                     // in this batch.
                     string id = "TransferOut -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString() + "Items Count" + TIData.Count().ToString();
+                    TILocalData.Clear();
                     foreach (var item in TIData)
                     {
-                        // Every row in TIData is stored, including rows with Qty 0. TILocalData is
-                        // never cleared here, so rows from an earlier save in this view model are
-                        // passed to InsertTILocalData again.
+                        // Every row in TIData is stored, including rows with Qty 0.
                         TILocalData.Add(new TISqlModel { Id = id, UserId = LordaliaLocalDB.UserId, SkuCode = item.SkuCode, SkuLongName = item.SkuLongName, Remarks = item.Remarks, Qoh = item.Qoh, EanCode = item.EanCode, Qty = item.Qty, Quantity = item.Quantity, HSNCode = item.HSNCode, BatchFlag = item.BatchFlag, BatchQty = item.BatchQty, BatchType = item.BatchType, BatchNo = item.BatchNo, NoOfDays = item.NoOfDays, ExpiryDate = item.ExpiryDate, BatchId = item.BatchId, MultiPriceId = item.MultiPriceId, AllowDecimal = item.AllowDecimal ,LocCode=item.LocCode, TOutNo = item.TOutNo});
                     }
                     LordaliaLocalDB.Instance.InsertTILocalData(TILocalData);

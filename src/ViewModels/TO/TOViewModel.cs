@@ -636,6 +636,7 @@ namespace TalriTra.ViewModels.TO
                     // dd/MMM/yyy, the short time and the row count, for example "TransferOut
                     // -3f2a05/Mar/2024- 10:15 AMItems Count3".
                     string _uniqueID = "TransferOut -" + System.Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString() + "Items Count" + TOData.Count().ToString();
+                    TOLocalData.Clear();
                     foreach (var _item in TOData)
                     {
                         TOSqlModel _toSql = new TOSqlModel
@@ -659,8 +660,6 @@ namespace TalriTra.ViewModels.TO
                             AllowDecimal = _item.AllowDecimal,
                             BatchQty = _item.BatchQty
                         };
-                        // TOLocalData is a field, so rows from an earlier save in the same view
-                        // model are still present when the list is inserted.
                         TOLocalData.Add( _toSql);
 
                     }

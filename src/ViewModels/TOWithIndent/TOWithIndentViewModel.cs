@@ -752,6 +752,7 @@ namespace TalriTra.ViewModels.TOWithIndent
                     var id = "TransferOut -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") +
                              "- " + DateTime.Now.ToShortTimeString() + "Items Count" +
                              IndentListItems.Count().ToString();
+                    TOIndentLocalData.Clear();
                     foreach (var item in IndentListItems)
                     {
                         var model = new TOIndentModel();
@@ -774,8 +775,6 @@ namespace TalriTra.ViewModels.TOWithIndent
                         model.MultipriceId = item.MultipriceId;
                         model.IndentNo = IndentNo;
 
-                        // Rows are added to TOIndentLocalData without clearing it first, so the
-                        // whole collection is passed to the local insert each time.
                         TOIndentLocalData.Add(model);
                     }
 
