@@ -30,7 +30,7 @@ public class StockTakeMultiTests
     static string InRow(Rig rig, string row, string label)
     {
         var targets = rig.Phone.Read().Targets.ToList();
-        int at = targets.FindIndex(t => t.Label.Contains(row) && t.Label.Contains("<Delete.png>"));
+        int at = targets.FindIndex(t => t.Label?.Contains(row) == true && t.Label.Contains("<Delete.png>"));
         Assert.True(at >= 0, "no row " + row);
         return targets.Skip(at + 1).First(t => label == null ? t.Element is Xamarin.Forms.Entry : t.Label == label).Number.ToString();
     }
@@ -163,10 +163,19 @@ public class StockTakeMultiTests
         Scan(rig, "100005");
         Scan(rig, "100001");
         rig.Phone.WaitFor("Basmati Rice 5kg | - | 1 |");
+        // A batch line's variance is taken against its batch (24 of SO2401), and a negative count
+        // set back to 0 counts as 0.
+        Scan(rig, "100002");
+        rig.Phone.Tap("SO2401");
+        rig.Phone.WaitFor("Sunflower Oil 1L | - | 1 |");
+        rig.Phone.Tap(InRow(rig, "Sunflower Oil", "+"));
+        rig.Phone.WaitFor("Sunflower Oil 1L | - | 2 |");
+        rig.Phone.Type(InRow(rig, "Bath Soap", null), "-2");
+        rig.Phone.Answer("Return");
         rig.Phone.Tap("REPORT");
         Screen report = rig.Phone.WaitFor("== StockTakereportNewMulti");
-        Assert.True(report.Contains("100001 | Basmati Rice 5kg | 1 | 39") && report.Contains("100005 | Bath Soap 100g | 2 | 98")
-            && report.Contains("Total Qty 3"), report.Text);
+        Assert.True(report.Contains("100001 | Basmati Rice 5kg | 1 | 39") && report.Contains("100005 | Bath Soap 100g | 0 | 100")
+            && report.Contains("100002 | Sunflower Oil 1L | 2 | 22") && report.Contains("Total Qty 3"), report.Text);
         rig.Phone.Tap("CLOSE");
         rig.Phone.WaitFor("== StockTakePageNewMulti");
     }

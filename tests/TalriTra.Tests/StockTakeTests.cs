@@ -87,10 +87,15 @@ public class StockTakeTests
         Add(rig, "100006", "Loose Sugar per kg | - | 1 |");
         rig.Phone.Type(In(rig, "100006", 2), "2.5");
         rig.Phone.WaitFor("Loose Sugar per kg | - | 2.5 |");
+        // A negative count is set back to 0, and the variance is taken from that 0.
+        Add(rig, "100003", "Toor Dal 1kg | - | 1 |");
+        rig.Phone.Type(In(rig, "100003", 2), "-3");
+        rig.Phone.Answer("Return");
 
         rig.Phone.Tap("REPORT");
         Screen report = rig.Phone.WaitFor("Total Qty : 47.5");
-        Assert.True(report.Contains("100001 | Basmati Rice 5kg | 45 | -5") && report.Contains("100006 | Loose Sugar per kg | 2.5 | 48.0"), report.Text);
+        Assert.True(report.Contains("100001 | Basmati Rice 5kg | 45 | -5") && report.Contains("100006 | Loose Sugar per kg | 2.5 | 48.0")
+            && report.Contains("100003 | Toor Dal 1kg | 0 | 30"), report.Text);
         rig.Phone.Tap("CLOSE");
         rig.Phone.WaitFor("== StockTakePageNew");
     }
