@@ -24,7 +24,7 @@ namespace TalriTra.Views.POScan
         {
             Model = model;
             InitializeComponent();
-            // The rows use the code-built template (POScanPage.3): it binds the line's own names.
+            // The rows use the code-built template (POScanPage.Template.cs): it binds the line's own names.
             PoScanList.ItemTemplate = new DataTemplate(CreateScanItemCell);
             BindingContext = Model;
             // The message is only used to put focus back on the entry so the next scan lands in

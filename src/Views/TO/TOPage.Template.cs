@@ -6,7 +6,7 @@ using Xamarin.Forms;
 
 namespace TalriTra.Views.TO
 {
-    // The named elements and the list-cell template of the page that TOPage.2.xaml.cs builds in code.
+    // The named elements and the list-cell template of the page that TOPage.Layout.cs builds in code.
     public partial class TOPage
     {
         private Image ItemCount;
