@@ -61,9 +61,9 @@ namespace TalriTra.ViewModels.TI
                         RunSpinner = true;
                         HttpClient httpClient = new HttpClient();
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
-                        TenantAPIURLInfo OTenantAPIURLInfoInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        TenantAPIURLInfo OTenantAPIURLInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
-                        string url = OTenantAPIURLInfoInfo.TenantAPIUrl + "/api/POAPI/Get?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfoInfo.LocCode;
+                        string url = OTenantAPIURLInfo.TenantAPIUrl + "/api/POAPI/Get?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfo.LocCode;
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(url));
                         if (response.IsSuccessStatusCode)
                         {

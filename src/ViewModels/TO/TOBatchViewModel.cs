@@ -153,9 +153,9 @@ namespace TalriTra.ViewModels.TO
                         HttpClient httpClient = new HttpClient();
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
                         String uri = string.Empty;
-                        TenantAPIURLInfo OTenantAPIURLInfoInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        TenantAPIURLInfo OTenantAPIURLInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
-                        uri = Constants.ApplicationURL + "/api/POAPI/ToutBatchGet?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfoInfo.LocCode + "&Readtype=batchdata&Parameter=" + SkuCode;
+                        uri = Constants.ApplicationURL + "/api/POAPI/ToutBatchGet?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfo.LocCode + "&Readtype=batchdata&Parameter=" + SkuCode;
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(uri));
                         RunSpinner = true;
                         buttonEnDB = false;
@@ -230,9 +230,9 @@ namespace TalriTra.ViewModels.TO
                         HttpClient httpClient = new HttpClient();
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
                         String uri = string.Empty;
-                        TenantAPIURLInfo OTenantAPIURLInfoInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        TenantAPIURLInfo OTenantAPIURLInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
-                        uri = Constants.ApplicationURL + "/api/POAPI/ToutBatchGet?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfoInfo.LocCode + "&Readtype=batchdata&Parameter=" + model.SkuCode;
+                        uri = Constants.ApplicationURL + "/api/POAPI/ToutBatchGet?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfo.LocCode + "&Readtype=batchdata&Parameter=" + model.SkuCode;
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(uri));
                         RunSpinner = true;
                         buttonEnDB = false;

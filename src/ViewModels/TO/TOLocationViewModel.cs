@@ -131,7 +131,7 @@ namespace TalriTra.ViewModels.TO
                         RunSpinnerED = !ButtonEnDB;
                         HttpClient httpClient = new HttpClient();
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
-                        TenantAPIURLInfo OTenantAPIURLInfoInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        TenantAPIURLInfo OTenantAPIURLInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
                         ButtonEnDB = true;
                         RunSpinnerED = !ButtonEnDB;
@@ -171,9 +171,9 @@ namespace TalriTra.ViewModels.TO
                        
                         httpClient.Timeout = new TimeSpan(0,20,0);
                         string url = string.Empty;
-                        TenantAPIURLInfo OTenantAPIURLInfoInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        TenantAPIURLInfo OTenantAPIURLInfo = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
-                        url = OTenantAPIURLInfoInfo.TenantAPIUrl + "/api/POAPI/Get?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfoInfo.LocCode;
+                        url = OTenantAPIURLInfo.TenantAPIUrl + "/api/POAPI/Get?zumo-api-version=2.0.0&LocCode=" + OTenantAPIURLInfo.LocCode;
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(url));
                         RunSpinner = true;
                         buttonEnDB = false;

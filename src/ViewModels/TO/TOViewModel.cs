@@ -703,19 +703,19 @@ namespace TalriTra.ViewModels.TO
                 {
 
 
-                    var _checkIteem = filteredData.FirstOrDefault();
+                    var _checkItem = filteredData.FirstOrDefault();
 
 
                     // Always true for the row found by the filter above. The Invalid Data branch
                     // is not reachable from a matching row.
-                    if (_checkIteem.SkuCode.ToLower() == strScannedItem.ToLower() || _checkIteem.EanCode.ToLower() == strScannedItem.ToLower())
+                    if (_checkItem.SkuCode.ToLower() == strScannedItem.ToLower() || _checkItem.EanCode.ToLower() == strScannedItem.ToLower())
                     {
 
                         #region Batch
 
-                        if (_checkIteem.BatchFlag)
+                        if (_checkItem.BatchFlag)
                         {
-                            await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkIteem, _checkIteem.SkuCode)), true);
+                            await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkItem, _checkItem.SkuCode)), true);
 
                             return;
                         }
@@ -729,8 +729,8 @@ namespace TalriTra.ViewModels.TO
 
                         TOutModel _tOutModelitem = new TOutModel
                         {
-                            SkuCode = _checkIteem.SkuCode,
-                            EanCode = _checkIteem.EanCode,
+                            SkuCode = _checkItem.SkuCode,
+                            EanCode = _checkItem.EanCode,
                             Qty = 1,
                             BatchNo = "",
 
@@ -838,20 +838,20 @@ namespace TalriTra.ViewModels.TO
                                             ObservableCollection<ToutSkuCodeListdata> items = JsonConvert.DeserializeObject<ObservableCollection<ToutSkuCodeListdata>>(alert);
                                             if (items.FirstOrDefault().Qoh > 0)
                                             {
-                                                TOutModel _checkIteem = new TOutModel();
+                                                TOutModel _checkItem = new TOutModel();
 
-                                                _checkIteem.SkuCode = items.FirstOrDefault().SkuCode;
-                                                _checkIteem.SkuLongName = items.FirstOrDefault().SkuLongName;
-                                                _checkIteem.EanCode = string.IsNullOrEmpty(items.FirstOrDefault().EanCode) ? "" : items.FirstOrDefault().EanCode;
-                                                _checkIteem.HSNCode = items.FirstOrDefault().HSNCode;
-                                                _checkIteem.BatchFlag = items.FirstOrDefault().BatchFlag;
-                                                _checkIteem.MultipriceId = items.FirstOrDefault().MultipriceId;
-                                                _checkIteem.AllowDecimal = items.FirstOrDefault().AllowDecimal;
-                                                _checkIteem.Qoh = items.FirstOrDefault().Qoh;
-                                                _checkIteem.BatchNo = "";
-                                                _checkIteem.BatchType = string.IsNullOrEmpty(items.FirstOrDefault().BatchType) ? "" : items.FirstOrDefault().BatchType;
-                                                _checkIteem.ExpiryDate = DateTime.Now.ToString("dd/MMM/yyy");
-                                                _checkIteem.BatchId = "";
+                                                _checkItem.SkuCode = items.FirstOrDefault().SkuCode;
+                                                _checkItem.SkuLongName = items.FirstOrDefault().SkuLongName;
+                                                _checkItem.EanCode = string.IsNullOrEmpty(items.FirstOrDefault().EanCode) ? "" : items.FirstOrDefault().EanCode;
+                                                _checkItem.HSNCode = items.FirstOrDefault().HSNCode;
+                                                _checkItem.BatchFlag = items.FirstOrDefault().BatchFlag;
+                                                _checkItem.MultipriceId = items.FirstOrDefault().MultipriceId;
+                                                _checkItem.AllowDecimal = items.FirstOrDefault().AllowDecimal;
+                                                _checkItem.Qoh = items.FirstOrDefault().Qoh;
+                                                _checkItem.BatchNo = "";
+                                                _checkItem.BatchType = string.IsNullOrEmpty(items.FirstOrDefault().BatchType) ? "" : items.FirstOrDefault().BatchType;
+                                                _checkItem.ExpiryDate = DateTime.Now.ToString("dd/MMM/yyy");
+                                                _checkItem.BatchId = "";
                                                 if (items.FirstOrDefault().AllowDecimal)
                                                 {
                                                     if (!string.IsNullOrEmpty(Weight) && FromBarcodeWight)
@@ -864,20 +864,20 @@ namespace TalriTra.ViewModels.TO
                                                             _qtyPower = Convert.ToDecimal(Weight) / 1000;
                                                         }
 
-                                                        _checkIteem.Qty = _qtyPower;
+                                                        _checkItem.Qty = _qtyPower;
                                                     }
                                                 }
                                                 else
                                                 {
                                                     if (FromBarcodeWight && !string.IsNullOrEmpty(Weight))
                                                     {
-                                                        _checkIteem.Qty = Convert.ToDecimal(Weight);
+                                                        _checkItem.Qty = Convert.ToDecimal(Weight);
 
 
                                                     }
                                                     else
                                                     {
-                                                        _checkIteem.Qty = 1;
+                                                        _checkItem.Qty = 1;
                                                     }
                                                 }
                                                 if (toData.Count() > 0)
@@ -889,13 +889,13 @@ namespace TalriTra.ViewModels.TO
                                                     {
                                                         if (FromBarcodeWight && !string.IsNullOrEmpty(Weight))
                                                         {
-                                                            _checkIteem.Qty = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
+                                                            _checkItem.Qty = fitedData.FirstOrDefault().Qty + _checkItem.Qty;
                                                             Weight = string.Empty;
                                                             FromBarcodeWight = false;
                                                         }
                                                         else
                                                         {
-                                                            _checkIteem.Qty = fitedData.FirstOrDefault().Qty + 1;
+                                                            _checkItem.Qty = fitedData.FirstOrDefault().Qty + 1;
                                                             TOData.Remove(fitedData.FirstOrDefault());
                                                         }
 
@@ -914,12 +914,12 @@ namespace TalriTra.ViewModels.TO
 
                                                 if (items.FirstOrDefault().BatchFlag)
                                                 {
-                                                    _checkIteem.BatchNo = "";
-                                                    _checkIteem.ExpiryDate = "";
-                                                    _checkIteem.BatchType = "";
-                                                    _checkIteem.NoOfDays = "";
-                                                    _checkIteem.BatchId = "";
-                                                    await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkIteem, _checkIteem.SkuCode)), true);
+                                                    _checkItem.BatchNo = "";
+                                                    _checkItem.ExpiryDate = "";
+                                                    _checkItem.BatchType = "";
+                                                    _checkItem.NoOfDays = "";
+                                                    _checkItem.BatchId = "";
+                                                    await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkItem, _checkItem.SkuCode)), true);
 
                                                     return;
                                                 }
@@ -929,7 +929,7 @@ namespace TalriTra.ViewModels.TO
 
                                                 #region ScannedItem
 
-                                                TOData.Insert(0,_checkIteem);
+                                                TOData.Insert(0,_checkItem);
 
 
                                                 Stream audioStream1 = GetStreamFromFile("avand.mp3");
@@ -1064,19 +1064,19 @@ namespace TalriTra.ViewModels.TO
                 {
 
 
-                    var _checkIteem = filteredData.FirstOrDefault();
+                    var _checkItem = filteredData.FirstOrDefault();
 
 
-                    if (_checkIteem.SkuCode.ToLower() == AssignedStringValue.ToLower() || _checkIteem.EanCode.ToLower() == AssignedStringValue.ToLower())
+                    if (_checkItem.SkuCode.ToLower() == AssignedStringValue.ToLower() || _checkItem.EanCode.ToLower() == AssignedStringValue.ToLower())
                     {
 
                         #region Batch
 
                         // A batch item already in the list opens the batch popup again instead of
                         // adding a unit. The popup's message then adds the batch row.
-                        if (_checkIteem.BatchFlag)
+                        if (_checkItem.BatchFlag)
                         {
-                            await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkIteem, _checkIteem.SkuCode)), true);
+                            await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkItem, _checkItem.SkuCode)), true);
 
                             return;
                         }
@@ -1203,25 +1203,25 @@ namespace TalriTra.ViewModels.TO
                                             // worked out.
                                             if (items.FirstOrDefault().Qoh > 0)
                                             {
-                                                TOutModel _checkIteem = new TOutModel();
+                                                TOutModel _checkItem = new TOutModel();
 
-                                                _checkIteem.SkuCode = items.FirstOrDefault().SkuCode;
-                                                _checkIteem.SkuLongName = items.FirstOrDefault().SkuLongName;
-                                                _checkIteem.EanCode = string.IsNullOrEmpty(items.FirstOrDefault().EanCode) ? "" : items.FirstOrDefault().EanCode;
-                                                _checkIteem.HSNCode = items.FirstOrDefault().HSNCode;
-                                                _checkIteem.BatchFlag = items.FirstOrDefault().BatchFlag;
-                                                _checkIteem.MultipriceId = items.FirstOrDefault().MultipriceId;
-                                                _checkIteem.AllowDecimal = items.FirstOrDefault().AllowDecimal;
-                                                _checkIteem.Qoh = items.FirstOrDefault().Qoh;
-                                                _checkIteem.BatchNo = "";
-                                                _checkIteem.BatchType = string.IsNullOrEmpty(items.FirstOrDefault().BatchType) ? "" : items.FirstOrDefault().BatchType;
-                                                _checkIteem.ExpiryDate = DateTime.Now.ToString("dd/MMM/yyy");
-                                                _checkIteem.BatchId = "";
+                                                _checkItem.SkuCode = items.FirstOrDefault().SkuCode;
+                                                _checkItem.SkuLongName = items.FirstOrDefault().SkuLongName;
+                                                _checkItem.EanCode = string.IsNullOrEmpty(items.FirstOrDefault().EanCode) ? "" : items.FirstOrDefault().EanCode;
+                                                _checkItem.HSNCode = items.FirstOrDefault().HSNCode;
+                                                _checkItem.BatchFlag = items.FirstOrDefault().BatchFlag;
+                                                _checkItem.MultipriceId = items.FirstOrDefault().MultipriceId;
+                                                _checkItem.AllowDecimal = items.FirstOrDefault().AllowDecimal;
+                                                _checkItem.Qoh = items.FirstOrDefault().Qoh;
+                                                _checkItem.BatchNo = "";
+                                                _checkItem.BatchType = string.IsNullOrEmpty(items.FirstOrDefault().BatchType) ? "" : items.FirstOrDefault().BatchType;
+                                                _checkItem.ExpiryDate = DateTime.Now.ToString("dd/MMM/yyy");
+                                                _checkItem.BatchId = "";
                                                 // Defaults for a unit scan: Qty 1 and
                                                 // WeighItemDisable true. A weight scan sets
                                                 // WeighItemDisable to false below.
-                                                _checkIteem.WeighItemDisable = true;
-                                                _checkIteem.Qty = 1;
+                                                _checkItem.WeighItemDisable = true;
+                                                _checkItem.Qty = 1;
                                                 if (items.FirstOrDefault().AllowDecimal)
                                                 {
                                                     if (!string.IsNullOrEmpty(Weight) && FromBarcodeWight)
@@ -1234,14 +1234,14 @@ namespace TalriTra.ViewModels.TO
 
                                                         // The amount may be up to Qoh: for example, Qoh 2
                                                         // takes a weight of 2.000 but not 2.001.
-                                                        if (_checkIteem.Qoh >= _qtyPower)
+                                                        if (_checkItem.Qoh >= _qtyPower)
                                                         {
-                                                            _checkIteem.Qty = _qtyPower;
-                                                            _checkIteem.WeighItemDisable = false;
+                                                            _checkItem.Qty = _qtyPower;
+                                                            _checkItem.WeighItemDisable = false;
                                                         }
                                                         else
                                                         {
-                                                            await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkIteem.Qoh.ToString(), "Return");
+                                                            await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkItem.Qoh.ToString(), "Return");
                                                             return;
                                                         }
 
@@ -1254,22 +1254,22 @@ namespace TalriTra.ViewModels.TO
                                                         // Non-decimal items take the weight digits as a
                                                         // whole count, with no division. For example,
                                                         // "00003" gives 3.
-                                                        if (_checkIteem.Qoh >= Convert.ToDecimal(Weight))
+                                                        if (_checkItem.Qoh >= Convert.ToDecimal(Weight))
                                                         {
-                                                            _checkIteem.Qty = Convert.ToDecimal(Weight);
-                                                            _checkIteem.WeighItemDisable = false;
+                                                            _checkItem.Qty = Convert.ToDecimal(Weight);
+                                                            _checkItem.WeighItemDisable = false;
                                                         }
                                                         else
                                                         {
-                                                            await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkIteem.Qoh.ToString(), "Return");
+                                                            await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkItem.Qoh.ToString(), "Return");
                                                             return;
                                                         }
 
                                                     }
                                                     else
                                                     {
-                                                        _checkIteem.Qty = 1;
-                                                        _checkIteem.WeighItemDisable = true;
+                                                        _checkItem.Qty = 1;
+                                                        _checkItem.WeighItemDisable = true;
                                                     }
                                                 }
                                                 // A second scan of a code already in the list merges
@@ -1288,16 +1288,16 @@ namespace TalriTra.ViewModels.TO
                                                             // For example, 1.25 already in the list plus a new
                                                             // 0.50 gives 1.75, which is accepted only if Qoh is
                                                             // at least 1.75.
-                                                            var throughscannertotal = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
-                                                            if (_checkIteem.Qoh >= throughscannertotal)
+                                                            var throughscannertotal = fitedData.FirstOrDefault().Qty + _checkItem.Qty;
+                                                            if (_checkItem.Qoh >= throughscannertotal)
                                                             {
-                                                                _checkIteem.Qty = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
+                                                                _checkItem.Qty = fitedData.FirstOrDefault().Qty + _checkItem.Qty;
                                                                 TOData.Remove(fitedData.FirstOrDefault());
-                                                                _checkIteem.WeighItemDisable = false;
+                                                                _checkItem.WeighItemDisable = false;
                                                             }
                                                             else
                                                             {
-                                                                await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkIteem.Qoh.ToString(), "Return");
+                                                                await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkItem.Qoh.ToString(), "Return");
                                                                 return;
 
                                                             }
@@ -1309,16 +1309,16 @@ namespace TalriTra.ViewModels.TO
                                                         {
                                                             // A unit scan adds one unit. For example, 4 already
                                                             // in the list needs Qoh of at least 5 to become 5.
-                                                            var throughscannernotTotal = fitedData.FirstOrDefault().Qty + _checkIteem.Qty;
-                                                            if (_checkIteem.Qoh >= throughscannernotTotal)
+                                                            var throughscannernotTotal = fitedData.FirstOrDefault().Qty + _checkItem.Qty;
+                                                            if (_checkItem.Qoh >= throughscannernotTotal)
                                                             {
-                                                                _checkIteem.Qty = throughscannernotTotal;
-                                                                _checkIteem.WeighItemDisable = true;
+                                                                _checkItem.Qty = throughscannernotTotal;
+                                                                _checkItem.WeighItemDisable = true;
                                                                 TOData.Remove(fitedData.FirstOrDefault());
                                                             }
                                                             else
                                                             {
-                                                                await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkIteem.Qoh.ToString(), "Return");
+                                                                await Application.Current.MainPage.DisplayAlert("Info", "Qty Should Not be More Than " + _checkItem.Qoh.ToString(), "Return");
                                                                 return;
                                                             }
                                                         }
@@ -1343,12 +1343,12 @@ namespace TalriTra.ViewModels.TO
                                                 // SendBatchToutData, which adds the row.
                                                 if (items.FirstOrDefault().BatchFlag)
                                                 {
-                                                    _checkIteem.BatchNo = "";
-                                                    _checkIteem.ExpiryDate = "";
-                                                    _checkIteem.BatchType = "";
-                                                    _checkIteem.NoOfDays = "";
-                                                    _checkIteem.BatchId = "";
-                                                    await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkIteem, _checkIteem.SkuCode)), true);
+                                                    _checkItem.BatchNo = "";
+                                                    _checkItem.ExpiryDate = "";
+                                                    _checkItem.BatchType = "";
+                                                    _checkItem.NoOfDays = "";
+                                                    _checkItem.BatchId = "";
+                                                    await PopupNavigation.Instance.PushAsync(new TOBatchPop(new TOBatchViewModel(_checkItem, _checkItem.SkuCode)), true);
 
                                                     return;
                                                 }
@@ -1360,7 +1360,7 @@ namespace TalriTra.ViewModels.TO
 
                                                 // New rows go to the top, matching the order used
                                                 // when merging.
-                                                TOData.Insert(0, _checkIteem);
+                                                TOData.Insert(0, _checkItem);
 
                                                 Stream audioStream1 = GetStreamFromFile("avand.mp3");
                                                 var player1 = CrossSimpleAudioPlayer.Current;

@@ -313,7 +313,7 @@ namespace TalriTra.Views.TO
                             // The raw entry text is passed, not qty, so the helper applies its own
                             // empty-to-zero rule; a null result means the conversion failed and
                             // was logged.
-                            var item = text_changed_funmctionality(strSID, entry.Text, (entry.BindingContext as TOModel));
+                            var item = text_changed_functionality(strSID, entry.Text, (entry.BindingContext as TOModel));
                             if (item == null) return;
                             //update FilterList
                             ObservableCollection<IGroupResult> FilterList = new ObservableCollection<IGroupResult>();
@@ -352,10 +352,10 @@ namespace TalriTra.Views.TO
         /// Function to update the Quentity
         /// </summary>
         /// <param name="strSID"></param>
-        /// <param name="qunatity"></param>
+        /// <param name="quantity"></param>
         /// <param name="modelitem"></param>
         /// <returns></returns>
-        private TOModel text_changed_funmctionality(string strSID, string qunatity, TOModel modelitem)
+        private TOModel text_changed_functionality(string strSID, string quantity, TOModel modelitem)
         {
             try
             {
@@ -365,11 +365,11 @@ namespace TalriTra.Views.TO
                 if (modelitem == null) return null;
                 // Empty text becomes 0 so Convert.ToInt32 does not throw; a zero quantity returns
                 // early without touching the total labels.
-                if (string.IsNullOrEmpty(qunatity)) qunatity = "0";
-                modelitem.Qty = Convert.ToInt32(qunatity);
+                if (string.IsNullOrEmpty(quantity)) quantity = "0";
+                modelitem.Qty = Convert.ToInt32(quantity);
                 if ((modelitem as TOModel).Qty == 0)
                     return modelitem;
-                var qty = Convert.ToDouble(qunatity);               
+                var qty = Convert.ToDouble(quantity);               
                 sum = listView.DataSource.DisplayItems.OfType<TOModel>().Sum(d => Convert.ToDouble(d.Qty));
                 itemTotalQtyLbl.Text = "" + sum;
                 // The cost label is parsed as currency and reformatted as currency with
