@@ -265,9 +265,6 @@ namespace TalriTra.ViewModels.POReceiving
             try
             {
                 BatchNoData = new ObservableCollection<Batchnodata>();
-                // getDate, today and podetailData are not read afterwards.
-                var getDate = poDetail.MfgDate;
-                var today = DateTime.Now;
                 // These are the fallback dates if the parse below fails.
                 MfgDate = DateTime.Now;
                 // The 1900-01-01 value is kept only in MfgDefaultdate. Its setter raises the
@@ -275,8 +272,6 @@ namespace TalriTra.ViewModels.POReceiving
                 MfgDefaultdate = new DateTime(1900, 1, 1);
                 MaximumDate = DateTime.Now;
                 Expirydate = DateTime.Now;
-
-                PODetailModel podetailData = new PODetailModel();
 
                 Sku_EanCode = poDetail.skucode;
                 SkuName = poDetail.skuLongName;
@@ -431,9 +426,6 @@ namespace TalriTra.ViewModels.POReceiving
                                             {
                                                 if (poDetail.printQty >= poDetail.RecQty)
                                                 {
-                                                    // datamt is not read afterwards.
-                                                    var datamt = poDetail.BatchFlag;
-
                                                     if (!string.IsNullOrEmpty(poDetail.BatchNo))
                                                     {
                                                         // The days already elapsed since manufacture, plus

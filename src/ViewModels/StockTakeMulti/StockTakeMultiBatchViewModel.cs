@@ -152,7 +152,6 @@ namespace TalriTra.ViewModels.StockTakeMulti
                         // Twenty minutes, so a slow batch query is waited for rather than cut off
                         // at the default timeout.
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
-                        string parameter = "";
                         var up = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
                         // The location comes from the locally stored tenant info and the product
@@ -244,7 +243,6 @@ namespace TalriTra.ViewModels.StockTakeMulti
                         buttonEnDB = false;
                         HttpClient httpClient = new HttpClient();
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
-                        string parameter = "";
                         var up = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                        
                         string uri = Constants.ApplicationURL + "/api/StockTakeApi/BatchStockGet?zumo-api-version=2.0.0&LocCode=" + up.LocCode + "&Readtype=batchdata&Parameter=" + model.SkuCode;

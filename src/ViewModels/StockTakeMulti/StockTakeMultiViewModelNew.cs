@@ -446,8 +446,6 @@ namespace TalriTra.ViewModels.StockTakeMulti
             {
                 try
                 {
-                    // This value is read but not used below.
-                    string Token = LordaliaLocalDB.Instance.GetTenantAPIURLInfo().TenantAPIUrl;
                     // The label combines the first 4 characters of a new Guid, the date, the time
                     // and the item count.
                     string FinalSave = "MultiStock Take -" + Guid.NewGuid().ToString().Substring(0, 4) + System.DateTime.Now.ToString("dd/MMM/yyy") + "- " + System.DateTime.Now.ToShortTimeString() + "Items Count" + StockData.Count().ToString();
