@@ -580,7 +580,7 @@ namespace TalriTra.ViewModels.LPOModule
                     }
                     // The MRP comparison applies only once MRP is set. A zero MRP with a positive
                     // sale price is still rejected below by the SalePrice > MRP check.
-                    if (MRP > Convert.ToDecimal(0) || MRP > 0)
+                    if (MRP > 0)
                     {
                         if (ACP > MRP)
                         {
@@ -592,7 +592,7 @@ namespace TalriTra.ViewModels.LPOModule
                             return;
                         }
                     }
-                    if (SalePrice > Convert.ToDecimal(0) || SalePrice > 0)
+                    if (SalePrice > 0)
                     {
                         if (ACP > SalePrice)
                         {
@@ -625,7 +625,7 @@ namespace TalriTra.ViewModels.LPOModule
                         MRP = 0;
                         return;
                     }
-                    if (ACP != Convert.ToDecimal(0) && SalePrice != Convert.ToDecimal(0) && Threshold != Convert.ToDecimal(0))
+                    if (ACP != 0 && SalePrice != 0 && Threshold != 0)
                     {
                         // Threshold is a percentage markup on the exclusive CP that MRP must
                         // exceed. For example, ACP 100 and Threshold 10 give a = 10, so MRP 110 is
@@ -643,12 +643,12 @@ namespace TalriTra.ViewModels.LPOModule
                     }
                     // The zero checks run after the comparisons. A zero ACP passes every earlier
                     // "greater than" test and is only rejected here.
-                    if (ACP == Convert.ToDecimal(0))
+                    if (ACP == 0)
                     {
                         pv.PopupAlertMethod("Alert", "Exclusive CP Should not be Zero", "Ok");
                         return;
                     }
-                    if (CostPrice == Convert.ToDecimal(0))
+                    if (CostPrice == 0)
                     {
                         pv.PopupAlertMethod("Alert", "Inclusive CP Should not be Zero", "Ok");
                         return;
@@ -678,7 +678,7 @@ namespace TalriTra.ViewModels.LPOModule
                         SalePrice = 0;
                         return;
                     }
-                    if (ACP != Convert.ToDecimal(0) && SalePrice != Convert.ToDecimal(0) && Threshold != Convert.ToDecimal(0))
+                    if (ACP != 0 && SalePrice != 0 && Threshold != 0)
                     {
                         // This is the same markup rule applied to the sale price: ACP 100 and
                         // Threshold 10 require a SalePrice above 110.

@@ -522,7 +522,7 @@ namespace TalriTra.ViewModels.POReceiving
                                         // The quantity is reset to zero so the user must re-enter
                                         // it. poDetail.RecQty was already set above and is not
                                         // reset here.
-                                        RecQty = Convert.ToDecimal(0.000);
+                                        RecQty = 0;
                                         pv.PopupAlertMethod("Alert", "Please Provide Proper Decimal Quantity", "ok");
 
                                     }
@@ -644,7 +644,7 @@ namespace TalriTra.ViewModels.POReceiving
                                     }
                                     else
                                     {
-                                        RecQty = Convert.ToDecimal(0.000);
+                                        RecQty = 0;
                                         pv.PopupAlertMethod("Alert", "Please Provide Proper Decimal Quantity", "ok");
 
                                     }

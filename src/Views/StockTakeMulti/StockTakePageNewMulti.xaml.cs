@@ -162,7 +162,7 @@ namespace TalriTra.Views.StockTakeMulti
         {
             StockTakeMultiViewModelNew vm = BindingContext as StockTakeMultiViewModelNew;
             var ItemtoIncrease = ((Button)sender).BindingContext as MultiStockTakeModule;
-            ItemtoIncrease.Qty = ItemtoIncrease.Qty + (decimal)1;
+            ItemtoIncrease.Qty = ItemtoIncrease.Qty + 1;
             // Variance is stock on hand (or the batch quantity for batch items) minus the counted
             // quantity. For example, Qoh 10 and Qty 11 give -1, meaning one more was counted than expected.
             if (ItemtoIncrease.BatchFlag)
@@ -188,7 +188,7 @@ namespace TalriTra.Views.StockTakeMulti
             var ItemtoDecrease = ((Button)sender).BindingContext as MultiStockTakeModule;
             // There is no lower bound here, so repeated taps can take Qty below zero. Variance
             // then grows past Qoh, for example Qoh 5 and Qty -1 give 6.
-            ItemtoDecrease.Qty = ItemtoDecrease.Qty - (decimal)1;
+            ItemtoDecrease.Qty = ItemtoDecrease.Qty - 1;
             // Unlike the increase handler, the decremented quantity is also copied to the view
             // model.
             vm.Quantity = ItemtoDecrease.Qty;
