@@ -155,9 +155,8 @@ namespace TalriTra.ViewModels.StockTakeMulti
                         var up = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
 
                         // The location comes from the locally stored tenant info and the product
-                        // from the model's SkuCode, not the SkuCode argument; both are
-                        // concatenated without URL encoding.
-                        string uri = Constants.ApplicationURL + "/api/StockTakeApi/BatchStockGet?zumo-api-version=2.0.0&LocCode=" + up.LocCode + "&Readtype=batchdata&Parameter=" + model.SkuCode;
+                        // from the SkuCode argument; both are concatenated without URL encoding.
+                        string uri = Constants.ApplicationURL + "/api/StockTakeApi/BatchStockGet?zumo-api-version=2.0.0&LocCode=" + up.LocCode + "&Readtype=batchdata&Parameter=" + SkuCode;
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(uri));
                         RunSpinner = true;
                         buttonEnDB = false;
