@@ -651,31 +651,31 @@ namespace TalriTra.ViewModels.LPOModule
                  }
                 // Matches the scanned text against both SKU code and EAN code, ignoring case, so
                 // either kind of barcode finds the same row.
-                var test = LPOScanData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower()|| a.EanCode.ToLower()== strScannedItem.ToLower());
-                if (test.Count() > 0)
+                var existingLines = LPOScanData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower()|| a.EanCode.ToLower()== strScannedItem.ToLower());
+                if (existingLines.Count() > 0)
                 {
                     LPOSkucodelist lPOSkucodelist = new LPOSkucodelist();
-                    lPOSkucodelist.CGSTPerc = test.FirstOrDefault().CGSTPerc;
-                    lPOSkucodelist.SGSTPerc = test.FirstOrDefault().SGSTPerc;
-                    lPOSkucodelist.CessPerc = test.FirstOrDefault().CessPerc;
-                    lPOSkucodelist.IGSTPerc = test.FirstOrDefault().IGSTPerc;
-                    lPOSkucodelist.SkuLongName = test.FirstOrDefault().SkuLongName;
-                    lPOSkucodelist.LocCode = test.FirstOrDefault().LocCode;
-                    lPOSkucodelist.SkuCode = test.FirstOrDefault().SkuCode;
-                    lPOSkucodelist.AllowDecimal = test.FirstOrDefault().AllowDecimal;
-                    lPOSkucodelist.ACP = test.FirstOrDefault().ACP;
-                    lPOSkucodelist.CostPrice = test.FirstOrDefault().CostPrice;
-                    lPOSkucodelist.MRP = test.FirstOrDefault().MRP;
-                    lPOSkucodelist.SalePrice = test.FirstOrDefault().SalePrice;
-                    lPOSkucodelist.TaxCode = test.FirstOrDefault().TaxCode;
-                    lPOSkucodelist.EanCode = test.FirstOrDefault().EanCode;
-                    lPOSkucodelist.HSNCode = test.FirstOrDefault().HSNCode;
-                    lPOSkucodelist.TaxPerc = test.FirstOrDefault().TaxPerc;
-                    lPOSkucodelist.BatchFlag = test.FirstOrDefault().BatchFlag;
-                    lPOSkucodelist.MinimumExpiryDays = test.FirstOrDefault().MinimumExpiryDays;
-                    lPOSkucodelist.Type = test.FirstOrDefault().Type;
-                    lPOSkucodelist.NoOfDays = test.FirstOrDefault().NoOfDays;
-                    lPOSkucodelist.Threshold = test.FirstOrDefault().Threshold;
+                    lPOSkucodelist.CGSTPerc = existingLines.FirstOrDefault().CGSTPerc;
+                    lPOSkucodelist.SGSTPerc = existingLines.FirstOrDefault().SGSTPerc;
+                    lPOSkucodelist.CessPerc = existingLines.FirstOrDefault().CessPerc;
+                    lPOSkucodelist.IGSTPerc = existingLines.FirstOrDefault().IGSTPerc;
+                    lPOSkucodelist.SkuLongName = existingLines.FirstOrDefault().SkuLongName;
+                    lPOSkucodelist.LocCode = existingLines.FirstOrDefault().LocCode;
+                    lPOSkucodelist.SkuCode = existingLines.FirstOrDefault().SkuCode;
+                    lPOSkucodelist.AllowDecimal = existingLines.FirstOrDefault().AllowDecimal;
+                    lPOSkucodelist.ACP = existingLines.FirstOrDefault().ACP;
+                    lPOSkucodelist.CostPrice = existingLines.FirstOrDefault().CostPrice;
+                    lPOSkucodelist.MRP = existingLines.FirstOrDefault().MRP;
+                    lPOSkucodelist.SalePrice = existingLines.FirstOrDefault().SalePrice;
+                    lPOSkucodelist.TaxCode = existingLines.FirstOrDefault().TaxCode;
+                    lPOSkucodelist.EanCode = existingLines.FirstOrDefault().EanCode;
+                    lPOSkucodelist.HSNCode = existingLines.FirstOrDefault().HSNCode;
+                    lPOSkucodelist.TaxPerc = existingLines.FirstOrDefault().TaxPerc;
+                    lPOSkucodelist.BatchFlag = existingLines.FirstOrDefault().BatchFlag;
+                    lPOSkucodelist.MinimumExpiryDays = existingLines.FirstOrDefault().MinimumExpiryDays;
+                    lPOSkucodelist.Type = existingLines.FirstOrDefault().Type;
+                    lPOSkucodelist.NoOfDays = existingLines.FirstOrDefault().NoOfDays;
+                    lPOSkucodelist.Threshold = existingLines.FirstOrDefault().Threshold;
                     // Expiry and manufacture dates start as today's date in this format until the
                     // details page changes them.
                     lPOSkucodelist.Expirydate = DateTime.Now.ToString("dd/MMM/yyy");
@@ -683,50 +683,50 @@ namespace TalriTra.ViewModels.LPOModule
 
                     // A batch item that is already listed is not incremented. The details page
                     // opens instead, so each scan can carry its own batch and expiry.
-                    if (test.FirstOrDefault().BatchFlag)
+                    if (existingLines.FirstOrDefault().BatchFlag)
                     {
                         await Application.Current.MainPage.Navigation.PushModalAsync(new LPODetailsPage(new LPODetailsViewModel(lPOSkucodelist)));
                         return;
                     }
-                    if (test.Any())
+                    if (existingLines.Any())
                     {
                        
-                        var existingindex = LPOScanData.IndexOf(test.FirstOrDefault());
+                        var existingindex = LPOScanData.IndexOf(existingLines.FirstOrDefault());
                         // A non-batch item that is already listed goes up by exactly 1 without
                         // calling the server.
-                        test.FirstOrDefault().QTY = test.FirstOrDefault().QTY + 1;
-                        LPOScanData[existingindex] = test.FirstOrDefault();
+                        existingLines.FirstOrDefault().QTY = existingLines.FirstOrDefault().QTY + 1;
+                        LPOScanData[existingindex] = existingLines.FirstOrDefault();
 
                         LPOSkucodelist lPOSkucodelist1 = new LPOSkucodelist();
 
-                        lPOSkucodelist1.CGSTPerc = test.FirstOrDefault().CGSTPerc;
-                        lPOSkucodelist1.SGSTPerc = test.FirstOrDefault().SGSTPerc;
-                        lPOSkucodelist1.CessPerc = test.FirstOrDefault().CessPerc;
-                        lPOSkucodelist1.IGSTPerc = test.FirstOrDefault().IGSTPerc;
-                        lPOSkucodelist1.SkuLongName = test.FirstOrDefault().SkuLongName;
-                        lPOSkucodelist1.LocCode = test.FirstOrDefault().LocCode;
-                        lPOSkucodelist1.SkuCode = test.FirstOrDefault().SkuCode;
-                        lPOSkucodelist1.AllowDecimal = test.FirstOrDefault().AllowDecimal;
-                        lPOSkucodelist1.ACP = test.FirstOrDefault().ACP;
-                        lPOSkucodelist1.CostPrice = test.FirstOrDefault().CostPrice;
-                        lPOSkucodelist1.MRP = test.FirstOrDefault().MRP;
-                        lPOSkucodelist1.SalePrice = test.FirstOrDefault().SalePrice;
-                        lPOSkucodelist1.TaxCode = test.FirstOrDefault().TaxCode;
-                        lPOSkucodelist1.EanCode = test.FirstOrDefault().EanCode;
-                        lPOSkucodelist1.HSNCode = test.FirstOrDefault().HSNCode;
-                        lPOSkucodelist1.TaxPerc = test.FirstOrDefault().TaxPerc;
-                        lPOSkucodelist1.BatchFlag = test.FirstOrDefault().BatchFlag;
-                        lPOSkucodelist1.Type = test.FirstOrDefault().Type;
-                        lPOSkucodelist1.MinimumExpiryDays = test.FirstOrDefault().MinimumExpiryDays;
-                        lPOSkucodelist1.NoOfDays = test.FirstOrDefault().NoOfDays;
-                        lPOSkucodelist1.Threshold = test.FirstOrDefault().Threshold;
-                        lPOSkucodelist1.Expirydate = test.FirstOrDefault().Expirydate;
-                        lPOSkucodelist1.ManfactureDate = test.FirstOrDefault().ManfactureDate;
-                        lPOSkucodelist1.QTY = test.FirstOrDefault().QTY;
-                        lPOSkucodelist1.FreeQTY = test.FirstOrDefault().FreeQTY;
-                        lPOSkucodelist1.DiscPerc = test.FirstOrDefault().DiscPerc;
-                        lPOSkucodelist1.DiscPerPC = test.FirstOrDefault().DiscPerPC;
-                        lPOSkucodelist1.BatchNo = test.FirstOrDefault().BatchNo;
+                        lPOSkucodelist1.CGSTPerc = existingLines.FirstOrDefault().CGSTPerc;
+                        lPOSkucodelist1.SGSTPerc = existingLines.FirstOrDefault().SGSTPerc;
+                        lPOSkucodelist1.CessPerc = existingLines.FirstOrDefault().CessPerc;
+                        lPOSkucodelist1.IGSTPerc = existingLines.FirstOrDefault().IGSTPerc;
+                        lPOSkucodelist1.SkuLongName = existingLines.FirstOrDefault().SkuLongName;
+                        lPOSkucodelist1.LocCode = existingLines.FirstOrDefault().LocCode;
+                        lPOSkucodelist1.SkuCode = existingLines.FirstOrDefault().SkuCode;
+                        lPOSkucodelist1.AllowDecimal = existingLines.FirstOrDefault().AllowDecimal;
+                        lPOSkucodelist1.ACP = existingLines.FirstOrDefault().ACP;
+                        lPOSkucodelist1.CostPrice = existingLines.FirstOrDefault().CostPrice;
+                        lPOSkucodelist1.MRP = existingLines.FirstOrDefault().MRP;
+                        lPOSkucodelist1.SalePrice = existingLines.FirstOrDefault().SalePrice;
+                        lPOSkucodelist1.TaxCode = existingLines.FirstOrDefault().TaxCode;
+                        lPOSkucodelist1.EanCode = existingLines.FirstOrDefault().EanCode;
+                        lPOSkucodelist1.HSNCode = existingLines.FirstOrDefault().HSNCode;
+                        lPOSkucodelist1.TaxPerc = existingLines.FirstOrDefault().TaxPerc;
+                        lPOSkucodelist1.BatchFlag = existingLines.FirstOrDefault().BatchFlag;
+                        lPOSkucodelist1.Type = existingLines.FirstOrDefault().Type;
+                        lPOSkucodelist1.MinimumExpiryDays = existingLines.FirstOrDefault().MinimumExpiryDays;
+                        lPOSkucodelist1.NoOfDays = existingLines.FirstOrDefault().NoOfDays;
+                        lPOSkucodelist1.Threshold = existingLines.FirstOrDefault().Threshold;
+                        lPOSkucodelist1.Expirydate = existingLines.FirstOrDefault().Expirydate;
+                        lPOSkucodelist1.ManfactureDate = existingLines.FirstOrDefault().ManfactureDate;
+                        lPOSkucodelist1.QTY = existingLines.FirstOrDefault().QTY;
+                        lPOSkucodelist1.FreeQTY = existingLines.FirstOrDefault().FreeQTY;
+                        lPOSkucodelist1.DiscPerc = existingLines.FirstOrDefault().DiscPerc;
+                        lPOSkucodelist1.DiscPerPC = existingLines.FirstOrDefault().DiscPerPC;
+                        lPOSkucodelist1.BatchNo = existingLines.FirstOrDefault().BatchNo;
 
 
 
@@ -781,29 +781,29 @@ namespace TalriTra.ViewModels.LPOModule
                                         var result = JsonConvert.DeserializeObject<string>(res);
                                         if (result != "[]")
                                         {
-                                            var test1 = JsonConvert.DeserializeObject<ObservableCollection<LPOSkucodelist>>(result);
+                                            var lookupItems = JsonConvert.DeserializeObject<ObservableCollection<LPOSkucodelist>>(result);
                                             LPOSkucodelist lPOSkucodelist = new LPOSkucodelist();
-                                            lPOSkucodelist.CGSTPerc = test1.FirstOrDefault().CGSTPerc;
-                                            lPOSkucodelist.SGSTPerc = test1.FirstOrDefault().SGSTPerc;
-                                            lPOSkucodelist.CessPerc = test1.FirstOrDefault().CessPerc;
-                                            lPOSkucodelist.IGSTPerc = test1.FirstOrDefault().IGSTPerc;
-                                            lPOSkucodelist.SkuLongName = test1.FirstOrDefault().SkuLongName;
-                                            lPOSkucodelist.LocCode = test1.FirstOrDefault().LocCode;
-                                            lPOSkucodelist.SkuCode = test1.FirstOrDefault().SkuCode;
-                                            lPOSkucodelist.AllowDecimal = test1.FirstOrDefault().AllowDecimal;
-                                            lPOSkucodelist.ACP = test1.FirstOrDefault().ACP;
-                                            lPOSkucodelist.CostPrice = test1.FirstOrDefault().CostPrice;
-                                            lPOSkucodelist.MRP = test1.FirstOrDefault().MRP;
-                                            lPOSkucodelist.SalePrice = test1.FirstOrDefault().SalePrice;
-                                            lPOSkucodelist.TaxCode = test1.FirstOrDefault().TaxCode;
-                                            lPOSkucodelist.EanCode = test1.FirstOrDefault().EanCode;
-                                            lPOSkucodelist.HSNCode = test1.FirstOrDefault().HSNCode;
-                                            lPOSkucodelist.TaxPerc = test1.FirstOrDefault().TaxPerc;
-                                            lPOSkucodelist.BatchFlag = test1.FirstOrDefault().BatchFlag;
-                                            lPOSkucodelist.Type = test1.FirstOrDefault().Type;
-                                            lPOSkucodelist.MinimumExpiryDays = test1.FirstOrDefault().MinimumExpiryDays;
-                                            lPOSkucodelist.NoOfDays = test1.FirstOrDefault().NoOfDays;
-                                            lPOSkucodelist.Threshold = test1.FirstOrDefault().Threshold;
+                                            lPOSkucodelist.CGSTPerc = lookupItems.FirstOrDefault().CGSTPerc;
+                                            lPOSkucodelist.SGSTPerc = lookupItems.FirstOrDefault().SGSTPerc;
+                                            lPOSkucodelist.CessPerc = lookupItems.FirstOrDefault().CessPerc;
+                                            lPOSkucodelist.IGSTPerc = lookupItems.FirstOrDefault().IGSTPerc;
+                                            lPOSkucodelist.SkuLongName = lookupItems.FirstOrDefault().SkuLongName;
+                                            lPOSkucodelist.LocCode = lookupItems.FirstOrDefault().LocCode;
+                                            lPOSkucodelist.SkuCode = lookupItems.FirstOrDefault().SkuCode;
+                                            lPOSkucodelist.AllowDecimal = lookupItems.FirstOrDefault().AllowDecimal;
+                                            lPOSkucodelist.ACP = lookupItems.FirstOrDefault().ACP;
+                                            lPOSkucodelist.CostPrice = lookupItems.FirstOrDefault().CostPrice;
+                                            lPOSkucodelist.MRP = lookupItems.FirstOrDefault().MRP;
+                                            lPOSkucodelist.SalePrice = lookupItems.FirstOrDefault().SalePrice;
+                                            lPOSkucodelist.TaxCode = lookupItems.FirstOrDefault().TaxCode;
+                                            lPOSkucodelist.EanCode = lookupItems.FirstOrDefault().EanCode;
+                                            lPOSkucodelist.HSNCode = lookupItems.FirstOrDefault().HSNCode;
+                                            lPOSkucodelist.TaxPerc = lookupItems.FirstOrDefault().TaxPerc;
+                                            lPOSkucodelist.BatchFlag = lookupItems.FirstOrDefault().BatchFlag;
+                                            lPOSkucodelist.Type = lookupItems.FirstOrDefault().Type;
+                                            lPOSkucodelist.MinimumExpiryDays = lookupItems.FirstOrDefault().MinimumExpiryDays;
+                                            lPOSkucodelist.NoOfDays = lookupItems.FirstOrDefault().NoOfDays;
+                                            lPOSkucodelist.Threshold = lookupItems.FirstOrDefault().Threshold;
                                             lPOSkucodelist.Expirydate = DateTime.Now.ToString("dd/MMM/yyy");
                                             lPOSkucodelist.ManfactureDate = DateTime.Now.ToString("dd/MMM/yyy");
 
@@ -815,12 +815,12 @@ namespace TalriTra.ViewModels.LPOModule
                                                 return;
                                             }
 
-                                            if (test1.FirstOrDefault().AllowDecimal)
+                                            if (lookupItems.FirstOrDefault().AllowDecimal)
                                             {
                                                 if (!string.IsNullOrEmpty(Weight) && FromBarcodeWight)
                                                 {
                                                     decimal qty = 0;
-                                                    if (test1.FirstOrDefault().AllowDecimal)
+                                                    if (lookupItems.FirstOrDefault().AllowDecimal)
                                                     {
                                                         // For items that allow decimals, the weight digits
                                                         // are divided by 1000, so "01250" gives a quantity
@@ -848,21 +848,21 @@ namespace TalriTra.ViewModels.LPOModule
                                             // weight (or 1) is added, not substituted.
                                             if (LPOScanData.Count() > 0)
                                             {
-                                                var testdetail = LPOScanData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower()|| a.EanCode.ToLower()== strScannedItem.ToLower());
-                                                if (testdetail.Count() > 0)
+                                                var matchingLines = LPOScanData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower()|| a.EanCode.ToLower()== strScannedItem.ToLower());
+                                                if (matchingLines.Count() > 0)
                                                 {
                                                     if (FromBarcodeWight && !string.IsNullOrEmpty(Weight))
                                                     {
-                                                        lPOSkucodelist.QTY = testdetail.FirstOrDefault().QTY + lPOSkucodelist.QTY;
+                                                        lPOSkucodelist.QTY = matchingLines.FirstOrDefault().QTY + lPOSkucodelist.QTY;
                                                         Weight = string.Empty;
                                                         FromBarcodeWight = false;
                                                     }
                                                     else
-                                                        lPOSkucodelist.QTY = testdetail.FirstOrDefault().QTY + 1;
+                                                        lPOSkucodelist.QTY = matchingLines.FirstOrDefault().QTY + 1;
 
-                                                    testdetail.FirstOrDefault().QTY = lPOSkucodelist.QTY;
-                                                    lPOSkucodelist = testdetail.FirstOrDefault();
-                                                    LPOScanData.Remove(testdetail.FirstOrDefault());
+                                                    matchingLines.FirstOrDefault().QTY = lPOSkucodelist.QTY;
+                                                    lPOSkucodelist = matchingLines.FirstOrDefault();
+                                                    LPOScanData.Remove(matchingLines.FirstOrDefault());
                                                     LPOScanData.Insert(0, lPOSkucodelist);
 
                                                     var assembly = GetStreamFromFile("avand.mp3");

@@ -90,12 +90,12 @@ namespace TalriTra.ViewModels.LPOModule
                             if (str.Length > 0)
                             {
 
-                                string CONVER = JsonConvert.DeserializeObject<string>(str);
-                                if (CONVER != "[]")
+                                string itemsJson = JsonConvert.DeserializeObject<string>(str);
+                                if (itemsJson != "[]")
                                 {
                                     ButtonEnDB = false;
-                                    ObservableCollection<LPOSkucodelist> test = JsonConvert.DeserializeObject<ObservableCollection<LPOSkucodelist>>(CONVER);
-                                    SkuLoadData = test;
+                                    ObservableCollection<LPOSkucodelist> items = JsonConvert.DeserializeObject<ObservableCollection<LPOSkucodelist>>(itemsJson);
+                                    SkuLoadData = items;
                                     RunSpinner = false;
                                     buttonEnDB = true;
                                 }

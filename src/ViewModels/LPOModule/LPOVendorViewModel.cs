@@ -124,14 +124,14 @@ namespace TalriTra.ViewModels.LPOModule
                             var str = response.Content.ReadAsStringAsync().Result;
                             if (str.Length > 0)
                             {
-                                string CONVER = JsonConvert.DeserializeObject<string>(str);
-                                if (CONVER != "[]")
+                                string vendorsJson = JsonConvert.DeserializeObject<string>(str);
+                                if (vendorsJson != "[]")
 
                                 {
                                     ButtonEnDB = false;
-                                    ObservableCollection<LPOVendor> test =
-            JsonConvert.DeserializeObject<ObservableCollection<LPOVendor>>(CONVER);
-                                    LPOVendors = test;
+                                    ObservableCollection<LPOVendor> vendors =
+            JsonConvert.DeserializeObject<ObservableCollection<LPOVendor>>(vendorsJson);
+                                    LPOVendors = vendors;
                                     RunSpinner = false;
                                     ButtonEnDB = true;
                                 }

@@ -863,29 +863,29 @@ namespace TalriTra.ViewModels.StockTakeMulti
                             stockm.BatchNo = "";
                             if (StockData.Count() > 0)
                             {
-                                var alter = _StockData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
-                                if (alter.Count() > 0)
+                                var existingLines = _StockData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
+                                if (existingLines.Count() > 0)
                                 {
-                                    int ini = StockData.IndexOf(alter.FirstOrDefault());
-                                    alter.FirstOrDefault().Qty = alter.FirstOrDefault().Qty + 1;
-                                    StockData[ini] = alter.FirstOrDefault();
+                                    int ini = StockData.IndexOf(existingLines.FirstOrDefault());
+                                    existingLines.FirstOrDefault().Qty = existingLines.FirstOrDefault().Qty + 1;
+                                    StockData[ini] = existingLines.FirstOrDefault();
                                     // The stored local row is found by the scanned code. Its Id is
                                     // then used to delete it before the updated row is inserted,
                                     // so one row per item is kept.
                                     var ll = LordaliaLocalDB.Instance.GetMultiStockLocalData(strScannedItem);
                                     var del = new MultiStockTakeModule();
                                     del.Id = Guid.NewGuid().ToString();
-                                    del.SkuCode = alter.FirstOrDefault().SkuCode;
-                                    del.SkuLongName = alter.FirstOrDefault().SkuLongName;
+                                    del.SkuCode = existingLines.FirstOrDefault().SkuCode;
+                                    del.SkuLongName = existingLines.FirstOrDefault().SkuLongName;
                                     
-                                    del.EanCode = (string.IsNullOrEmpty(alter.FirstOrDefault().EanCode)) ? "" : alter.FirstOrDefault().EanCode;
-                                    del.HSNCode = alter.FirstOrDefault().HSNCode;
-                                    del.BatchFlag = alter.FirstOrDefault().BatchFlag;
-                                    del.MultipriceId = alter.FirstOrDefault().MultipriceId;
-                                    del.AllowDecimal = alter.FirstOrDefault().AllowDecimal;
-                                    del.Qoh = alter.FirstOrDefault().Qoh;
+                                    del.EanCode = (string.IsNullOrEmpty(existingLines.FirstOrDefault().EanCode)) ? "" : existingLines.FirstOrDefault().EanCode;
+                                    del.HSNCode = existingLines.FirstOrDefault().HSNCode;
+                                    del.BatchFlag = existingLines.FirstOrDefault().BatchFlag;
+                                    del.MultipriceId = existingLines.FirstOrDefault().MultipriceId;
+                                    del.AllowDecimal = existingLines.FirstOrDefault().AllowDecimal;
+                                    del.Qoh = existingLines.FirstOrDefault().Qoh;
                                     del.BatchNo = "";
-                                    del.Qty = alter.FirstOrDefault().Qty;
+                                    del.Qty = existingLines.FirstOrDefault().Qty;
                                     // Example: Qoh 10 after the third scan gives Qty 3 and
                                     // variance 7.
                                     del.Variance = (del.Qoh - del.Qty);
@@ -957,11 +957,11 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                         stockm.Variance = (stockm.Qoh - stockm.Qty);
                                         if (StockData.Count() > 0)
                                         {
-                                            var alter = _StockData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
-                                            if (alter.Count() > 0)
+                                            var existingLines = _StockData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
+                                            if (existingLines.Count() > 0)
                                             {
-                                                stockm.Qty = alter.FirstOrDefault().Qty + 1;
-                                                StockData.Remove(alter.FirstOrDefault());
+                                                stockm.Qty = existingLines.FirstOrDefault().Qty + 1;
+                                                StockData.Remove(existingLines.FirstOrDefault());
                                                 player.Play();
 
                                             }

@@ -102,10 +102,10 @@ namespace TalriTra.ViewModels.StockTakeNew
 
         public async void LocalDBSave()
         {
-            var continuechk = new Pages.Popup_View(pv.ClearMethod("Alert", "Internet is not available or Unable to Post, Do you want to save data Local", "Ok", "Return"));
-            var containerv = await continuechk.Show();
+            var saveLocalPopup = new Pages.Popup_View(pv.ClearMethod("Alert", "Internet is not available or Unable to Post, Do you want to save data Local", "Ok", "Return"));
+            var saveLocal = await saveLocalPopup.Show();
             // Lines are stored only when the user picks "Ok". "Return" leaves everything as it is.
-            if (containerv == true)
+            if (saveLocal == true)
             {
                 try
                 {

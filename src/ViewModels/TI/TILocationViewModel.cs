@@ -70,10 +70,10 @@ namespace TalriTra.ViewModels.TI
                             string json = response.Content.ReadAsStringAsync().Result;
                             if (json.Length > 0)
                             {
-                                string LocationDetailsTest = JsonConvert.DeserializeObject<string>(json);
-                                if (LocationDetailsTest != "[]")
+                                string locationsJson = JsonConvert.DeserializeObject<string>(json);
+                                if (locationsJson != "[]")
                                 {
-                                    StoreItems = JsonConvert.DeserializeObject<ObservableCollection<LocationsTOModel>>(LocationDetailsTest);
+                                    StoreItems = JsonConvert.DeserializeObject<ObservableCollection<LocationsTOModel>>(locationsJson);
                                 }
                                 else
                                 {

@@ -162,15 +162,15 @@ namespace TalriTra.ViewModels.TO
                         if (response.IsSuccessStatusCode)
                         {
                             buttonEnDB = false;
-                            string jsonTest = response.Content.ReadAsStringAsync().Result;
-                            if (jsonTest.Length > 0)
+                            string json = response.Content.ReadAsStringAsync().Result;
+                            if (json.Length > 0)
                             {
-                                string TOutModelObjTest = JsonConvert.DeserializeObject<string>(jsonTest);
-                                if (TOutModelObjTest != "[]")
+                                string batchesJson = JsonConvert.DeserializeObject<string>(json);
+                                if (batchesJson != "[]")
                                 {
                                     buttonEnDB = false;
-                                    ObservableCollection<ToutBatchdata> TOutModelObjNew = JsonConvert.DeserializeObject<ObservableCollection<ToutBatchdata>>(TOutModelObjTest);
-                                    BatchItems = TOutModelObjNew;
+                                    ObservableCollection<ToutBatchdata> batches = JsonConvert.DeserializeObject<ObservableCollection<ToutBatchdata>>(batchesJson);
+                                    BatchItems = batches;
                                     RunSpinner = false;
                                     buttonEnDB = true;
 
@@ -239,15 +239,15 @@ namespace TalriTra.ViewModels.TO
                         if (response.IsSuccessStatusCode)
                         {
                             buttonEnDB = false;
-                            string jsonTest = response.Content.ReadAsStringAsync().Result;
-                            if (jsonTest.Length > 0)
+                            string json = response.Content.ReadAsStringAsync().Result;
+                            if (json.Length > 0)
                             {
-                                string TOutModelObjTest = JsonConvert.DeserializeObject<string>(jsonTest);
-                                if (TOutModelObjTest != "[]")
+                                string batchesJson = JsonConvert.DeserializeObject<string>(json);
+                                if (batchesJson != "[]")
                                 {
                                     buttonEnDB = false;
-                                    ObservableCollection<ToutBatchdata> TOutModelObjNew = JsonConvert.DeserializeObject<ObservableCollection<ToutBatchdata>>(TOutModelObjTest);
-                                    BatchItems = TOutModelObjNew;
+                                    ObservableCollection<ToutBatchdata> batches = JsonConvert.DeserializeObject<ObservableCollection<ToutBatchdata>>(batchesJson);
+                                    BatchItems = batches;
                                     RunSpinner = false;
                                     buttonEnDB = true;
 

@@ -183,11 +183,11 @@ namespace TalriTra.ViewModels.TO
                             string json = response.Content.ReadAsStringAsync().Result;
                             if (json.Length > 0)
                             {
-                                string LocationDetailsTest = JsonConvert.DeserializeObject<string>(json);
-                                if (LocationDetailsTest != "[]")
+                                string locationsJson = JsonConvert.DeserializeObject<string>(json);
+                                if (locationsJson != "[]")
                                 {
                                     buttonEnDB = false;
-                                    ObservableCollection<LocationsTOModel> LocationDetails = JsonConvert.DeserializeObject<ObservableCollection<LocationsTOModel>>(LocationDetailsTest);
+                                    ObservableCollection<LocationsTOModel> LocationDetails = JsonConvert.DeserializeObject<ObservableCollection<LocationsTOModel>>(locationsJson);
 
                                     StoreItems = LocationDetails;
                                     RunSpinner = false;

@@ -146,10 +146,10 @@ namespace TalriTra.ViewModels.UserAccess
 
                         if (response != null)
                         {
-                            string jsonTest = response.Content.ReadAsStringAsync().Result;
-                            if (jsonTest != null)
+                            string json = response.Content.ReadAsStringAsync().Result;
+                            if (json != null)
                             {
-                                if (jsonTest == "true")
+                                if (json == "true")
                                 {
                                     RunSpinner = false;
 

@@ -95,10 +95,10 @@ namespace TalriTra.Views.LPOModule
         {
             try
             {
-                var power = BindingContext as ViewModels.LPOModule.LPOVendorViewModel;
+                var viewModel = BindingContext as ViewModels.LPOModule.LPOVendorViewModel;
                 // The list is re-read from the view model on every keystroke, so vendors loaded
                 // after the popup opened are still searched.
-                LPOVendorListData = power.LPOVendors.ToList();
+                LPOVendorListData = viewModel.LPOVendors.ToList();
                 if (string.IsNullOrEmpty(e.NewTextValue))
                 {
                     // Empty or cleared text restores the full list; this replaces the XAML binding
