@@ -225,10 +225,10 @@ namespace TalriTra.ViewModels.Indent
                 IsPostButtonEnableDisable = false;
                 if (IndentData.Count() > 0)
                 {
-                    Popup_View v = new Popup_View(pv.ClearMethod("Info", "This will clear your Indent Items,Are you sure?", "Ok", "Return"));
-                    var s = await v.Show();
+                    Popup_View clearPopup = new Popup_View(pv.ClearMethod("Info", "This will clear your Indent Items,Are you sure?", "Ok", "Return"));
+                    var clear = await clearPopup.Show();
                     IsPostButtonEnableDisable = true;
-                    if (s)
+                    if (clear)
                     {
                         IsPostButtonEnableDisable = true;
                         await Application.Current.MainPage.Navigation.PopModalAsync();
@@ -267,13 +267,13 @@ namespace TalriTra.ViewModels.Indent
                                 try
                                 {
                                     IsPostButtonEnableDisable = false;
-                                    var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                                    var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                                     // The whole IndentData collection is sent as JsonData,
                                     // together with the location code and user id.
                                     content = new StringContent(JsonConvert.SerializeObject(
                                               new IndentNewModel
                                               {
-                                                  LocCode = v.LocCode,
+                                                  LocCode = tenant.LocCode,
                                                   UserId = LordaliaLocalDB.UserId,
                                                   JsonData = IndentData
                                               }), Encoding.UTF8, "application/json");
@@ -376,13 +376,13 @@ namespace TalriTra.ViewModels.Indent
             // usable while the user decides.
             RunSpinner = false;
             IsPostButtonEnableDisable = true;
-            var s = await popup.Show();
-            if (s)
+            var clear = await popup.Show();
+            if (clear)
             {
                 try
                 {
                     IsPostButtonEnableDisable = true;
-                    var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                    var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                     //Grouping of Id
                     String strGroupedId = "Indent -" + Guid.NewGuid().ToString().Substring(0, 4) + DateTime.Now.ToString("dd/MMM/yyy") + "- " + DateTime.Now.ToShortTimeString()+ "Items Count"+ IndentData.Count().ToString();
 
@@ -394,7 +394,7 @@ namespace TalriTra.ViewModels.Indent
                         IndentSqlModel dsNew = new IndentSqlModel();
                             dsNew.Id = strGroupedId;
 
-                        dsNew.LocCode = v.LocCode;
+                        dsNew.LocCode = tenant.LocCode;
                         dsNew.UserId = LordaliaLocalDB.UserId;
                         dsNew.SkuCode = itm.SkuCode;
                         dsNew.SkuLongName = itm.SkuLongName;
@@ -568,10 +568,10 @@ namespace TalriTra.ViewModels.Indent
                             HttpClient hc = new HttpClient();
                             hc.Timeout = TimeSpan.FromMinutes(20);
                             string Skuurl = String.Empty;
-                            var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                            var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                             // The scanned text goes into the query string as it is, after the
                             // location code.
-                            Skuurl = v.TenantAPIUrl + "/api/IndentApi?zumo-api-version=2.0.0&strLocCode=" + v.LocCode + "&strSkuCode=" + strScannedItem;
+                            Skuurl = tenant.TenantAPIUrl + "/api/IndentApi?zumo-api-version=2.0.0&strLocCode=" + tenant.LocCode + "&strSkuCode=" + strScannedItem;
 
                             var response = await hc.GetAsync(new Uri(Skuurl));
                             RunSpinner = true;

@@ -280,17 +280,17 @@ namespace TalriTra.ViewModels.LPOModule
             {
                 try
                 {
-                    var v = LPOScanData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower() && a.Expirydate.ToLower() == arg.Expirydate.ToLower());
+                    var batchLines = LPOScanData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower() && a.Expirydate.ToLower() == arg.Expirydate.ToLower());
                     if (arg.BatchFlag)
                     {
-                        if (v.Count() > 0)
+                        if (batchLines.Count() > 0)
                         {
                             // Replaces the matched row with a fresh copy of the incoming values at
                             // index 0, so the last item touched always shows at the top of the
                             // list.
-                            var existingindex = LPOScanData.IndexOf(v.FirstOrDefault());
-                            v.FirstOrDefault().QTY = arg.QTY;
-                            LPOScanData[existingindex] = v.FirstOrDefault();
+                            var existingindex = LPOScanData.IndexOf(batchLines.FirstOrDefault());
+                            batchLines.FirstOrDefault().QTY = arg.QTY;
+                            LPOScanData[existingindex] = batchLines.FirstOrDefault();
                             LPOSkucodelist lPOSkucodelist1 = new LPOSkucodelist();
 
                             lPOSkucodelist1.SkuCode = arg.SkuCode;
@@ -327,10 +327,10 @@ namespace TalriTra.ViewModels.LPOModule
                             // Totals are always recomputed from the whole list rather than
                             // adjusted. For example, rows of QTY 2 at cost 10 and QTY 1.5 at cost
                             // 4 give "T.QTY- 3.50" and "Total- 26.00".
-                            var s = LPOScanData.Sum(a => a.QTY);
-                            TotalQTY = "T.QTY- " + s.ToString("0.00");
-                            var t = LPOScanData.Sum(a => a.CostPrice * a.QTY);
-                            TotalIncl = "Total- " + t.ToString("0.00");
+                            var totalQty = LPOScanData.Sum(a => a.QTY);
+                            TotalQTY = "T.QTY- " + totalQty.ToString("0.00");
+                            var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
+                            TotalIncl = "Total- " + totalCost.ToString("0.00");
 
                             var assembly = GetStreamFromFile("avand.mp3");
                             var player = CrossSimpleAudioPlayer.Current;
@@ -372,10 +372,10 @@ namespace TalriTra.ViewModels.LPOModule
                             lPOSkucodelist.MinimumExpiryDays = arg.MinimumExpiryDays;
 
                             LPOScanData.Insert(0, lPOSkucodelist);
-                            var s = LPOScanData.Sum(a => a.QTY);
-                            TotalQTY = "T.QTY- " + s.ToString("0.00");
-                            var t = LPOScanData.Sum(a => a.CostPrice * a.QTY);
-                            TotalIncl = "Total- " + t.ToString("0.00");
+                            var totalQty = LPOScanData.Sum(a => a.QTY);
+                            TotalQTY = "T.QTY- " + totalQty.ToString("0.00");
+                            var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
+                            TotalIncl = "Total- " + totalCost.ToString("0.00");
 
                             var assembly = GetStreamFromFile("avand.mp3");
                             var player = CrossSimpleAudioPlayer.Current;
@@ -389,12 +389,12 @@ namespace TalriTra.ViewModels.LPOModule
                     }
                     else
                     {
-                        var v1 = LPOScanData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower().ToString());
-                        if (v1 != null)
+                        var skuLines = LPOScanData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower().ToString());
+                        if (skuLines != null)
                         {
-                            var existingindex = LPOScanData.IndexOf(v1.FirstOrDefault());
-                            v1.FirstOrDefault().QTY = arg.QTY;
-                            LPOScanData[existingindex] = v1.FirstOrDefault();
+                            var existingindex = LPOScanData.IndexOf(skuLines.FirstOrDefault());
+                            skuLines.FirstOrDefault().QTY = arg.QTY;
+                            LPOScanData[existingindex] = skuLines.FirstOrDefault();
 
                             LPOSkucodelist lPOSkucodelist1 = new LPOSkucodelist();
 
@@ -429,10 +429,10 @@ namespace TalriTra.ViewModels.LPOModule
 
                             LPOScanData.RemoveAt(existingindex);
                             LPOScanData.Insert(0, lPOSkucodelist1);
-                            var s = LPOScanData.Sum(a => a.QTY);
-                            TotalQTY = "T.QTY- " + s.ToString("0.00");
-                            var t = LPOScanData.Sum(a => a.CostPrice * a.QTY);
-                            TotalIncl = "Total- " + t.ToString("0.00");
+                            var totalQty = LPOScanData.Sum(a => a.QTY);
+                            TotalQTY = "T.QTY- " + totalQty.ToString("0.00");
+                            var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
+                            TotalIncl = "Total- " + totalCost.ToString("0.00");
 
                             var assembly = GetStreamFromFile("avand.mp3");
                             var player = CrossSimpleAudioPlayer.Current;
@@ -732,10 +732,10 @@ namespace TalriTra.ViewModels.LPOModule
 
                         LPOScanData.RemoveAt(existingindex);
                         LPOScanData.Insert(0, lPOSkucodelist1);
-                        var s = LPOScanData.Sum(a => a.QTY);
-                        TotalQTY = "T.QTY- " + s.ToString("0.00");
-                        var t = LPOScanData.Sum(a => a.CostPrice * a.QTY);
-                        TotalIncl = "Total- " + t.ToString("0.00");
+                        var totalQty = LPOScanData.Sum(a => a.QTY);
+                        TotalQTY = "T.QTY- " + totalQty.ToString("0.00");
+                        var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
+                        TotalIncl = "Total- " + totalCost.ToString("0.00");
 
                         var assembly = GetStreamFromFile("avand.mp3");
                         var player = CrossSimpleAudioPlayer.Current;
@@ -883,10 +883,10 @@ namespace TalriTra.ViewModels.LPOModule
                                             }
                                             Weight = string.Empty;
                                             FromBarcodeWight = false;
-                                            var s = LPOScanData.Sum(a => a.QTY);
-                                            TotalQTY = "T.QTY- " + s.ToString("0.00");
-                                            var t = LPOScanData.Sum(a => a.CostPrice * a.QTY);
-                                            TotalIncl = "Total- " + t.ToString("0.00");
+                                            var totalQty = LPOScanData.Sum(a => a.QTY);
+                                            TotalQTY = "T.QTY- " + totalQty.ToString("0.00");
+                                            var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
+                                            TotalIncl = "Total- " + totalCost.ToString("0.00");
                                             RunSpinner = false;
                                             if (LPOScanData.Count() > 0)
                                             {

@@ -129,10 +129,10 @@ namespace TalriTra.ViewModels.ShelfLabel
                 IsPostButtonEnableDisable = false;
                 if (ShelfLabelData.Count() > 0)
                 {
-                    Popup_View v = new Popup_View(pv.ClearMethod("Info", "This will clear your Shelf Label Items,Are you sure?", "Ok", "Return"));
-                    var s = await v.Show();
+                    Popup_View clearPopup = new Popup_View(pv.ClearMethod("Info", "This will clear your Shelf Label Items,Are you sure?", "Ok", "Return"));
+                    var clear = await clearPopup.Show();
                     IsPostButtonEnableDisable = true;
-                    if (s)
+                    if (clear)
                     {
                         await Application.Current.MainPage.Navigation.PopModalAsync();
                     }
@@ -159,15 +159,15 @@ namespace TalriTra.ViewModels.ShelfLabel
                         {
                             try
                             {
-                                var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                                var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                                 StringContent content = new StringContent(JsonConvert.SerializeObject(
                                           new ShelfLabelModelNewModel
                                           {
-                                              LocCode = v.LocCode,
+                                              LocCode = tenant.LocCode,
                                               UserId = LordaliaLocalDB.UserId,
                                               JsonData = ShelfLabelData
                                           }), Encoding.UTF8, "application/json");
-                                string url = v.TenantAPIUrl + "/api/ShelfLabelAPI?zumo-api-version=2.0.0";
+                                string url = tenant.TenantAPIUrl + "/api/ShelfLabelAPI?zumo-api-version=2.0.0";
                                 var response = await new HttpClient { Timeout = TimeSpan.FromMinutes(20) }.PostAsync(new Uri(url), content);
                                 RunSpinner = false;
                                 if (response.IsSuccessStatusCode)
@@ -243,8 +243,8 @@ namespace TalriTra.ViewModels.ShelfLabel
                 {
                     if (await CrossConnectivity.Current.IsRemoteReachable("https://google.com", 80, 5000))
                     {
-                        var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
-                        string url = v.TenantAPIUrl + "/api/ShelfLabelAPI/Get?zumo-api-version=2.0.0&LocCode=" + v.LocCode;
+                        var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        string url = tenant.TenantAPIUrl + "/api/ShelfLabelAPI/Get?zumo-api-version=2.0.0&LocCode=" + tenant.LocCode;
                         var response = await new HttpClient { Timeout = TimeSpan.FromMinutes(20) }.GetAsync(new Uri(url));
                         if (response.IsSuccessStatusCode)
                         {
@@ -320,8 +320,8 @@ namespace TalriTra.ViewModels.ShelfLabel
                     pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                     return;
                 }
-                var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
-                string url = v.TenantAPIUrl + "/api/ShelfLabelAPI/SkuGet?zumo-api-version=2.0.0&LocCode=" + v.LocCode + "&Parameter=" + Uri.EscapeDataString(code);
+                var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                string url = tenant.TenantAPIUrl + "/api/ShelfLabelAPI/SkuGet?zumo-api-version=2.0.0&LocCode=" + tenant.LocCode + "&Parameter=" + Uri.EscapeDataString(code);
                 var response = await new HttpClient { Timeout = TimeSpan.FromMinutes(20) }.GetAsync(new Uri(url));
                 if (response.IsSuccessStatusCode)
                 {
@@ -370,10 +370,10 @@ namespace TalriTra.ViewModels.ShelfLabel
             {
                 try
                 {
-                    var v = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                    var tenant = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
                     LordaliaLocalDB.Instance.InsertShelfLabelLocalData(ShelfLabelData.Select(item => new ShelfLabelSqlModel
                     {
-                        LocCode = v.LocCode,
+                        LocCode = tenant.LocCode,
                         UserId = LordaliaLocalDB.UserId,
                         SkuCode = item.SkuCode,
                         EanCode = item.EanCode,
