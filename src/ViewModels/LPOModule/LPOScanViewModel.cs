@@ -332,9 +332,9 @@ namespace TalriTra.ViewModels.LPOModule
                             var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
                             TotalIncl = "Total- " + totalCost.ToString("0.00");
 
-                            var assembly = GetStreamFromFile("avand.mp3");
+                            var stream = GetStreamFromFile("avand.mp3");
                             var player = CrossSimpleAudioPlayer.Current;
-                            player.Load(assembly);
+                            player.Load(stream);
                             player.Play();
                             MessagingCenter.Send<string, bool>("TalriTra", "LPOSCanText", false);
                         }
@@ -377,9 +377,9 @@ namespace TalriTra.ViewModels.LPOModule
                             var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
                             TotalIncl = "Total- " + totalCost.ToString("0.00");
 
-                            var assembly = GetStreamFromFile("avand.mp3");
+                            var stream = GetStreamFromFile("avand.mp3");
                             var player = CrossSimpleAudioPlayer.Current;
-                            player.Load(assembly);
+                            player.Load(stream);
                             player.Play();
                             // ItemCount changes only when a row is added. Updating an existing row
                             // keeps the count as it is.
@@ -434,9 +434,9 @@ namespace TalriTra.ViewModels.LPOModule
                             var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
                             TotalIncl = "Total- " + totalCost.ToString("0.00");
 
-                            var assembly = GetStreamFromFile("avand.mp3");
+                            var stream = GetStreamFromFile("avand.mp3");
                             var player = CrossSimpleAudioPlayer.Current;
-                            player.Load(assembly);
+                            player.Load(stream);
                             player.Play();
                             MessagingCenter.Send<string, bool>("TalriTra", "LPOSCanText", false);
                         }
@@ -737,9 +737,9 @@ namespace TalriTra.ViewModels.LPOModule
                         var totalCost = LPOScanData.Sum(a => a.CostPrice * a.QTY);
                         TotalIncl = "Total- " + totalCost.ToString("0.00");
 
-                        var assembly = GetStreamFromFile("avand.mp3");
+                        var stream = GetStreamFromFile("avand.mp3");
                         var player = CrossSimpleAudioPlayer.Current;
-                        player.Load(assembly);
+                        player.Load(stream);
                         player.Play();
 
 
@@ -865,9 +865,9 @@ namespace TalriTra.ViewModels.LPOModule
                                                     LPOScanData.Remove(matchingLines.FirstOrDefault());
                                                     LPOScanData.Insert(0, lPOSkucodelist);
 
-                                                    var assembly = GetStreamFromFile("avand.mp3");
+                                                    var stream = GetStreamFromFile("avand.mp3");
                                                     var player = CrossSimpleAudioPlayer.Current;
-                                                    player.Load(assembly);
+                                                    player.Load(stream);
                                                     player.Play();
 
 
@@ -897,9 +897,9 @@ namespace TalriTra.ViewModels.LPOModule
                                                 VendorButtonEnable = false;
                                             }
 
-                                            var assembly1 = GetStreamFromFile("avand.mp3");
+                                            var stream1 = GetStreamFromFile("avand.mp3");
                                             var player1 = CrossSimpleAudioPlayer.Current;
-                                            player1.Load(assembly1);
+                                            player1.Load(stream1);
                                             player1.Play();
 
 

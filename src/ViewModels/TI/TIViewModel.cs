@@ -338,10 +338,10 @@ namespace TalriTra.ViewModels.TI
                     // point one row too far and remove the wrong item.
                     TIData.RemoveAt(index);
                     TIData.Insert(0, Tindata);
-                    var file11 = GetStreamFromFile("avand.mp3");
+                    var stream = GetStreamFromFile("avand.mp3");
 
                     var player1 = CrossSimpleAudioPlayer.Current;
-                    player1.Load(file11);
+                    player1.Load(stream);
                     player1.Play();
                     // The batch popup is closed only after the count is applied and the sound is
                     // played. Then LordaliaTransferInScan is sent with false to the scan page.
@@ -767,10 +767,10 @@ namespace TalriTra.ViewModels.TI
                             Tindata.TOutNo = result.FirstOrDefault().TOutNo;
                             TIData.RemoveAt(index);
                             TIData.Insert(0, Tindata);
-                            var file11 = GetStreamFromFile("avand.mp3");
+                            var stream = GetStreamFromFile("avand.mp3");
 
                             var player1 = CrossSimpleAudioPlayer.Current;
-                            player1.Load(file11);
+                            player1.Load(stream);
                             player1.Play();
 
                             MessagingCenter.Send("LordaliaPo", "LordaliaTransferInScan", false);
@@ -833,10 +833,10 @@ namespace TalriTra.ViewModels.TI
 
                             // The scan sound and the LordaliaTransferInScan message fire for every
                             // non-batch scan, even when result is empty.
-                            var file11 = GetStreamFromFile("avand.mp3");
+                            var stream = GetStreamFromFile("avand.mp3");
 
                             var player1 = CrossSimpleAudioPlayer.Current;
-                            player1.Load(file11);
+                            player1.Load(stream);
                             player1.Play();
                             KB = false;
                             MessagingCenter.Send("LordaliaPo", "LordaliaTransferInScan", false);

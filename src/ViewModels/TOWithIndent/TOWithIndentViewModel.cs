@@ -316,9 +316,9 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 IndentListItems.Insert(0, obj);
 
                                 ItemCount = IndentListItems.Count;
-                                var ss = GetStreamFromFile("avand.mp3");
+                                var stream = GetStreamFromFile("avand.mp3");
                                 var player = CrossSimpleAudioPlayer.Current;
-                                player.Load(ss);
+                                player.Load(stream);
                                 player.Play();
                             }
                             else
@@ -327,15 +327,15 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 // SKU, ignoring case, decides what happens: an unbatched row is
                                 // turned into this batch, and a row already holding another batch
                                 // gets a sibling row.
-                                var ss = IndentListItems.Where(a => a.SKUCode.ToLower() == arg.SKUCode.ToLower());
+                                var skuLines = IndentListItems.Where(a => a.SKUCode.ToLower() == arg.SKUCode.ToLower());
 
-                                var ssItems = ss.FirstOrDefault();
-                                var BatchItem = ss.FirstOrDefault().BatchNo;
+                                var firstLine = skuLines.FirstOrDefault();
+                                var BatchItem = skuLines.FirstOrDefault().BatchNo;
 
                                 // if the last Selected Items has no batch No
-                                if (string.IsNullOrWhiteSpace(ssItems.BatchNo))
+                                if (string.IsNullOrWhiteSpace(firstLine.BatchNo))
                                 {
-                                    var itemIndex = IndentListItems.IndexOf(ssItems);
+                                    var itemIndex = IndentListItems.IndexOf(firstLine);
 
                                     // Binding The Datas in Item
                                     ToutIndent obj = new ToutIndent();
@@ -361,12 +361,12 @@ namespace TalriTra.ViewModels.TOWithIndent
                                     IndentListItems.Insert(0, obj);
 
                                     ItemCount = IndentListItems.Count;
-                                    var ss1 = GetStreamFromFile("avand.mp3");
+                                    var stream = GetStreamFromFile("avand.mp3");
                                     var player = CrossSimpleAudioPlayer.Current;
-                                    player.Load(ss1);
+                                    player.Load(stream);
                                     player.Play();
                                 }
-                                else if (ssItems.BatchNo != arg.BatchNo)
+                                else if (firstLine.BatchNo != arg.BatchNo)
                                 {
                                     // Binding The Datas in Item
                                     ToutIndent obj = new ToutIndent();
@@ -391,9 +391,9 @@ namespace TalriTra.ViewModels.TOWithIndent
                                     IndentListItems.Insert(0, obj);
                                     ItemCount = IndentListItems.Count;
 
-                                    var ss1 = GetStreamFromFile("avand.mp3");
+                                    var stream = GetStreamFromFile("avand.mp3");
                                     var player = CrossSimpleAudioPlayer.Current;
-                                    player.Load(ss1);
+                                    player.Load(stream);
                                     player.Play();
                                 }
                             }
@@ -878,9 +878,9 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 }
 
                                 // RunSpeeker
-                                var ss = GetStreamFromFile("avand.mp3");
+                                var stream = GetStreamFromFile("avand.mp3");
                                 var player = CrossSimpleAudioPlayer.Current;
-                                player.Load(ss);
+                                player.Load(stream);
                                 player.Play();
                                 KB = false;
                             }
@@ -888,18 +888,18 @@ namespace TalriTra.ViewModels.TOWithIndent
                     }
                     else
                     {
-                        var ss = GetStreamFromFile("mbeep.mp3");
+                        var stream = GetStreamFromFile("mbeep.mp3");
                         var player = CrossSimpleAudioPlayer.Current;
-                        player.Load(ss);
+                        player.Load(stream);
                         player.Play();
                         await Application.Current.MainPage.DisplayAlert("Info", "QOH not Available for this Product. Please Select Another Product", "Return");
                     }
                 }
                 else
                 {
-                    var ss = GetStreamFromFile("mbeep.mp3");
+                    var stream = GetStreamFromFile("mbeep.mp3");
                     var player = CrossSimpleAudioPlayer.Current;
-                    player.Load(ss);
+                    player.Load(stream);
                     player.Play();
                     pv.PopupAlertMethod(
                         "Alert",
