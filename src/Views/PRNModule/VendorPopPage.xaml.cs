@@ -75,10 +75,10 @@ namespace TalriTra.Views.PRNModule
         {
             try
             {
-                var x = BindingContext as ViewModels.PRNModule.VendorViewModel;
+                var viewModel = BindingContext as ViewModels.PRNModule.VendorViewModel;
                 // The list is re-read from the view model on every keystroke, so the filter always
                 // runs over the full vendor set rather than the previous result.
-                PRNVendorListData = x.PRNVendors.ToList();
+                PRNVendorListData = viewModel.PRNVendors.ToList();
                 // Clearing the search box restores the full list instead of filtering on an empty
                 // string.
                 if (string.IsNullOrEmpty(e.NewTextValue))

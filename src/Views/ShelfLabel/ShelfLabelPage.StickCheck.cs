@@ -24,15 +24,15 @@ namespace TalriTra.Views.ShelfLabel
         {
             try
             {
-                ShelfLabelViewModel v = this.BindingContext as ShelfLabelViewModel;
-                var z = (SfCheckBox)sender; 
-                ShelfLabelModel tempList = (ShelfLabelModel)z.BindingContext;
+                ShelfLabelViewModel viewModel = this.BindingContext as ShelfLabelViewModel;
+                var checkBox = (SfCheckBox)sender; 
+                ShelfLabelModel tempList = (ShelfLabelModel)checkBox.BindingContext;
 
                 // The row's BindingContext is only used for its SkuCode; the entry actually
                 // updated is the first one in ShelfLabelData with that code, so duplicate codes
                 // always update the first match.
-                tempList = v.ShelfLabelData.Where(a => a.SkuCode == tempList.SkuCode).FirstOrDefault();
-                var y = v.ShelfLabelData.IndexOf(tempList);
+                tempList = viewModel.ShelfLabelData.Where(a => a.SkuCode == tempList.SkuCode).FirstOrDefault();
+                var index = viewModel.ShelfLabelData.IndexOf(tempList);
 
                 // An indeterminate checkbox reports null and leaves Stickstatus unchanged; both
                 // branches below store the same checked value.
@@ -40,11 +40,11 @@ namespace TalriTra.Views.ShelfLabel
                 {
                     if (e.IsChecked.Value == true)
                     {
-                        v.ShelfLabelData[y].Stickstatus = e.IsChecked.Value;
+                        viewModel.ShelfLabelData[index].Stickstatus = e.IsChecked.Value;
                     }
                     else
                     {
-                        v.ShelfLabelData[y].Stickstatus = (bool)e.IsChecked;
+                        viewModel.ShelfLabelData[index].Stickstatus = (bool)e.IsChecked;
                     }
                 }
             }

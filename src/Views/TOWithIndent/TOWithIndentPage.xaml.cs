@@ -67,12 +67,12 @@ namespace TalriTra.Views.TOWithIndent
         private async Task LoadItems(bool showActivityIndicator)
         {
             // BindingContext is expected to be a TOWithIndentViewModel; with any other
-            // context s is null and the catch in OnAppearing swallows the failure silently.
-            var s = BindingContext as TOWithIndentViewModel;
+            // context viewModel is null and the catch in OnAppearing swallows the failure silently.
+            var viewModel = BindingContext as TOWithIndentViewModel;
             List<TOIndentModel> list = LordaliaLocalDB.Instance.GetTOIndentLocalData();
             // ItemCount is set from the saved rows before they are cleared, so it
             // shows how many lines were restored, and 0 for an empty table.
-            s.ItemCount = list.Count();
+            viewModel.ItemCount = list.Count();
             ObservableCollection<ToutIndent> tOUTtableModels = new ObservableCollection<ToutIndent>();
             foreach (var i in list)
             {
@@ -93,11 +93,11 @@ namespace TalriTra.Views.TOWithIndent
                 tOUT.BatchId = i.BatchId;
                 tOUT.MultipriceId = i.MultipriceId;
                 tOUTtableModels.Add(tOUT);
-                s.IndentNo = i.IndentNo;
+                viewModel.IndentNo = i.IndentNo;
             }
             // The whole collection is replaced rather than appended to, so anything
             // already in the list is dropped when saved lines are restored.
-            s.IndentListItems = tOUTtableModels;
+            viewModel.IndentListItems = tOUTtableModels;
             // Deletion runs only after IndentListItems is replaced, so a throw while
             // reading or copying leaves the saved lines in the database for the next
             // open.
