@@ -158,21 +158,17 @@ namespace TalriTra.Views.StockTakeMulti
             MessagingCenter.Unsubscribe<string, StockModelBatch>("LordaliaStockTake", "SendBatchStocktData");
         }
 
+        // Variance is the expected stock minus the counted quantity: the batch quantity for batch
+        // items, stock on hand for the rest. For example, Qoh 10 and a count of 11 give -1, meaning
+        // one more was counted than expected; BatchQty 4 and a count of 6 give -2, whatever Qoh holds.
+        static decimal VarianceOf(MultiStockTakeModule line, decimal counted) => (line.BatchFlag ? line.BatchQty : line.Qoh) - counted;
+
         async void btnIncrease_Click(object sender, EventArgs e)
         {
             StockTakeMultiViewModelNew vm = BindingContext as StockTakeMultiViewModelNew;
             var ItemtoIncrease = ((Button)sender).BindingContext as MultiStockTakeModule;
             ItemtoIncrease.Qty = ItemtoIncrease.Qty + 1;
-            // Variance is stock on hand (or the batch quantity for batch items) minus the counted
-            // quantity. For example, Qoh 10 and Qty 11 give -1, meaning one more was counted than expected.
-            if (ItemtoIncrease.BatchFlag)
-            {
-                ItemtoIncrease.Variance = ItemtoIncrease.BatchQty - ItemtoIncrease.Qty;
-            }
-            else
-            {
-                ItemtoIncrease.Variance = ItemtoIncrease.Qoh - ItemtoIncrease.Qty;
-            }
+            ItemtoIncrease.Variance = VarianceOf(ItemtoIncrease, ItemtoIncrease.Qty);
 
             // The row is replaced as a whole: the old record is deleted by Id and the updated
             // object is inserted, so every field the object carries, not only Qty and Variance, is
@@ -192,14 +188,7 @@ namespace TalriTra.Views.StockTakeMulti
             // Unlike the increase handler, the decremented quantity is also copied to the view
             // model.
             vm.Quantity = ItemtoDecrease.Qty;
-            if (ItemtoDecrease.BatchFlag)
-            {
-                ItemtoDecrease.Variance = ItemtoDecrease.BatchQty - ItemtoDecrease.Qty;
-            }
-            else
-            {
-                ItemtoDecrease.Variance = ItemtoDecrease.Qoh - ItemtoDecrease.Qty;
-            }
+            ItemtoDecrease.Variance = VarianceOf(ItemtoDecrease, ItemtoDecrease.Qty);
 
             // Same delete-then-insert by Id as in the increase handler, so the stored row matches
             // the object shown.
@@ -421,14 +410,7 @@ namespace TalriTra.Views.StockTakeMulti
                             // Variance is taken from the typed text, not from a bound Qty, so it
                             // reflects exactly what was entered. For example, Qoh 20 and "18.5"
                             // give 1.5.
-                            if (tempList.BatchFlag)
-                            {
-                                tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
-                            }
-                            else
-                            {
-                                tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
-                            }
+                            tempList.Variance = VarianceOf(tempList, Convert.ToDecimal(strQty));
                         }
                     }
                     else
@@ -457,14 +439,7 @@ namespace TalriTra.Views.StockTakeMulti
                             ent.Text = Math.Truncate(a).ToString();
                             strQty = ent.Text;
                         }
-                        if (tempList.BatchFlag)
-                        {
-                            tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
-                        }
-                        else
-                        {
-                            tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
-                        }
+                        tempList.Variance = VarianceOf(tempList, Convert.ToDecimal(strQty));
 
                     }
 
@@ -523,17 +498,7 @@ namespace TalriTra.Views.StockTakeMulti
                                 MessagingCenter.Send<string, bool>("LordaliaPo", "StockTakeMulti", false);
                                 MessagingCenter.Unsubscribe<string, bool>("LordaliaPo", "StockTakeMulti");
                             }
-                            if (tempList.BatchFlag)
-                            {
-                                // Batch items measure variance against the batch quantity instead
-                                // of total stock on hand. For example, BatchQty 4 and "6" give -2,
-                                // whatever Qoh holds.
-                                tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
-                            }
-                            else
-                            {
-                                tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
-                            }
+                            tempList.Variance = VarianceOf(tempList, Convert.ToDecimal(strQty));
                         }
                     }
                     else
@@ -562,14 +527,7 @@ namespace TalriTra.Views.StockTakeMulti
                         }
                         // Same batch rule as the decimal branch, applied after any fraction has
                         // been truncated away.
-                        if (tempList.BatchFlag)
-                        {
-                            tempList.Variance = tempList.BatchQty - Convert.ToDecimal(strQty);
-                        }
-                        else
-                        {
-                            tempList.Variance = tempList.Qoh - Convert.ToDecimal(strQty);
-                        }
+                        tempList.Variance = VarianceOf(tempList, Convert.ToDecimal(strQty));
                     }
 
 
