@@ -57,9 +57,16 @@ public class PoGrnTests
     public void A_code_typed_or_scanned_adds_a_line_or_raises_it_and_a_code_off_the_po_is_refused()
     {
         using var rig = new Rig();
+        lock (rig.Inventory.Gate)
+            rig.Inventory.PurchaseOrders[0].Lines[0].DiscPerc = 10;
         OpenPo(rig);
         Screen s = Scan(rig, "100001", "Rec Qty | 1");
         Assert.True(HasRow(s, "100001", "10", "1") && s.Contains("T.QTY- 1.00") && s.Contains("Total- 450.00"), s.Text);
+        // The first scan takes the order line's discount.
+        rig.Phone.Tap("<vieweye.png>");
+        Assert.Contains("Disc %|10", string.Join("|", rig.Phone.WaitFor("== POSKUDetailsPage").Lines));
+        rig.Phone.Tap("BACK");
+        rig.Phone.WaitFor("== POScanPage");
 
         rig.Phone.Tap("<ScanImage.png>");
         rig.Phone.WaitFor("(camera)");
@@ -82,6 +89,14 @@ public class PoGrnTests
         Assert.True(HasRow(s, "100002", "12", "5") && s.Contains("T.QTY- 5.00") && s.Contains("Total- 600.00"), s.Text);
 
         Scan(rig, "100001", "Rec Qty | 1");
+        // A refused edit left with BACK leaves the line as it was.
+        rig.Phone.Tap("100001 | Basmati");
+        rig.Phone.WaitFor("== POReceivingPage");
+        rig.Phone.Type("Rec Qty", "0");
+        rig.Phone.Tap("DONE");
+        rig.Dismiss("Quantity Required");
+        rig.Phone.Tap("BACK");
+        Scan(rig, "100001", "Rec Qty | 2");
         rig.Phone.Tap("100001 | Basmati");
         rig.Phone.WaitFor("== POReceivingPage");
         Assert.False(rig.Phone.Read().Contains("Batch No"));
@@ -232,6 +247,13 @@ public class PoGrnTests
         rig.Phone.WaitFor(s => s.Contains("== POScanPage") && !s.Contains("(busy)"), "the PO's lines");
         Screen s = Scan(rig, "100001", "Rec Qty | 1");
         Assert.True(HasRow(s, "100001", "8", "1"), s.Text);
+        // Only the reopened scan page takes the received batch: one line, one sound.
+        rig.Phone.Type("SKU/EAN", "100002");
+        rig.Phone.WaitFor("== POReceivingPage");
+        int beeps = rig.Phone.Log.Count(l => l == "(beep)");
+        Batch(rig, "B2", "2", "2027-06-30", "Rec Qty | 2");
+        rig.Phone.Settle();
+        Assert.Equal(beeps + 1, rig.Phone.Log.Count(l => l == "(beep)"));
     }
 
     [Fact]

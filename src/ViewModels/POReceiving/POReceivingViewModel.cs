@@ -337,10 +337,12 @@ namespace TalriTra.ViewModels.POReceiving
             }
 
 
-            // This closes the modal without sending anything. Property edits stay only in this
-            // view model, because poDetail is written to only in Done.
+            // This closes the modal without sending anything. Done writes the edits into poDetail
+            // before its checks, so a refused Done is taken back here from the line as it came.
+            var originalLine = poDetail.GetType().GetProperties().Where(p => p.CanWrite).ToDictionary(p => p, p => p.GetValue(poDetail));
             BackCommand = new Command(async () =>
             {
+                foreach (var field in originalLine) field.Key.SetValue(poDetail, field.Value);
                 await App.Current.MainPage.Navigation.PopModalAsync();
             });
 
@@ -382,8 +384,7 @@ namespace TalriTra.ViewModels.POReceiving
                         {
                             // Every edited value is copied into the caller's poDetail before the
                             // quantity, batch and date checks below. If one of those checks
-                            // alerts, the caller's object already holds the edits even though
-                            // nothing was sent.
+                            // alerts, Back puts the line's own values back.
                             poDetail.skucode = Sku_EanCode;
                             poDetail.skuLongName = SkuName;
                             poDetail.printQty = POQty;

@@ -542,6 +542,8 @@ namespace TalriTra.ViewModels.POScan
 
                 }
             });
+            // Any handler left by an earlier scan page on this channel is removed first.
+            MessagingCenter.Unsubscribe<string, PODetailModel>("FENMEDORAppNew", "SendListCMY");
             // Receives a line edited on the receiving page. Batch-tracked items are keyed by SKU
             // and batch number, so each batch becomes its own line. Other items are keyed by SKU
             // alone. Matches ignore case.
@@ -747,8 +749,9 @@ namespace TalriTra.ViewModels.POScan
         }
         public POScanViewModel(PODetailModel podetailModel)
         {
+            POScanData = new ObservableCollection<PODetailModel>();
             var varskucodeexist = POScanData.Where(a => a.skucode.ToLower() == podetailModel.skucode.ToLower());
-            if (varskucodeexist != null)
+            if (varskucodeexist.Count() > 0)
             {
                 var index = POScanData.IndexOf(varskucodeexist.FirstOrDefault());
                 varskucodeexist.FirstOrDefault().RecQty = podetailModel.RecQty;
@@ -1032,8 +1035,8 @@ namespace TalriTra.ViewModels.POScan
                     else
                     {
 
-                        // The first scan of a SKU starts at quantity 1, taking prices and tax
-                        // rates from the order line and using today's date for the expiry and
+                        // The first scan of a SKU starts at quantity 1, taking prices, tax
+                        // rates and discounts from the order line and using today's date for the expiry and
                         // manufacture dates.
                         PODetailModel podetailModel = new PODetailModel()
                         {
@@ -1060,7 +1063,9 @@ namespace TalriTra.ViewModels.POScan
                             EanCode = Skuexist.FirstOrDefault().EanCode == null ? "" : Skuexist.FirstOrDefault().EanCode,
                             NoOfDays = Skuexist.FirstOrDefault().NoOfDays,
                             MinExpDays = Skuexist.FirstOrDefault().MinExpDays,
-                            AllowDecimal = Skuexist.FirstOrDefault().AllowDecimal
+                            AllowDecimal = Skuexist.FirstOrDefault().AllowDecimal,
+                            DiscPerc = Skuexist.FirstOrDefault().DiscPerc,
+                            DiscAmountPerPi = Skuexist.FirstOrDefault().DiscAmountPerPi
                         };
 
                         // A line whose cost exceeds its sale price is refused and never added to
