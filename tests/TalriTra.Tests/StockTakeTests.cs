@@ -72,10 +72,15 @@ public class StockTakeTests
         Batch(rig, "8901234500028", "SO2401");
         rig.Phone.WaitFor("Sunflower Oil 1L | - | 2 |");
         Batch(rig, "100002", "SO2402");
+        // Another item's batch of the same number is a line of its own.
+        lock (rig.Inventory.Gate)
+            rig.Inventory.AddStock("L001", "100004", "SO2402", 5, "2027-09-30");
+        Batch(rig, "100004", "SO2402");
 
         rig.Phone.Tap("REPORT");
         Screen report = rig.Phone.WaitFor("== StockTakereportNew");
-        Assert.True(report.Contains("100002 | SO2402 | Sunflower Oil 1L | 1 | 11") && report.Contains("100002 | SO2401 | Sunflower Oil 1L | 2 | 22"), report.Text);
+        Assert.True(report.Contains("100002 | SO2402 | Sunflower Oil 1L | 1 | 11") && report.Contains("100002 | SO2401 | Sunflower Oil 1L | 2 | 22")
+            && report.Contains("100004 | SO2402 | Milk Powder 500g | 1 | 4"), report.Text);
     }
 
     [Fact]

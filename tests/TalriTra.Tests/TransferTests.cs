@@ -128,6 +128,8 @@ public class TransferTests
     public void Transfer_out_batch_rows_keep_their_batch_limit_and_delete_removes_the_tapped_row()
     {
         using var rig = new Rig();
+        lock (rig.Inventory.Gate)
+            rig.Inventory.AddStock("L001", "100004", "SO2402", 5, "2027-09-30");
         rig.Open("Transfer Out", "TOPage");
         foreach (string batch in new[] { "SO2401", "SO2402", "SO2402" })
         {
@@ -144,6 +146,12 @@ public class TransferTests
         Screen left = rig.Phone.WaitFor(s => !s.Contains("| 1 |"), "one row");
         Assert.Single(left.Targets, t => t.Element is Cell);
         Assert.True(left.Contains("| 2 |"), left.Text);
+
+        // Another item's batch of the same number gets a row of its own.
+        Scan(rig, "100004", "MP101");
+        rig.Phone.Tap("SO2402");
+        Screen both = rig.Phone.WaitFor("Milk Powder 500g | - | 1 |");
+        Assert.True(both.Contains("Sunflower Oil 1L | - | 2 |"), both.Text);
     }
 
     [Fact]

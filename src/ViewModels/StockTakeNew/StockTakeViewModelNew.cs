@@ -224,7 +224,7 @@ namespace TalriTra.ViewModels.StockTakeNew
                     try
                     {
                         //batch number already present scenario
-                        var exizingdata = _StockData.Where(a => a.BatchNo.ToLower() == arg.BatchNo.ToLower());
+                        var exizingdata = _StockData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower() && a.BatchNo.ToLower() == arg.BatchNo.ToLower());
                         if (exizingdata.Count() > 0)
                         {
                             //this condition add into existing list

@@ -302,7 +302,7 @@ namespace TalriTra.ViewModels.TI
                     // Matching ignores case. Before the copy, the row at index has its Qty raised
                     // by one, so the copy carries the new count. If no row matches, data is null
                     // and the exception is swallowed by the empty catch, so the popup stays open.
-                    var result = TIData.Where(a => a.BatchNo.ToLower() == arg.BatchNo.ToLower());
+                    var result = TIData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower() && a.BatchNo.ToLower() == arg.BatchNo.ToLower());
 
                     var data = result.FirstOrDefault();
                     int index = TIData.IndexOf(data);

@@ -221,16 +221,16 @@ namespace TalriTra.ViewModels.TO
 
             RunSpinner = false;
             // Batch popup result: each message adds one unit of the chosen batch. A row whose
-            // BatchNo matches ignoring case has its Qty raised by one. That row is replaced by a
+            // SkuCode and BatchNo match ignoring case has its Qty raised by one. That row is replaced by a
             // fresh model built from the message and moved to index 0, so the latest scan is
             // always on top.
             MessagingCenter.Subscribe<string, TOutModelBatch>("LordaliaTO", "SendBatchToutData", async (sender, arg) =>
             {
                 try
                 {
-                    // The match is on BatchNo alone, not on SkuCode. Two SKUs that share a batch
-                    // number therefore merge into one row.
-                    var _itemAvailable = TOData.Where(a => a.BatchNo.ToLower() == arg.BatchNo.ToLower());
+                    // The match is on SkuCode and BatchNo, so two SKUs that share a batch number
+                    // keep a row each.
+                    var _itemAvailable = TOData.Where(a => a.SkuCode.ToLower() == arg.SkuCode.ToLower() && a.BatchNo.ToLower() == arg.BatchNo.ToLower());
                     if (_itemAvailable.Count() > 0)
                     {
                         var getitem = _itemAvailable.FirstOrDefault();
