@@ -133,7 +133,7 @@ public class IndentTests
         rig.Phone.WaitFor("You have scanned child item");
         rig.Phone.Answer("Cancel");
         rig.Phone.Settle();
-        Assert.True(rig.Phone.Read().Contains("(empty list)"), rig.Phone.Read().Text);
+        Assert.True(rig.Phone.Read().Contains("(empty list)") && !rig.Phone.Read().Contains("(busy)"), rig.Phone.Read().Text);
 
         rig.Phone.Type(Scan, "100005");
         rig.Phone.WaitFor("You have scanned child item");

@@ -754,6 +754,10 @@ namespace TalriTra.ViewModels.Indent
                 pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
 
             }
+            finally
+            {
+                RunSpinner = false;
+            }
 
         }
         #endregion
