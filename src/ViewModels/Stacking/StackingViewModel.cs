@@ -336,89 +336,97 @@ namespace TalriTra.ViewModels.Stacking
             return stream;
         }
         /// <summary>
-        /// This runs as async void, so callers cannot await it, and exceptions thrown after its
-        /// first await are not returned to the caller.
+        /// This runs as async void, so callers cannot await it; an exception is caught here and
+        /// only stops the spinner.
         /// </summary>
         public async void GRNScanLoad()
         {
-            RunSpinner = true;
-            ProcessText = "Checking Internet Available Or not";
-            if (CrossConnectivity.Current.IsConnected)
+            try
             {
-                ProcessText = "Checking Mobile Data";
-                if (await CrossConnectivity.Current.IsRemoteReachable("https://google.com", 80, 5000))
+                RunSpinner = true;
+                ProcessText = "Checking Internet Available Or not";
+                if (CrossConnectivity.Current.IsConnected)
                 {
-                    RunSpinner = true;
-                    var WCFServiceObj = new HttpClient();
-                    WCFServiceObj.Timeout = TimeSpan.FromMinutes(20);
-                    string URI = string.Empty;
-                    TenantAPIURLInfo LocCode2 = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
-                    // LocCode and GrnNO are appended to the query string as they are, without URL
-                    // encoding.
-                    URI = LocCode2.TenantAPIUrl + "/api/StockingAPI/Read_GRNData?zumo-api-version=2.0.0&LocCode="+ LocCode2.LocCode + "&GrnNO="+GrnNO;
-
-                    HttpResponseMessage CallRes = await WCFServiceObj.GetAsync(new Uri(URI));
-                    RunSpinner = true;
-                    if (CallRes.IsSuccessStatusCode)
+                    ProcessText = "Checking Mobile Data";
+                    if (await CrossConnectivity.Current.IsRemoteReachable("https://google.com", 80, 5000))
                     {
-                        // An empty body is skipped without any message.
-                        string resdata = CallRes.Content.ReadAsStringAsync().Result;
-                        if (resdata.Length > 0)
-                        {
-                            // The payload is a JSON array wrapped inside a JSON string, so it is
-                            // deserialized twice. An inner value of "[]" means the GRN has no
-                            // lines.
-                            string JSONresponseResult = JsonConvert.DeserializeObject<string>(resdata);
-                            if (JSONresponseResult != "[]")
-                            {
-                                var datas2 = JsonConvert.DeserializeObject<ObservableCollection<GRNModel>>(JSONresponseResult);
+                        RunSpinner = true;
+                        var WCFServiceObj = new HttpClient();
+                        WCFServiceObj.Timeout = TimeSpan.FromMinutes(20);
+                        string URI = string.Empty;
+                        TenantAPIURLInfo LocCode2 = LordaliaLocalDB.Instance.GetTenantAPIURLInfo();
+                        // LocCode and GrnNO are appended to the query string as they are, without URL
+                        // encoding.
+                        URI = LocCode2.TenantAPIUrl + "/api/StockingAPI/Read_GRNData?zumo-api-version=2.0.0&LocCode="+ LocCode2.LocCode + "&GrnNO="+GrnNO;
 
-                                // Assigning a new collection raises GRNScanData's change
-                                // notification, so the view rebinds to the loaded lines.
-                                GRNScanData = datas2;
-                                int i = 0;
-                                foreach (var lineitem in GRNScanData)
+                        HttpResponseMessage CallRes = await WCFServiceObj.GetAsync(new Uri(URI));
+                        RunSpinner = true;
+                        if (CallRes.IsSuccessStatusCode)
+                        {
+                            // An empty body is skipped without any message.
+                            string resdata = CallRes.Content.ReadAsStringAsync().Result;
+                            if (resdata.Length > 0)
+                            {
+                                // The payload is a JSON array wrapped inside a JSON string, so it is
+                                // deserialized twice. An inner value of "[]" means the GRN has no
+                                // lines.
+                                string JSONresponseResult = JsonConvert.DeserializeObject<string>(resdata);
+                                if (JSONresponseResult != "[]")
                                 {
-                                    // Sno numbers the lines from 0 in server order, so three lines
-                                    // get 0, 1 and 2.
-                                    lineitem.Sno = i;
-                                    // UserQty is reset to 0 on load so that every line starts as
-                                    // not yet counted, whatever the server sent.
-                                    lineitem.UserQty = 0;
-                                    i += 1;
+                                    var datas2 = JsonConvert.DeserializeObject<ObservableCollection<GRNModel>>(JSONresponseResult);
+
+                                    // Assigning a new collection raises GRNScanData's change
+                                    // notification, so the view rebinds to the loaded lines.
+                                    GRNScanData = datas2;
+                                    int i = 0;
+                                    foreach (var lineitem in GRNScanData)
+                                    {
+                                        // Sno numbers the lines from 0 in server order, so three lines
+                                        // get 0, 1 and 2.
+                                        lineitem.Sno = i;
+                                        // UserQty is reset to 0 on load so that every line starts as
+                                        // not yet counted, whatever the server sent.
+                                        lineitem.UserQty = 0;
+                                        i += 1;
+                                    }
+                                    RunSpinner = false;
+                                    if (GRNScanData.Count() > 0)
+                                    {
+                                        // The rack code shown on the page is taken from the first line
+                                        // whose Status equals "a", compared case-insensitively. When
+                                        // no line has that status, it is left unchanged.
+                                        var records = GRNScanData.Where(a => a.Status.ToLower() == "A".ToLower());
+                                        if (records.Any())
+                                        {
+                                            StackingPage.RackMapCode = records.FirstOrDefault().RackMap;
+                                        }
+                              
+                                        RunSpinner = false;
+                                    }
+                                }
+                                else
+                                {
+                                    pv.PopupAlertMethod("Info", "Invalid Data", "Return");
                                 }
                                 RunSpinner = false;
-                                if (GRNScanData.Count() > 0)
-                                {
-                                    // The rack code shown on the page is taken from the first line
-                                    // whose Status equals "a", compared case-insensitively. When
-                                    // no line has that status, it is left unchanged.
-                                    var records = GRNScanData.Where(a => a.Status.ToLower() == "A".ToLower());
-                                    if (records.Any())
-                                    {
-                                        StackingPage.RackMapCode = records.FirstOrDefault().RackMap;
-                                    }
-                              
-                                    RunSpinner = false;
-                                }
                             }
-                            else
-                            {
-                                pv.PopupAlertMethod("Info", "Invalid Data", "Return");
-                            }
-                            RunSpinner = false;
                         }
+                    }
+                    else
+                    {
+                        pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                     }
                 }
                 else
                 {
-                    pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
+                    pv.PopupAlertMethod("Network Error", "You don't have internet connection", "OK");
+                    ProcessText = string.Empty;
                 }
             }
-            else
+            catch (Exception)
             {
-                pv.PopupAlertMethod("Network Error", "You don't have internet connection", "OK");
-                ProcessText = string.Empty;
+                // A failed or timed-out request gives the page back with the lines it has.
+                RunSpinner = false;
             }
         }
 

@@ -1236,9 +1236,9 @@ namespace TalriTra.ViewModels.StockTakeMulti
                     if (results.ContainsKey(Permission.Phone))
                         status = results[Permission.Phone];
 
-                    // Calls itself again after the request whatever the answer, and the current
-                    // call then goes on to read the id as well.
-                    ReadIMEI();
+                    // Without the permission the id is not read.
+                    if (status != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
+                        return;
                 }
                 // The id comes from the platform service registered for IServiceImei.
                 uniqueId = DependencyService.Get<TalriTra.Interfaces.IServiceImei>().GetImei();

@@ -726,11 +726,11 @@ namespace TalriTra.ViewModels.TI
 
             try
             {
-                // Both SkuCode and EanCode are lowered on every row. A null code in any row
-                // throws, and the outer catch shows it as "Something went Wrong".
-                if ((from TOut in TIData where TOut.SkuCode.ToLower() == strScannedItem.ToLower() || TOut.EanCode.ToLower() == strScannedItem.ToLower() select TOut).Any())
+                // Both SkuCode and EanCode are lowered on every row; a row without one of them
+                // does not match on it.
+                if ((from TOut in TIData where TOut.SkuCode?.ToLower() == strScannedItem.ToLower() || TOut.EanCode?.ToLower() == strScannedItem.ToLower() select TOut).Any())
                 {
-                    var result = TIData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
+                    var result = TIData.Where(a => a.SkuCode?.ToLower() == strScannedItem.ToLower() || a.EanCode?.ToLower() == strScannedItem.ToLower());
                     // Only the first match decides whether the item is batch tracked. One
                     // batch-tracked match is counted at once. Several matches open TIBatchPop so
                     // the user picks a batch, and that popup answers through SendBatchTInData.
@@ -791,7 +791,7 @@ namespace TalriTra.ViewModels.TI
                         {
                             // This uses the backing field tiData, which is the same collection as
                             // TIData.
-                            result = tiData.Where(a => a.SkuCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
+                            result = tiData.Where(a => a.SkuCode?.ToLower() == strScannedItem.ToLower() || a.EanCode?.ToLower() == strScannedItem.ToLower());
                             if (result.Count() > 0)
                             {
                                 int index = TIData.IndexOf(result.FirstOrDefault());

@@ -141,7 +141,7 @@ namespace TalriTra.ViewModels.UserAccess
 
                         HttpClient httpClient = new HttpClient();
                         httpClient.Timeout = new TimeSpan(0, 20, 0);
-                        string url = Constants.ApplicationURL + "/api/Login/Get?zumo-api-version=2.0.0&strLocCode=" + strLocCode + "&strUserId=" + Uri.EscapeDataString(UserName) + "&strPassword=" + Uri.EscapeDataString(Password);
+                        string url = Constants.ApplicationURL + "/api/Login/Get?zumo-api-version=2.0.0&strLocCode=" + Uri.EscapeDataString(strLocCode) + "&strUserId=" + Uri.EscapeDataString(UserName) + "&strPassword=" + Uri.EscapeDataString(Password);
                         HttpResponseMessage response = await httpClient.GetAsync(new Uri(url));
 
                         if (response != null)
