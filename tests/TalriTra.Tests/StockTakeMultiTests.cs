@@ -238,5 +238,13 @@ public class StockTakeMultiTests
         rig.Phone.Tap("Return");
         rig.Phone.WaitFor("== HomePage");
         Assert.True(Open(rig).Contains("(empty list)"));
+
+        // A server that does not answer is told and gives the page back.
+        Scan(rig, "100005");
+        rig.Phone.WaitFor("Bath Soap 100g | - | 1 |");
+        rig.StopServer();
+        rig.Phone.Tap("SUBMIT");
+        rig.Dismiss("Bad internet connectivity");
+        rig.Phone.WaitFor(s => s.Find("SUBMIT").Enabled && !s.Contains("(busy)"), "the page back");
     }
 }

@@ -222,5 +222,10 @@ public class TOWithIndentTests
             Assert.False(rig.Inventory.Indents.Single(i => i.IndentNo == "IND0501").Closed);
             Assert.Equal(36, rig.Inventory.OnHand("L001", "100002"));
         }
+        // A server that does not answer is told and gives the page back.
+        rig.StopServer();
+        rig.Phone.Tap("SUBMIT");
+        rig.Dismiss("Bad internet connectivity");
+        rig.Phone.WaitFor(s => s.Find("SUBMIT").Enabled && !s.Contains("(busy)"), "the page back");
     }
 }

@@ -116,9 +116,10 @@ public class TransferTests
         Scan(rig, "2012345505000", "| 50.5 |");
         Scan(rig, "2012345000010", "Qty Should Not be More Than 50.5");
         rig.Phone.Answer("Return");
-        // A server that does not answer gives the page back.
+        // A server that does not answer is told and gives the page back.
         rig.StopServer();
         rig.Phone.Tap("SUBMIT");
+        rig.Dismiss("Bad internet connectivity");
         rig.Phone.WaitFor(s => s.Find("SUBMIT").Enabled && s.Find("RETURN").Enabled && !s.Contains("(busy)"), "the page back");
         lock (rig.Inventory.Gate)
             Assert.DoesNotContain(rig.Inventory.Transfers, t => t.FromLoc == "L001");
@@ -267,6 +268,18 @@ public class TransferTests
         Assert.Equal(103, Stock(rig, "L001", "100005").Qty);
         lock (rig.Inventory.Gate)
             Assert.False(rig.Inventory.Transfers.Single(t => t.TransferNo == "L002-15").Received);
+    }
+
+    [Fact]
+    public void Transfer_in_tells_of_a_server_that_does_not_answer_and_gives_the_page_back()
+    {
+        using var rig = new Rig();
+        OpenSeededTransfer(rig);
+        Scan(rig, "100001", "Basmati Rice 5kg | - | 1 |");
+        rig.StopServer();
+        rig.Phone.Tap("SUBMIT");
+        rig.Dismiss("Bad internet connectivity");
+        rig.Phone.WaitFor(s => s.Find("SUBMIT").Enabled && s.Find("RETURN").Enabled && !s.Contains("(busy)"), "the page back");
     }
 
     [Fact]

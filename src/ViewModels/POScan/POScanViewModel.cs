@@ -486,6 +486,8 @@ namespace TalriTra.ViewModels.POScan
                                         RunSpinner = false;
                                     }
                                 }
+                                else
+                                    pv.PopupAlertMethod("Alert", "Something went Wrong " + response.ReasonPhrase, "Return");
                             }
                             else
                             {
@@ -519,12 +521,12 @@ namespace TalriTra.ViewModels.POScan
                 }
                 catch (Exception ex)
                 {
-
+                    pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                 }
                 finally
                 {
-                    // Runs on every exit path, including swallowed exceptions and a non-success
-                    // HTTP status, which otherwise shows no message.
+                    // Runs on every exit path, including an exception and a non-success HTTP
+                    // status.
                     IsPostButtonEnableDisable = true;
                     RunSpinner = false;
                 }

@@ -300,14 +300,18 @@ namespace TalriTra.ViewModels.Stacking
                                     await Application.Current.MainPage.Navigation.PopModalAsync(true);
                                 }
                             }
-                           
+                            else
+                                pv.PopupAlertMethod("Alert", "Something went Wrong " + response.ReasonPhrase, "Return");
+                            RunSpinner = false;
                             IsPostButtonEnableDisable = true;
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
-                            // Any exception from building or sending the request only re-enables
-                            // the button. No message is shown.
+                            // Any exception from building or sending the request is shown, and the
+                            // page is given back.
+                            RunSpinner = false;
                             IsPostButtonEnableDisable = true;
+                            pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                         }
                     }
                     else

@@ -377,11 +377,16 @@ namespace TalriTra.ViewModels.StockTakeMulti
                                                 await App.Current.MainPage.DisplayAlert("Fail", result.ToString().ToUpper(), "Return");
                                             }
                                         }
+                                        else
+                                            pv.PopupAlertMethod("Alert", "Something went Wrong " + response.ReasonPhrase, "Return");
                                     }
-                                    catch (Exception)
+                                    catch (Exception ex)
                                     {
+                                        pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                                     }
                                 }
+                                else
+                                    pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                             }
                             else
                             {

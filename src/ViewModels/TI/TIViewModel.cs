@@ -403,11 +403,14 @@ namespace TalriTra.ViewModels.TI
                                     RunSpinner = false;
                                 }
                             }
+                            else
+                                pv.PopupAlertMethod("Alert", "Something went Wrong " + calibriInfo.ReasonPhrase, "Return");
                         }
                         else
                         {
                             pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                         }
+                        RunSpinner = false;
                         IsPostButtonEnableDisable = true;
                         return;
                     }
@@ -420,7 +423,8 @@ namespace TalriTra.ViewModels.TI
                 }
                 catch (Exception ex)
                 {
-
+                    RunSpinner = false;
+                    pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                 }
             });
 
@@ -483,7 +487,7 @@ namespace TalriTra.ViewModels.TI
                                             // The body sends the whole TIData list, rows with Qty
                                             // 0 included, as JsonData. ReasonCode is sent as
                                             // Remarks. SelectedTOutNo must be set, or building the
-                                            // body throws and the inner catch swallows it.
+                                            // body throws and the inner catch shows it.
                                             httpContent = new StringContent(JsonConvert.SerializeObject(new TInModelNew { LocCode = vaTenantData.LocCode, UserId = LordaliaLocalDB.UserId, FromLoc = ToLocation, Remarks = ReasonCode, ToutNo = SelectedTOutNo.TOutNo.ToString(), JsonData = TIData }), Encoding.UTF8, "application/json");
                                             uri = LordaliaLocalDB.Instance.GetTenantAPIURLInfo().TenantAPIUrl + "/api/TransferIn/Post?zumo-api-version=2.0.0";
                                             HttpResponseMessage response = await new HttpClient() { Timeout = TimeSpan.FromMinutes(20) }.PostAsync(new Uri(uri), httpContent);
@@ -519,13 +523,17 @@ namespace TalriTra.ViewModels.TI
                                                     RunSpinner = false;
                                                 }
                                             }
+                                            else
+                                                pv.PopupAlertMethod("Alert", "Something went Wrong " + response.ReasonPhrase, "Return");
 
                                         }
                                         catch (Exception ex)
                                         {
-
+                                            pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                                         }
                                     }
+                                    else
+                                        pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                                     // An unreachable server, a refused reply or an error gives the page back.
                                     RunSpinner = false;
                                     IsPostButtonEnableDisable = true;

@@ -375,11 +375,11 @@ namespace TalriTra.ViewModels.TO
 
                                     }
 
-                                    // The spinner is lowered only on a non-empty success. Other
-                                    // outcomes leave it as it was.
                                     RunSpinner = false;
                                 }
                             }
+                            else
+                                pv.PopupAlertMethod("Alert", "Something went Wrong " + httpResponse.ReasonPhrase, "Return");
 
                         }
                         else
@@ -393,10 +393,12 @@ namespace TalriTra.ViewModels.TO
 
                         ProcessText = string.Empty;
                     }
+                    RunSpinner = false;
                 }
                 catch (Exception ex)
                 {
-
+                    RunSpinner = false;
+                    pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                 }
             });
             // Runs at construction, so reasons begin loading as soon as the screen is created. Any
@@ -549,12 +551,17 @@ namespace TalriTra.ViewModels.TO
 
 
                                                 }
+                                                else
+                                                    pv.PopupAlertMethod("Alert", "Something went Wrong " + httpResponse.ReasonPhrase, "Return");
 
                                             }
                                             catch (Exception ex)
                                             {
+                                                pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                                             }
                                         }
+                                        else
+                                            pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                                         // An unreachable server, a refused reply or an error gives the page back.
                                         RunSpinner = false;
                                         IsPostButtonEnableDisable = true;

@@ -485,7 +485,7 @@ namespace TalriTra.ViewModels.TOWithIndent
                                             // Being connected is not enough to post. A
                                             // reachability probe confirms the network actually
                                             // reaches the internet; if it fails, nothing is posted
-                                            // and nothing is saved locally.
+                                            // and nothing is saved locally, and the user is told.
                                             if (await CrossConnectivity.Current.IsRemoteReachable(
                                                 "https://google.com"))
                                             {
@@ -576,11 +576,16 @@ namespace TalriTra.ViewModels.TOWithIndent
                                                                 result.ToString().ToUpper(), "Return");
                                                         }
                                                     }
+                                                    else
+                                                        pv.PopupAlertMethod("Alert", "Something went Wrong " + httpResponse.ReasonPhrase, "Return");
                                                 }
                                                 catch (Exception ex)
                                                 {
+                                                    pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
                                                 }
                                             }
+                                            else
+                                                pv.PopupAlertMethod("Network Error", "Bad internet connectivity", "OK");
                                             // An unreachable server, a refused reply or an error gives the page back.
                                             RunSpinner = false;
                                             IsPostButtonEnableDisable = true;
@@ -589,8 +594,8 @@ namespace TalriTra.ViewModels.TOWithIndent
                                         else
                                         {
                                             // Only a disconnected device offers the local save; a
-                                            // connected device whose probe fails falls through
-                                            // with no save.
+                                            // connected device whose probe fails is told so, with
+                                            // no save.
                                             LocalDBSave();
                                         }
                                     }
@@ -702,6 +707,10 @@ namespace TalriTra.ViewModels.TOWithIndent
                                 RunSpinner = false;
                             }
                         }
+                        else
+                            pv.PopupAlertMethod("Alert", "Something went Wrong " + resIndent.ReasonPhrase, "Return");
+                        RunSpinner = false;
+                        IsPostButtonEnableDisable = true;
                     }
                     else
                     {
@@ -715,7 +724,9 @@ namespace TalriTra.ViewModels.TOWithIndent
             }
             catch (Exception ex)
             {
+                RunSpinner = false;
                 IsPostButtonEnableDisable = true;
+                pv.PopupAlertMethod("Alert", "Something went Wrong " + ex.Message, "Return");
             }
         }
 
@@ -803,7 +814,7 @@ namespace TalriTra.ViewModels.TOWithIndent
             try
             {
                 var result = IndentListItems.Where(a =>
-                    a.SKUCode.ToLower() == strScannedItem.ToLower() || a.EanCode.ToLower() == strScannedItem.ToLower());
+                    a.SKUCode?.ToLower() == strScannedItem.ToLower() || a.EanCode?.ToLower() == strScannedItem.ToLower());
 
                 // Check any Condition Based 
                 if (result.Any())
@@ -826,8 +837,8 @@ namespace TalriTra.ViewModels.TOWithIndent
                             if (IndentListItems.Count > 0)
                             {
                                 var itemTrans = indentListItems.Where(a =>
-                                    a.SKUCode.ToLower() == strScannedItem.ToLower() ||
-                                    a.EanCode.ToLower() == strScannedItem.ToLower());
+                                    a.SKUCode?.ToLower() == strScannedItem.ToLower() ||
+                                    a.EanCode?.ToLower() == strScannedItem.ToLower());
 
                                 if (itemTrans.Count() > 0)
                                 {
